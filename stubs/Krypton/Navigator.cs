@@ -1,0 +1,109 @@
+// Stand-in for the Krypton navigator (ComponentFactory.Krypton.Navigator): a tab set whose tabs
+// are buttons on a strip and whose pages are panels shown one at a time below it.
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using ComponentFactory.Krypton.Toolkit;
+
+namespace ComponentFactory.Krypton.Navigator
+{
+    public enum ButtonDisplay { Hide, ShowDisabled, ShowEnabled, Logic }
+    public enum CloseButtonAction { None, RemovePage, RemovePageAndDispose, HidePage }
+
+    public class NavigatorButton
+    {
+        public CloseButtonAction CloseButtonAction = CloseButtonAction.RemovePageAndDispose;
+        public ButtonDisplay CloseButtonDisplay = ButtonDisplay.Logic, ContextButtonDisplay = ButtonDisplay.Logic,
+            NextButtonDisplay = ButtonDisplay.Logic, PreviousButtonDisplay = ButtonDisplay.Logic;
+    }
+
+    public class KryptonPage : Panel
+    {
+        public string UniqueName, ToolTipTitle, ToolTipBody, TextTitle, TextDescription;
+        public int Flags;
+        public bool LastVisibleSet;
+        public Size AutoHiddenSlideSize;
+        public Image ImageSmall, ImageMedium, ImageLarge;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public KryptonPage() { Dock = DockStyle.Fill; }
+        public KryptonPage(string text) : this() { Text = text; }
+    }
+
+    public class KryptonPageCollection : Collection<KryptonPage>
+    {
+        readonly KryptonNavigator owner;
+        internal KryptonPageCollection(KryptonNavigator owner) { this.owner = owner; }
+        public void AddRange(KryptonPage[] pages) { foreach (KryptonPage p in pages) Add(p); }
+        protected override void InsertItem(int index, KryptonPage item) { base.InsertItem(index, item); owner.Added(index, item); }
+        protected override void RemoveItem(int index) { KryptonPage p = this[index]; base.RemoveItem(index); owner.Removed(index, p); }
+        protected override void ClearItems() { while (Count > 0) RemoveAt(Count - 1); }
+    }
+
+    public class KryptonNavigator : Control, ISupportInitialize
+    {
+        readonly ToolStrip strip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
+        readonly Panel content = new Panel { Dock = DockStyle.Fill };
+        KryptonPage selected;
+        public readonly KryptonPageCollection Pages;
+        public readonly NavigatorButton Button = new NavigatorButton();
+        public PaletteMode PaletteMode;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public event EventHandler SelectedPageChanged, SelectedIndexChanged;
+
+        public KryptonNavigator()
+        {
+            Pages = new KryptonPageCollection(this);
+            Controls.Add(content);
+            Controls.Add(strip);
+            Size = new Size(250, 150);
+        }
+
+        public KryptonPage SelectedPage
+        {
+            get { return selected; }
+            set
+            {
+                if (value == selected || (value != null && !Pages.Contains(value))) return;
+                selected = value;
+                foreach (KryptonPage p in Pages) p.Visible = p == value;
+                foreach (ToolStripButton b in strip.Items) b.Checked = b.Tag == value;
+                SelectedPageChanged?.Invoke(this, EventArgs.Empty);
+                SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public int SelectedIndex
+        {
+            get { return selected == null ? -1 : Pages.IndexOf(selected); }
+            set { SelectedPage = value >= 0 && value < Pages.Count ? Pages[value] : null; }
+        }
+
+        internal void Added(int index, KryptonPage page)
+        {
+            ToolStripButton tab = new ToolStripButton(page.Text) { Tag = page };
+            tab.Click += (s, e) => SelectedPage = page;
+            page.TextChanged += (s, e) => tab.Text = page.Text;
+            strip.Items.Insert(index, tab);
+            page.Visible = false;
+            content.Controls.Add(page);
+            if (selected == null) SelectedPage = page;
+        }
+
+        internal void Removed(int index, KryptonPage page)
+        {
+            strip.Items.RemoveAt(index);
+            content.Controls.Remove(page);
+            if (page == selected)
+            {
+                selected = null;
+                SelectedIndex = Math.Min(index, Pages.Count - 1);
+                if (selected == null) SelectedPageChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+}

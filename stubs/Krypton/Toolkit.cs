@@ -1,0 +1,331 @@
+// Stand-in for the Krypton toolkit (ComponentFactory.Krypton.Toolkit): each control is the plain
+// Windows Forms control underneath, with only the members the suite calls.
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace ComponentFactory.Krypton.Toolkit
+{
+    public class KryptonManager : Component
+    {
+        public KryptonManager() { }
+        public KryptonManager(IContainer container) { if (container != null) container.Add(this); }
+        public PaletteModeManager GlobalPaletteMode { get; set; } = PaletteModeManager.Office2007Blue;
+    }
+
+    public static class KryptonMessageBox
+    {
+        public static DialogResult Show(string text) { return MessageBox.Show(text); }
+        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) { return MessageBox.Show(text, caption, buttons); }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(text, caption, buttons, icon); }
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(owner, text, caption, buttons, icon); }
+    }
+
+    public class KryptonForm : Form { }
+
+    public class KryptonPanel : Panel, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public PaletteBackStyle PanelBackStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    // The panels of a KryptonSplitContainer: designers cast them to ISupportInitialize.
+    public class KryptonSplitterPanel : KryptonPanel { }
+
+    public class KryptonSplitContainer : SplitContainer
+    {
+        public PaletteMode PaletteMode;
+        public SeparatorStyle SeparatorStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public new KryptonSplitterPanel Panel1 { get; } = new KryptonSplitterPanel { Dock = DockStyle.Fill };
+        public new KryptonSplitterPanel Panel2 { get; } = new KryptonSplitterPanel { Dock = DockStyle.Fill };
+        public KryptonSplitContainer() { base.Panel1.Controls.Add(Panel1); base.Panel2.Controls.Add(Panel2); }
+    }
+
+    public class KryptonButton : Button, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public ButtonStyle ButtonStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(),
+            StatePressed = new PaletteState(), StateTracking = new PaletteState(), OverrideFocus = new PaletteState();
+        public readonly ContentValues Values;
+        public KryptonButton()
+        {
+            TextImageRelation = TextImageRelation.ImageBeforeText;
+            Values = new ContentValues(() => Text, s => Text = s, ShowImage);
+        }
+        protected virtual void ShowImage(Image image) { Image = image; }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonCheckButton : KryptonButton
+    {
+        bool isChecked;
+        public event EventHandler CheckedChanged;
+        public bool Checked
+        {
+            get { return isChecked; }
+            set { if (isChecked == value) return; isChecked = value; ShowImage(Values.Image); CheckedChanged?.Invoke(this, EventArgs.Empty); }
+        }
+        protected override void ShowImage(Image image) { Image = isChecked && Values != null && Values.ImageStates.ImageCheckedNormal != null ? Values.ImageStates.ImageCheckedNormal : image; }
+        protected override void OnClick(EventArgs e) { Checked = !Checked; base.OnClick(e); }
+    }
+
+    public class KryptonLabel : Label, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public LabelStyle LabelStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public readonly ContentValues Values;
+        public KryptonLabel()
+        {
+            AutoSize = true;
+            ImageAlign = ContentAlignment.MiddleLeft;
+            Values = new ContentValues(() => Text, s => Text = s, i => { Image = i; Padding = new Padding(i == null ? 0 : i.Width + 2, 0, 0, 0); });
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonWrapLabel : Label
+    {
+        public PaletteMode PaletteMode;
+        public LabelStyle LabelStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+    }
+
+    public class KryptonCheckBox : CheckBox, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public LabelStyle LabelStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public readonly ContentValues Values;
+        public KryptonCheckBox()
+        {
+            AutoSize = true;
+            TextImageRelation = TextImageRelation.ImageBeforeText;
+            Values = new ContentValues(() => Text, s => Text = s, i => Image = i);
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonTextBox : TextBox, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public InputControlStyle InputControlStyle;
+        public bool AlwaysActive;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonRichTextBox : RichTextBox, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public InputControlStyle InputControlStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonComboBox : ComboBox, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public InputControlStyle InputControlStyle;
+        public PaletteBackStyle DropBackStyle;
+        public ButtonStyle DropButtonStyle, ItemStyle;
+        public bool AlwaysActive;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonNumericUpDown : NumericUpDown
+    {
+        public PaletteMode PaletteMode;
+        public InputControlStyle InputControlStyle;
+        public bool AlwaysActive;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+    }
+
+    public class KryptonDateTimePicker : DateTimePicker, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public InputControlStyle InputControlStyle;
+        public bool AlwaysActive;
+        public DateTime CalendarTodayDate = DateTime.Today;
+        public string CalendarTodayText;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public object ValueNullable { get { return Value; } set { if (value is DateTime) Value = (DateTime)value; } }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonListBox : ListBox, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonCheckedListBox : CheckedListBox, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonTreeView : TreeView, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class KryptonDataGridView : DataGridView
+    {
+        public PaletteMode PaletteMode;
+        public readonly GridStyles GridStyles = new GridStyles();
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+    }
+
+    // A thin separating line.
+    public class KryptonBorderEdge : Control
+    {
+        public PaletteMode PaletteMode;
+        public Orientation Orientation = Orientation.Horizontal;
+        public KryptonBorderEdge() { BackColor = SystemColors.ControlDark; Size = new Size(50, 1); }
+    }
+
+    // A group box whose content goes into .Panel; Values.Heading is its caption.
+    public class KryptonGroupBox : GroupBox, ISupportInitialize
+    {
+        public PaletteMode PaletteMode;
+        public PaletteBackStyle GroupBackStyle;
+        public PaletteBorderStyle GroupBorderStyle;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public readonly KryptonPanel Panel = new KryptonPanel { Dock = DockStyle.Fill };
+        public readonly ContentValues Values;
+        public KryptonGroupBox()
+        {
+            Controls.Add(Panel);
+            Values = new ContentValues(() => Text, s => Text = s, null);
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    // A button shown on the primary header of a KryptonHeaderGroup.
+    public class ButtonSpecHeaderGroup : Component
+    {
+        internal readonly Button View = new Button { FlatStyle = FlatStyle.Flat, Dock = DockStyle.Right, Width = 22, TabStop = false };
+        readonly ToolTip tip = new ToolTip();
+        PaletteButtonSpecStyle type;
+        ButtonCheckState isChecked;
+        string toolTipBody, text;
+        public event EventHandler Click;
+        public string UniqueName;
+        public LabelStyle ToolTipStyle;
+        public ButtonSpecHeaderGroup()
+        {
+            View.FlatAppearance.BorderSize = 0;
+            View.Click += (s, e) => { if (Click != null) Click(this, e); };
+        }
+        public PaletteButtonSpecStyle Type { get { return type; } set { type = value; Show(); } }
+        public ButtonCheckState Checked { get { return isChecked; } set { isChecked = value; Show(); } }
+        public Image Image { get { return View.Image; } set { View.Image = value; Show(); } }
+        public string Text { get { return text; } set { text = value; Show(); } }
+        public string ToolTipBody { get { return toolTipBody; } set { toolTipBody = value; tip.SetToolTip(View, value); } }
+        public bool Enabled { get { return View.Enabled; } set { View.Enabled = value; } }
+        public bool Visible { get { return visible; } set { visible = value; View.Visible = value; } }
+        bool visible = true;
+        void Show()
+        {
+            View.Text = View.Image != null ? "" : !string.IsNullOrEmpty(text) ? text :
+                type == PaletteButtonSpecStyle.ArrowUp ? "\u25B2" : type == PaletteButtonSpecStyle.ArrowDown ? "\u25BC" :
+                type == PaletteButtonSpecStyle.Close ? "\u00D7" : "";
+            View.FlatAppearance.BorderSize = isChecked == ButtonCheckState.Checked ? 1 : 0;
+        }
+    }
+
+    public class ButtonSpecHeaderGroupCollection : Collection<ButtonSpecHeaderGroup>
+    {
+        readonly KryptonHeaderGroup owner;
+        internal ButtonSpecHeaderGroupCollection(KryptonHeaderGroup owner) { this.owner = owner; }
+        public void AddRange(ButtonSpecHeaderGroup[] specs) { foreach (ButtonSpecHeaderGroup s in specs) Add(s); }
+        protected override void InsertItem(int index, ButtonSpecHeaderGroup item) { base.InsertItem(index, item); owner.Header.Controls.Add(item.View); }
+        protected override void RemoveItem(int index) { owner.Header.Controls.Remove(this[index].View); base.RemoveItem(index); }
+    }
+
+    // A panel with a primary header (heading, image, button specs) on top, a secondary header
+    // below, and the content in .Panel; collapsing leaves only the primary header.
+    public class KryptonHeaderGroup : Panel, ISupportInitialize
+    {
+        internal readonly Panel Header = new Panel { Dock = DockStyle.Top, Height = 24, BackColor = SystemColors.ActiveCaption };
+        readonly Label primary = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft, ImageAlign = ContentAlignment.MiddleLeft, ForeColor = SystemColors.ActiveCaptionText };
+        readonly Label secondary = new Label { Dock = DockStyle.Bottom, Height = 20, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.InactiveCaption };
+        bool collapsed;
+        int expandedHeight;
+        public PaletteMode PaletteMode;
+        public PaletteBackStyle GroupBackStyle;
+        public PaletteBorderStyle GroupBorderStyle;
+        public HeaderStyle HeaderStylePrimary, HeaderStyleSecondary = HeaderStyle.Secondary;
+        public HeaderGroupCollapsedTarget CollapseTarget;
+        public bool AllowButtonSpecToolTips;
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public readonly KryptonPanel Panel = new KryptonPanel { Dock = DockStyle.Fill };
+        public readonly ContentValues ValuesPrimary, ValuesSecondary;
+        public readonly ButtonSpecHeaderGroupCollection ButtonSpecs;
+        public event EventHandler CollapsedChanged;
+
+        public KryptonHeaderGroup()
+        {
+            Header.Controls.Add(primary);
+            Controls.Add(Panel);
+            Controls.Add(Header);
+            Controls.Add(secondary);
+            ButtonSpecs = new ButtonSpecHeaderGroupCollection(this);
+            ValuesPrimary = new ContentValues(() => primary.Text, s => primary.Text = s, SetImage);
+            ValuesSecondary = new ContentValues(() => secondary.Text, s => secondary.Text = s, null);
+            ValuesPrimary.Heading = "Heading";
+        }
+        void SetImage(Image image)
+        {
+            primary.Image = image;
+            primary.Padding = new Padding(image == null ? 0 : image.Width + 4, 0, 0, 0);
+        }
+        bool showPrimary = true, showSecondary = true;
+        public bool HeaderVisiblePrimary { get { return showPrimary; } set { showPrimary = value; Header.Visible = value; } }
+        public bool HeaderVisibleSecondary { get { return showSecondary; } set { showSecondary = value; secondary.Visible = value && !collapsed; } }
+        public bool Collapsed
+        {
+            get { return collapsed; }
+            set
+            {
+                if (collapsed == value) return;
+                collapsed = value;
+                Panel.Visible = !value;
+                secondary.Visible = showSecondary && !value;
+                if (Dock != DockStyle.Fill && Dock != DockStyle.Left && Dock != DockStyle.Right)
+                {
+                    if (value) { expandedHeight = Height; Height = Header.Height; }
+                    else if (expandedHeight > 0) Height = expandedHeight;
+                }
+                CollapsedChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+}
