@@ -43,7 +43,7 @@ namespace ComponentFactory.Krypton.Navigator
 
     public class KryptonNavigator : Control, ISupportInitialize
     {
-        readonly ToolStrip strip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
+        readonly ToolStrip strip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, LayoutStyle = ToolStripLayoutStyle.Flow };
         readonly Panel content = new Panel { Dock = DockStyle.Fill };
         KryptonPage selected;
         public readonly KryptonPageCollection Pages;

@@ -72,7 +72,14 @@ namespace ComponentFactory.Krypton.Toolkit
         public bool Checked
         {
             get { return isChecked; }
-            set { if (isChecked == value) return; isChecked = value; ShowImage(Values.Image); CheckedChanged?.Invoke(this, EventArgs.Empty); }
+            set
+            {
+                if (isChecked == value) return;
+                isChecked = value;
+                ShowImage(Values.Image);
+                BackColor = value ? SystemColors.ControlDark : Color.Empty;
+                CheckedChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
         protected override void ShowImage(Image image) { Image = isChecked && Values != null && Values.ImageStates.ImageCheckedNormal != null ? Values.ImageStates.ImageCheckedNormal : image; }
         protected override void OnClick(EventArgs e) { Checked = !Checked; base.OnClick(e); }
@@ -99,6 +106,7 @@ namespace ComponentFactory.Krypton.Toolkit
         public PaletteMode PaletteMode;
         public LabelStyle LabelStyle;
         public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public KryptonWrapLabel() { AutoSize = true; }
     }
 
     public class KryptonCheckBox : CheckBox, ISupportInitialize
@@ -299,6 +307,7 @@ namespace ComponentFactory.Krypton.Toolkit
             ValuesPrimary = new ContentValues(() => primary.Text, s => primary.Text = s, SetImage);
             ValuesSecondary = new ContentValues(() => secondary.Text, s => secondary.Text = s, null);
             ValuesPrimary.Heading = "Heading";
+            ValuesSecondary.Heading = "Description";
         }
         void SetImage(Image image)
         {
