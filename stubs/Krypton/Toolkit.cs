@@ -230,6 +230,8 @@ namespace ComponentFactory.Krypton.Toolkit
             Controls.Add(Panel);
             Values = new ContentValues(() => Text, s => Text = s, null);
         }
+        // Controls added to the box itself rather than to .Panel stay in front of the panel.
+        protected override void OnControlAdded(ControlEventArgs e) { base.OnControlAdded(e); if (e.Control != Panel) e.Control.BringToFront(); }
         public void BeginInit() { }
         public void EndInit() { }
     }
@@ -309,6 +311,8 @@ namespace ComponentFactory.Krypton.Toolkit
             ValuesPrimary.Heading = "Heading";
             ValuesSecondary.Heading = "Description";
         }
+        // Controls added to the group itself rather than to .Panel stay in front of the panel.
+        protected override void OnControlAdded(ControlEventArgs e) { base.OnControlAdded(e); if (e.Control != Panel && e.Control != Header && e.Control != secondary) e.Control.BringToFront(); }
         void SetImage(Image image)
         {
             primary.Image = image;
