@@ -5,30 +5,28 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ComponentFactory.Krypton.Toolkit;
 
 namespace ComponentFactory.Krypton.Navigator
 {
-    public enum ButtonDisplay { Hide, ShowDisabled, ShowEnabled, Logic }
-    public enum CloseButtonAction { None, RemovePage, RemovePageAndDispose, HidePage }
+    public enum ButtonDisplay { Logic, Hide }
+    public enum CloseButtonAction { None }
 
     public class NavigatorButton
     {
-        public CloseButtonAction CloseButtonAction = CloseButtonAction.RemovePageAndDispose;
-        public ButtonDisplay CloseButtonDisplay = ButtonDisplay.Logic, ContextButtonDisplay = ButtonDisplay.Logic,
-            NextButtonDisplay = ButtonDisplay.Logic, PreviousButtonDisplay = ButtonDisplay.Logic;
+        public CloseButtonAction CloseButtonAction;
+        public ButtonDisplay CloseButtonDisplay, ContextButtonDisplay, NextButtonDisplay, PreviousButtonDisplay;
     }
 
-    public class KryptonPage : Panel
+    public class KryptonPage : Panel, ISupportInitialize
     {
-        public string UniqueName, ToolTipTitle, ToolTipBody, TextTitle, TextDescription;
+        public string UniqueName, ToolTipTitle, ToolTipBody;
         public int Flags;
         public bool LastVisibleSet;
         public Size AutoHiddenSlideSize;
-        public Image ImageSmall, ImageMedium, ImageLarge;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
         public KryptonPage() { Dock = DockStyle.Fill; }
         public KryptonPage(string text) : this() { Text = text; }
+        public void BeginInit() { }
+        public void EndInit() { }
     }
 
     public class KryptonPageCollection : Collection<KryptonPage>
@@ -48,9 +46,7 @@ namespace ComponentFactory.Krypton.Navigator
         KryptonPage selected;
         public readonly KryptonPageCollection Pages;
         public readonly NavigatorButton Button = new NavigatorButton();
-        public PaletteMode PaletteMode;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
-        public event EventHandler SelectedPageChanged, SelectedIndexChanged;
+        public event EventHandler SelectedPageChanged;
 
         public KryptonNavigator()
         {
@@ -70,7 +66,6 @@ namespace ComponentFactory.Krypton.Navigator
                 foreach (KryptonPage p in Pages) p.Visible = p == value;
                 foreach (ToolStripButton b in strip.Items) b.Checked = b.Tag == value;
                 SelectedPageChanged?.Invoke(this, EventArgs.Empty);
-                SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 

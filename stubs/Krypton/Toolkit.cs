@@ -10,50 +10,43 @@ namespace ComponentFactory.Krypton.Toolkit
 {
     public class KryptonManager : Component
     {
-        public KryptonManager() { }
         public KryptonManager(IContainer container) { if (container != null) container.Add(this); }
         public PaletteModeManager GlobalPaletteMode { get; set; } = PaletteModeManager.Office2007Blue;
     }
 
     public static class KryptonMessageBox
     {
-        public static DialogResult Show(string text) { return MessageBox.Show(text); }
-        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) { return MessageBox.Show(text, caption, buttons); }
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(text, caption, buttons, icon); }
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(owner, text, caption, buttons, icon); }
     }
 
     public class KryptonForm : Form { }
 
+    // Designers cast panels (and the panels of split containers) to ISupportInitialize.
     public class KryptonPanel : Panel, ISupportInitialize
     {
         public PaletteMode PaletteMode;
         public PaletteBackStyle PanelBackStyle;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
         public void BeginInit() { }
         public void EndInit() { }
     }
 
-    // The panels of a KryptonSplitContainer: designers cast them to ISupportInitialize.
     public class KryptonSplitterPanel : KryptonPanel { }
 
+    // Panel1/Panel2 are KryptonSplitterPanels filling the split container's own panels.
     public class KryptonSplitContainer : SplitContainer
     {
-        public PaletteMode PaletteMode;
         public SeparatorStyle SeparatorStyle;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
         public new KryptonSplitterPanel Panel1 { get; } = new KryptonSplitterPanel { Dock = DockStyle.Fill };
         public new KryptonSplitterPanel Panel2 { get; } = new KryptonSplitterPanel { Dock = DockStyle.Fill };
         public KryptonSplitContainer() { base.Panel1.Controls.Add(Panel1); base.Panel2.Controls.Add(Panel2); }
     }
 
-    public class KryptonButton : Button, ISupportInitialize
+    public class KryptonButton : Button
     {
         public PaletteMode PaletteMode;
         public ButtonStyle ButtonStyle;
         public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(),
-            StatePressed = new PaletteState(), StateTracking = new PaletteState(), OverrideFocus = new PaletteState();
+            StatePressed = new PaletteState(), StateTracking = new PaletteState();
         public readonly ContentValues Values;
         public KryptonButton()
         {
@@ -61,31 +54,27 @@ namespace ComponentFactory.Krypton.Toolkit
             Values = new ContentValues(() => Text, s => Text = s, ShowImage);
         }
         protected virtual void ShowImage(Image image) { Image = image; }
-        public void BeginInit() { }
-        public void EndInit() { }
     }
 
+    // A button that toggles Checked on each click and then shows ImageStates.ImageCheckedNormal.
     public class KryptonCheckButton : KryptonButton
     {
         bool isChecked;
-        public event EventHandler CheckedChanged;
         public bool Checked
         {
             get { return isChecked; }
             set
             {
-                if (isChecked == value) return;
                 isChecked = value;
                 ShowImage(Values.Image);
                 BackColor = value ? SystemColors.ControlDark : Color.Empty;
-                CheckedChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-        protected override void ShowImage(Image image) { Image = isChecked && Values != null && Values.ImageStates.ImageCheckedNormal != null ? Values.ImageStates.ImageCheckedNormal : image; }
+        protected override void ShowImage(Image image) { Image = isChecked && Values.ImageStates.ImageCheckedNormal != null ? Values.ImageStates.ImageCheckedNormal : image; }
         protected override void OnClick(EventArgs e) { Checked = !Checked; base.OnClick(e); }
     }
 
-    public class KryptonLabel : Label, ISupportInitialize
+    public class KryptonLabel : Label
     {
         public PaletteMode PaletteMode;
         public LabelStyle LabelStyle;
@@ -97,23 +86,18 @@ namespace ComponentFactory.Krypton.Toolkit
             ImageAlign = ContentAlignment.MiddleLeft;
             Values = new ContentValues(() => Text, s => Text = s, i => { Image = i; Padding = new Padding(i == null ? 0 : i.Width + 2, 0, 0, 0); });
         }
-        public void BeginInit() { }
-        public void EndInit() { }
     }
 
     public class KryptonWrapLabel : Label
     {
-        public PaletteMode PaletteMode;
         public LabelStyle LabelStyle;
         public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
         public KryptonWrapLabel() { AutoSize = true; }
     }
 
-    public class KryptonCheckBox : CheckBox, ISupportInitialize
+    public class KryptonCheckBox : CheckBox
     {
-        public PaletteMode PaletteMode;
         public LabelStyle LabelStyle;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
         public readonly ContentValues Values;
         public KryptonCheckBox()
         {
@@ -121,27 +105,13 @@ namespace ComponentFactory.Krypton.Toolkit
             TextImageRelation = TextImageRelation.ImageBeforeText;
             Values = new ContentValues(() => Text, s => Text = s, i => Image = i);
         }
-        public void BeginInit() { }
-        public void EndInit() { }
     }
 
-    public class KryptonTextBox : TextBox, ISupportInitialize
-    {
-        public PaletteMode PaletteMode;
-        public InputControlStyle InputControlStyle;
-        public bool AlwaysActive;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
-        public void BeginInit() { }
-        public void EndInit() { }
-    }
-
-    public class KryptonRichTextBox : RichTextBox, ISupportInitialize
+    public class KryptonTextBox : TextBox
     {
         public PaletteMode PaletteMode;
         public InputControlStyle InputControlStyle;
         public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
-        public void BeginInit() { }
-        public void EndInit() { }
     }
 
     public class KryptonComboBox : ComboBox, ISupportInitialize
@@ -150,79 +120,44 @@ namespace ComponentFactory.Krypton.Toolkit
         public InputControlStyle InputControlStyle;
         public PaletteBackStyle DropBackStyle;
         public ButtonStyle DropButtonStyle, ItemStyle;
-        public bool AlwaysActive;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
+        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateActive = new PaletteState();
         public void BeginInit() { }
         public void EndInit() { }
     }
 
     public class KryptonNumericUpDown : NumericUpDown
     {
-        public PaletteMode PaletteMode;
-        public InputControlStyle InputControlStyle;
         public bool AlwaysActive;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
     }
 
-    public class KryptonDateTimePicker : DateTimePicker, ISupportInitialize
+    public class KryptonDateTimePicker : DateTimePicker
     {
-        public PaletteMode PaletteMode;
-        public InputControlStyle InputControlStyle;
-        public bool AlwaysActive;
         public DateTime CalendarTodayDate = DateTime.Today;
         public string CalendarTodayText;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
         public object ValueNullable { get { return Value; } set { if (value is DateTime) Value = (DateTime)value; } }
-        public void BeginInit() { }
-        public void EndInit() { }
     }
 
-    public class KryptonListBox : ListBox, ISupportInitialize
-    {
-        public PaletteMode PaletteMode;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
-        public void BeginInit() { }
-        public void EndInit() { }
-    }
-
-    public class KryptonCheckedListBox : CheckedListBox, ISupportInitialize
-    {
-        public PaletteMode PaletteMode;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
-        public void BeginInit() { }
-        public void EndInit() { }
-    }
-
-    public class KryptonTreeView : TreeView, ISupportInitialize
-    {
-        public PaletteMode PaletteMode;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState(), StateActive = new PaletteState();
-        public void BeginInit() { }
-        public void EndInit() { }
-    }
+    public class KryptonRichTextBox : RichTextBox { }
+    public class KryptonListBox : ListBox { }
+    public class KryptonCheckedListBox : CheckedListBox { }
+    public class KryptonTreeView : TreeView { }
 
     public class KryptonDataGridView : DataGridView
     {
         public PaletteMode PaletteMode;
         public readonly GridStyles GridStyles = new GridStyles();
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public readonly PaletteState StateCommon = new PaletteState();
     }
 
     // A thin separating line.
     public class KryptonBorderEdge : Control
     {
-        public PaletteMode PaletteMode;
-        public Orientation Orientation = Orientation.Horizontal;
         public KryptonBorderEdge() { BackColor = SystemColors.ControlDark; Size = new Size(50, 1); }
     }
 
     // A group box whose content goes into .Panel; Values.Heading is its caption.
     public class KryptonGroupBox : GroupBox, ISupportInitialize
     {
-        public PaletteMode PaletteMode;
-        public PaletteBackStyle GroupBackStyle;
-        public PaletteBorderStyle GroupBorderStyle;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
         public readonly KryptonPanel Panel = new KryptonPanel { Dock = DockStyle.Fill };
         public readonly ContentValues Values;
         public KryptonGroupBox()
@@ -236,14 +171,13 @@ namespace ComponentFactory.Krypton.Toolkit
         public void EndInit() { }
     }
 
-    // A button shown on the primary header of a KryptonHeaderGroup.
     public class ButtonSpecHeaderGroup : Component
     {
         internal readonly Button View = new Button { FlatStyle = FlatStyle.Flat, Dock = DockStyle.Right, Width = 22, TabStop = false };
         readonly ToolTip tip = new ToolTip();
         PaletteButtonSpecStyle type;
         ButtonCheckState isChecked;
-        string toolTipBody, text;
+        string toolTipBody;
         public event EventHandler Click;
         public string UniqueName;
         public LabelStyle ToolTipStyle;
@@ -255,15 +189,13 @@ namespace ComponentFactory.Krypton.Toolkit
         public PaletteButtonSpecStyle Type { get { return type; } set { type = value; Show(); } }
         public ButtonCheckState Checked { get { return isChecked; } set { isChecked = value; Show(); } }
         public Image Image { get { return View.Image; } set { View.Image = value; Show(); } }
-        public string Text { get { return text; } set { text = value; Show(); } }
         public string ToolTipBody { get { return toolTipBody; } set { toolTipBody = value; tip.SetToolTip(View, value); } }
         public bool Enabled { get { return View.Enabled; } set { View.Enabled = value; } }
         public bool Visible { get { return visible; } set { visible = value; View.Visible = value; } }
         bool visible = true;
         void Show()
         {
-            View.Text = View.Image != null ? "" : !string.IsNullOrEmpty(text) ? text :
-                type == PaletteButtonSpecStyle.ArrowUp ? "\u25B2" : type == PaletteButtonSpecStyle.ArrowDown ? "\u25BC" :
+            View.Text = View.Image != null ? "" : type == PaletteButtonSpecStyle.ArrowUp ? "\u25B2" : type == PaletteButtonSpecStyle.ArrowDown ? "\u25BC" :
                 type == PaletteButtonSpecStyle.Close ? "\u00D7" : "";
             View.FlatAppearance.BorderSize = isChecked == ButtonCheckState.Checked ? 1 : 0;
         }
@@ -293,11 +225,10 @@ namespace ComponentFactory.Krypton.Toolkit
         public HeaderStyle HeaderStylePrimary, HeaderStyleSecondary = HeaderStyle.Secondary;
         public HeaderGroupCollapsedTarget CollapseTarget;
         public bool AllowButtonSpecToolTips;
-        public readonly PaletteState StateCommon = new PaletteState(), StateNormal = new PaletteState(), StateDisabled = new PaletteState();
+        public readonly PaletteState StateNormal = new PaletteState(), StateDisabled = new PaletteState();
         public readonly KryptonPanel Panel = new KryptonPanel { Dock = DockStyle.Fill };
         public readonly ContentValues ValuesPrimary, ValuesSecondary;
         public readonly ButtonSpecHeaderGroupCollection ButtonSpecs;
-        public event EventHandler CollapsedChanged;
 
         public KryptonHeaderGroup()
         {
@@ -335,7 +266,6 @@ namespace ComponentFactory.Krypton.Toolkit
                     if (value) { expandedHeight = Height; Height = Header.Height; }
                     else if (expandedHeight > 0) Height = expandedHeight;
                 }
-                CollapsedChanged?.Invoke(this, EventArgs.Empty);
             }
         }
         public void BeginInit() { }
