@@ -233,6 +233,8 @@ namespace ComponentFactory.Krypton.Toolkit
         public KryptonHeaderGroup()
         {
             Header.Controls.Add(primary);
+            primary.Click += (s, e) => OnClick(e);
+            Header.Click += (s, e) => OnClick(e);
             Controls.Add(Panel);
             Controls.Add(Header);
             Controls.Add(secondary);
@@ -258,16 +260,17 @@ namespace ComponentFactory.Krypton.Toolkit
             set
             {
                 if (collapsed == value) return;
+                if (value && Dock != DockStyle.Fill) expandedHeight = Height;
                 collapsed = value;
                 Panel.Visible = !value;
                 secondary.Visible = showSecondary && !value;
-                if (Dock != DockStyle.Fill && Dock != DockStyle.Left && Dock != DockStyle.Right)
-                {
-                    if (value) { expandedHeight = Height; Height = Header.Height; }
-                    else if (expandedHeight > 0) Height = expandedHeight;
-                }
+                if (value) FitCollapsed();
+                else if (expandedHeight > Header.Height && (Dock == DockStyle.Top || Dock == DockStyle.Bottom || Dock == DockStyle.None)) Height = expandedHeight;
             }
         }
+        // Collapsed, a group stacked at the top or bottom is only as high as its primary header.
+        void FitCollapsed() { if (collapsed && (Dock == DockStyle.Top || Dock == DockStyle.Bottom || Dock == DockStyle.None)) Height = Header.Height; }
+        protected override void OnDockChanged(EventArgs e) { base.OnDockChanged(e); FitCollapsed(); }
         public void BeginInit() { }
         public void EndInit() { }
     }
