@@ -26,8 +26,9 @@ namespace ComponentFactory.Krypton.Toolkit
     {
         public PaletteMode PaletteMode;
         public PaletteBackStyle PanelBackStyle;
-        public void BeginInit() { }
-        public void EndInit() { }
+        // Layout waits from BeginInit to EndInit, so changes made in between dock in one pass.
+        public void BeginInit() { SuspendLayout(); }
+        public void EndInit() { ResumeLayout(); }
     }
 
     public class KryptonSplitterPanel : KryptonPanel { }
@@ -214,7 +215,7 @@ namespace ComponentFactory.Krypton.Toolkit
     // below, and the content in .Panel; collapsing leaves only the primary header.
     public class KryptonHeaderGroup : Panel, ISupportInitialize
     {
-        internal readonly Panel Header = new Panel { Dock = DockStyle.Top, Height = 24, BackColor = SystemColors.ActiveCaption };
+        internal readonly Panel Header = new Panel { Dock = DockStyle.Top, Height = 24, BackColor = SystemColors.ActiveCaption, BorderStyle = BorderStyle.FixedSingle };
         readonly Label primary = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft, ImageAlign = ContentAlignment.MiddleLeft, ForeColor = SystemColors.ActiveCaptionText };
         readonly Label secondary = new Label { Dock = DockStyle.Bottom, Height = 20, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.InactiveCaption };
         bool collapsed;
