@@ -199,7 +199,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Active power.
+        ///   Looks up a localized string similar to Active power:.
         /// </summary>
         public static string cActivePower {
             get {
@@ -604,7 +604,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Apparent power.
+        ///   Looks up a localized string similar to Apparent power:.
         /// </summary>
         public static string cFullPower {
             get {
@@ -811,7 +811,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to cos φ.
+        ///   Looks up a localized string similar to Cos φ:.
         /// </summary>
         public static string cPhaseSectionCos {
             get {
@@ -820,7 +820,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to I, {0}.
+        ///   Looks up a localized string similar to I{0}, A:.
         /// </summary>
         public static string cPhaseSectionI {
             get {
@@ -829,7 +829,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Power.
+        ///   Looks up a localized string similar to φ, °:.
         /// </summary>
         public static string cPhaseSectionPower {
             get {
@@ -838,7 +838,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to P, kW.
+        ///   Looks up a localized string similar to P, W:.
         /// </summary>
         public static string cPhaseSectionPowerActive {
             get {
@@ -847,7 +847,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to S, kVA.
+        ///   Looks up a localized string similar to S, VA:.
         /// </summary>
         public static string cPhaseSectionPowerFull {
             get {
@@ -856,7 +856,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to U, {0}.
+        ///   Looks up a localized string similar to U{0}, V:.
         /// </summary>
         public static string cPhaseSectionU {
             get {
@@ -2539,7 +2539,7 @@ namespace ARM.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the sequence number for.
+        ///   Looks up a localized string similar to Only xlsx report templates are filled, not.
         /// </summary>
         public static string mEnterNpp {
             get {
