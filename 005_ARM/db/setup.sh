@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Starts the local PostgreSQL cluster, sets the password of user postgres, (re)creates the
+# database and loads schema.sql into it. Safe to run again: the database is dropped first.
+# Settings (see README.md): ARM_DB_NAME (arm), ARM_DB_PASSWORD (postgres), port 5432.
+set -euo pipefail
+cd "$(dirname "$0")"
+db=${ARM_DB_NAME:-arm}
+pw=${ARM_DB_PASSWORD:-postgres}
+ver=$(ls /usr/lib/postgresql | sort -n | tail -1)
+pg_lsclusters -h | grep -q "^$ver main " || pg_createcluster "$ver" main
+pg_lsclusters -h | grep -q "^$ver main .* online" || pg_ctlcluster "$ver" main start
+as_pg() { if [ "$(id -u)" = 0 ]; then runuser -u postgres -- "$@"; else sudo -u postgres "$@"; fi; }
+for i in $(seq 30); do as_pg pg_isready -q && break; sleep 1; done
+as_pg psql -q -v ON_ERROR_STOP=1 -d postgres <<SQL
+ALTER USER postgres PASSWORD '$pw';
+DROP DATABASE IF EXISTS "$db" WITH (FORCE);
+-- ecrole is made by the programs at the first login of postgres, with its grants in this database.
+DO \$\$ BEGIN DROP ROLE IF EXISTS ecrole; EXCEPTION WHEN others THEN RAISE NOTICE '%', SQLERRM; END \$\$;
+CREATE DATABASE "$db" TEMPLATE template0 ENCODING 'UTF8';
+SQL
+as_pg psql -q -v ON_ERROR_STOP=1 -d "$db" < schema.sql
+echo "database $db ready on 127.0.0.1:5432 (user postgres)"
