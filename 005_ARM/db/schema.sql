@@ -62,7 +62,7 @@ CREATE TABLE t_schet (idschet integer PRIMARY KEY, idfiders integer, serial bigi
   passw varchar(50), koefi double precision DEFAULT 1, koefu double precision DEFAULT 1);
 CREATE TABLE t_schetparam (idschet integer, paramname varchar(50), val varchar(255));
 CREATE TABLE sp_typeschet (idtypeschet integer PRIMARY KEY, nametypeschet varchar(255), nametype varchar(255),
-  schetmode varchar(10) DEFAULT '0');
+  schetmode integer DEFAULT 0);
 CREATE TABLE sp_usertypeschet (idsubtype integer, nametype varchar(255));
 CREATE TABLE sp_grcom (idgrcom integer PRIMARY KEY, value integer);
 CREATE TABLE gr_descr (idgr integer PRIMARY KEY, namegr varchar(255), islevel integer DEFAULT 0,
@@ -72,9 +72,10 @@ CREATE TABLE t_channels (noderef integer, paramref integer, dr integer);
 CREATE TABLE ibs_company (idcomp integer PRIMARY KEY, namecomp varchar(255), typecomp integer);
 CREATE TABLE sp_seasonw (idstree integer PRIMARY KEY, name varchar(255));
 CREATE TABLE t_seasonsmonth (idseason integer, idmonth integer);
--- Tariff zones: one row per zone and season of a zone tree (idstree); startw/endw are 'HH:MM'.
+-- Tariff zones: one row per zone and season of a zone tree (idstree); startw..endw are the
+-- half-hour interval numbers (ind) the zone covers.
 CREATE TABLE t_zones (idstree integer, idseason integer, idzone integer, namezone varchar(255),
-  color integer, startw varchar(8), endw varchar(8));
+  color integer, startw integer, endw integer);
 CREATE TABLE t_calc (idfiders integer, dt timestamp);
 CREATE TABLE veldavo_fidersparam (idfiders integer, dt timestamp, val text);
 CREATE TABLE t_channels_tree (idnode integer PRIMARY KEY, typedenom varchar(20), nodename varchar(255),
@@ -173,7 +174,7 @@ CREATE TABLE d_eventlog (idrecord serial PRIMARY KEY, eventtype integer, objref 
 CREATE TABLE d_event_send (recordref integer, deviceref integer);
 CREATE TABLE t_alarm (alarmid integer PRIMARY KEY, alarmname varchar(255), alarmmes varchar(1000),
   alarmpriority integer DEFAULT 0, alarmuser_ack boolean DEFAULT false, masterref integer,
-  eventtype integer, objref integer, objstatus integer, color integer);
+  ev_type integer, ev_objref integer, ev_status integer, alarmcolor integer);
 CREATE TABLE sp_userobjecttype (id integer PRIMARY KEY, txt varchar(255));
 CREATE TABLE sp_interval (idinterval integer PRIMARY KEY, val integer);
 CREATE TABLE sp_tu_command (objref integer, val integer, denom varchar(50), txt varchar(255));
@@ -329,6 +330,18 @@ CREATE FUNCTION fupdate_gr30(p_id integer, p_start timestamp, p_end timestamp) R
   GROUP BY h, dr, h25
   ON CONFLICT (idfiders, dt, ind, dr, h25) DO UPDATE SET val = excluded.val, real_val = excluded.real_val, rcode = excluded.rcode;
   SELECT 'OK' $$;
+-- Consumption from register readings: (reading at the end - reading at the start) * ratio; the
+-- end is p_to or, when null, one day/month/year ('d', 'm', 'y') after p_from.
+CREATE FUNCTION consumptionbyautoreadwithcalc(p_id integer, p_dr integer, p_from timestamp, p_to timestamp,
+  p_period text) RETURNS double precision LANGUAGE sql STABLE AS $$
+  SELECT (fgetpokaz(p_id, coalesce(p_to, p_from + CASE p_period WHEN 'm' THEN interval '1 month'
+    WHEN 'y' THEN interval '1 year' ELSE interval '1 day' END), p_dr, 0) - fgetpokaz(p_id, p_from, p_dr, 0))
+    * fgetfiderkoefau(p_id, p_from) $$;
+CREATE FUNCTION consumptionbyautoreadwithcalct(p_id integer, p_dr integer, p_from timestamp, p_to timestamp,
+  p_period text) RETURNS double precision LANGUAGE sql STABLE AS $$
+  SELECT (fgetpokaz_tech(p_id, coalesce(p_to, p_from + CASE p_period WHEN 'm' THEN interval '1 month'
+    WHEN 'y' THEN interval '1 year' ELSE interval '1 day' END), p_dr, 0) - fgetpokaz_tech(p_id, p_from, p_dr, 0))
+    * fgetfiderkoefau(p_id, p_from) $$;
 CREATE FUNCTION rcode_gr_stat(p_id integer, p_kind text, p_start timestamp, p_end timestamp) RETURNS text
   LANGUAGE sql STABLE AS $$
   SELECT string_agg(rcode || ':' || n, ',' ORDER BY rcode) FROM (SELECT rcode, count(*) n FROM d_gr30
@@ -391,21 +404,21 @@ CREATE FUNCTION event_object_path(p_type integer, p_obj integer) RETURNS text LA
   'SELECT signalfullpath($2)';
 CREATE FUNCTION alarms_for_event(p_type integer, p_obj integer, p_status integer) RETURNS SETOF integer
   LANGUAGE sql STABLE AS $$
-  SELECT alarmid FROM t_alarm WHERE eventtype = p_type AND (objref IS NULL OR objref = p_obj)
-    AND (objstatus IS NULL OR objstatus = p_status) $$;
+  SELECT alarmid FROM t_alarm WHERE ev_type = p_type AND (ev_objref IS NULL OR ev_objref = p_obj)
+    AND (ev_status IS NULL OR ev_status = p_status) $$;
 CREATE FUNCTION replace_alarm_mes(p_alarm integer, p_obj integer, p_val double precision, p_dt timestamp,
   p_master integer) RETURNS text LANGUAGE sql STABLE AS $$
   SELECT replace(replace(replace(coalesce(alarmmes, alarmname), '%OBJ%', coalesce(event_object_name(0, p_obj), '')),
     '%VAL%', coalesce(p_val::text, '')), '%DT%', coalesce(p_dt::text, '')) FROM t_alarm WHERE alarmid = p_alarm $$;
 CREATE FUNCTION get_color(p_alarm integer, p_user integer, p_kind text, p_val varchar) RETURNS text
-  LANGUAGE sql STABLE AS 'SELECT coalesce(color, 0)::text FROM t_alarm WHERE alarmid = $1';
+  LANGUAGE sql STABLE AS 'SELECT coalesce(alarmcolor, 0)::text FROM t_alarm WHERE alarmid = $1';
 
 -- Views
 CREATE VIEW v_conf_tree AS
   SELECT t.idnode, t.typedenom, t.nodename, t.objref, t.parentref, t.sortnum, t.etype, tn.idtype, tn.typename,
     tn.parenttype, tn.typepic, ts.nametypeschet, coalesce(ts.schetmode::integer, 0) AS schetmode,
-    CASE WHEN sch.dt_end IS NULL THEN 0 ELSE 1 END AS del, coalesce(ser.idfiders, sch.idfiders) AS idfiders,
-    coalesce(ser.serial, sch.serial) AS serial
+    CASE WHEN sch.dt_end IS NULL THEN 0 ELSE 1 END AS del,
+    ser.serial
   FROM t_conftree t JOIN sp_typenode tn ON t.typedenom = tn.typedenom
   LEFT JOIN t_schet sch ON t.objref = sch.idschet AND t.typedenom = 'METER'
   LEFT JOIN t_schet ser ON t.typedenom IN ('FIDER', 'LINK') AND ser.idschet = fgetidschet(t.objref, NULL) AND ser.idfiders = t.objref
@@ -475,7 +488,7 @@ INSERT INTO sp_typenode (typedenom, idtype, typename, parenttype) VALUES
   ('METER', 7, 'Meter', ' 4 '),
   ('TARIFF', 8, 'Tariff', ' 1 '),
   ('MANUNBAL', 9, 'Unbalance', ' 1 ');
-INSERT INTO sp_typeschet (idtypeschet, nametypeschet, nametype, schetmode) VALUES (1, 'Meter', 'Meter', '0');
+INSERT INTO sp_typeschet (idtypeschet, nametypeschet, nametype, schetmode) VALUES (1, 'Meter', 'Meter', 0);
 INSERT INTO sp_grcom (idgrcom, value) VALUES (1, 30), (2, 60), (3, 15);
 -- The administrators' group with full access to every application (tp 100 = AppList.ALL).
 INSERT INTO web_groups (idgr, namegr) VALUES (1, 'Administrators');
