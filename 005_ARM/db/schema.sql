@@ -489,6 +489,12 @@ INSERT INTO sp_typenode (typedenom, idtype, typename, parenttype) VALUES
   ('TARIFF', 8, 'Tariff', ' 1 '),
   ('MANUNBAL', 9, 'Unbalance', ' 1 ');
 INSERT INTO sp_typeschet (idtypeschet, nametypeschet, nametype, schetmode) VALUES (1, 'Meter', 'Meter', 0);
+-- Power quality parameters (d_quality.idparam, columns of d_multim); usekoef 1 voltage, 2 current, 3 both.
+INSERT INTO sp_quality (idparam, txt, usekoef) VALUES
+  (1, 'WA', 3), (2, 'WB', 3), (3, 'WC', 3), (4, 'VAA', 3), (5, 'VAB', 3), (6, 'VAC', 3), (7, 'FREQ', 0),
+  (8, 'IA', 2), (9, 'IB', 2), (10, 'IC', 2), (11, 'UA', 1), (12, 'UB', 1), (13, 'UC', 1), (14, 'PFANGA', 0),
+  (15, 'PFANGB', 0), (16, 'PFANGC', 0), (17, 'PHANGB', 0), (18, 'PHANGC', 0), (19, 'QA', 3), (20, 'QB', 3), (21, 'QC', 3),
+  (22, 'P', 3), (23, 'Q', 3), (24, 'S', 3), (25, 'FI', 0);
 INSERT INTO sp_grcom (idgrcom, value) VALUES (1, 30), (2, 60), (3, 15);
 -- The administrators' group with full access to every application (tp 100 = AppList.ALL).
 INSERT INTO web_groups (idgr, namegr) VALUES (1, 'Administrators');
