@@ -77,7 +77,6 @@ CREATE TABLE t_seasonsmonth (idseason integer, idmonth integer);
 CREATE TABLE t_zones (idstree integer, idseason integer, idzone integer, namezone varchar(255),
   color integer, startw integer, endw integer);
 CREATE TABLE t_calc (idfiders integer, dt timestamp);
-CREATE TABLE veldavo_fidersparam (idfiders integer, dt timestamp, val text);
 CREATE TABLE t_channels_tree (idnode integer PRIMARY KEY, typedenom varchar(20), nodename varchar(255),
   parentref integer DEFAULT 0, sortnum integer DEFAULT 0);
 CREATE TABLE t_filltree (idnode integer PRIMARY KEY, typedenom varchar(20), nodename varchar(255),
