@@ -9,13 +9,14 @@ pw=${ARM_DB_PASSWORD:-postgres}
 ver=$(ls /usr/lib/postgresql | sort -n | tail -1)
 pg_lsclusters -h | grep -q "^$ver main " || pg_createcluster "$ver" main
 pg_lsclusters -h | grep -q "^$ver main .* online" || pg_ctlcluster "$ver" main start
-as_pg() { if [ "$(id -u)" = 0 ]; then runuser -u postgres -- "$@"; else sudo -u postgres "$@"; fi; }
+export PGOPTIONS="-c client_min_messages=warning"
+as_pg() { if [ "$(id -u)" = 0 ]; then runuser -u postgres -- "$@"; else sudo -E -u postgres "$@"; fi; }
 for i in $(seq 30); do as_pg pg_isready -q && break; sleep 1; done
 as_pg psql -q -v ON_ERROR_STOP=1 -d postgres <<SQL
 ALTER USER postgres PASSWORD '$pw';
 DROP DATABASE IF EXISTS "$db" WITH (FORCE);
 -- ecrole is made by the programs at the first login of postgres, with its grants in this database.
-DO \$\$ BEGIN DROP ROLE IF EXISTS ecrole; EXCEPTION WHEN others THEN RAISE NOTICE '%', SQLERRM; END \$\$;
+DO \$\$ BEGIN DROP ROLE IF EXISTS ecrole; EXCEPTION WHEN others THEN RAISE WARNING '%', SQLERRM; END \$\$;
 CREATE DATABASE "$db" TEMPLATE template0 ENCODING 'UTF8';
 SQL
 as_pg psql -q -v ON_ERROR_STOP=1 -d "$db" < schema.sql
