@@ -226,6 +226,10 @@ CREATE FUNCTION subtreemeterexist(p_id integer, p_etype integer) RETURNS boolean
 CREATE FUNCTION node_params(p_id integer) RETURNS TABLE(paramname text, paramval text) LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (p.paramdenom) p.paramdenom::text, p.paramval::text FROM t_nodeparam p
   WHERE p.idnode = p_id ORDER BY p.paramdenom, p.dateval DESC NULLS LAST $$;
+-- Parameters of an acquisition-tree point: those of its metering point in the configuration tree.
+CREATE FUNCTION reqnode_params(p_id integer) RETURNS TABLE(paramname text, paramval text) LANGUAGE sql STABLE AS $$
+  SELECT p.* FROM t_reqtree r JOIN t_conftree c ON r.typenode = 'FIDER' AND c.typedenom = 'FIDER' AND c.objref = r.objref,
+    node_params(c.idnode) p WHERE r.idnode = p_id $$;
 CREATE FUNCTION reqtree2(p_list text, p_mode integer) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
   WITH RECURSIVE s AS (SELECT x::integer AS id FROM unnest(string_to_array(p_list, ',')) x WHERE trim(x) <> ''),
   dn AS (SELECT id FROM s UNION SELECT c.idnode FROM t_reqtree c JOIN dn ON c.parentref = dn.id),
