@@ -159,7 +159,9 @@ namespace ARM
             initUndoBuff();
             //Создание новой графической величины для замены Единиц чтоб не зависеть от разрешения монитора.
             PrintDocument pd = new PrintDocument();
-            Graphics PrinterG = pd.PrinterSettings.CreateMeasurementGraphics();
+            Graphics PrinterG;
+            try { PrinterG = pd.PrinterSettings.CreateMeasurementGraphics(); }
+            catch (Exception) { PrinterG = pOwner.CreateGraphics(); } // no printer measurement (no printer, or Mono)
             SizeF printerMeasureG = PrinterG.MeasureString("Ваша строка", pOwner.Font);
             float widthForPrint = printerMeasureG.Width;
             float heightForPrint = printerMeasureG.Height;
