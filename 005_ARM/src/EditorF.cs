@@ -4,6 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using ComponentFactory.Krypton.Toolkit;
+using ComponentFactory.Krypton.Navigator;
 using System.Windows.Forms;
 using System.IO;
 using System.Data;

@@ -347,6 +347,69 @@ namespace ARM
             return false;
         }
 
+        /// <summary>
+        /// Adds the elements of a scheme written as XML: a root element (its name, width and
+        /// height attributes give the scheme's) holding one element per scheme element, whose
+        /// type attribute is the element class (Rect, Stext, ...) and whose other attributes are
+        /// its fields and properties (X, Y, X1, Y1, penColor, text, Id, ...). Colours are names or
+        /// #rrggbb. Elements of an unknown type are listed in import.log in logPath, when given.
+        /// </summary>
+        public bool ImportFromXml(string fileName, string logPath)
+        {
+            List<string> skipped = new List<string>();
+            try
+            {
+                System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                doc.Load(fileName);
+                System.Xml.XmlElement root = doc.DocumentElement;
+                if (root.HasAttribute("name")) SchemeName = root.GetAttribute("name");
+                int w, h;
+                if (int.TryParse(root.GetAttribute("width"), out w) && int.TryParse(root.GetAttribute("height"), out h) && w > 0 && h > 0)
+                    Size = new Size((int)(w * zoom), (int)(h * zoom));
+                foreach (System.Xml.XmlNode n in root.ChildNodes)
+                {
+                    System.Xml.XmlElement x = n as System.Xml.XmlElement;
+                    if (x == null) continue;
+                    Type t = typeof(Ele).Assembly.GetType("ARM." + x.GetAttribute("type"), false, true);
+                    if (t == null || !typeof(Ele).IsAssignableFrom(t) || t.GetConstructor(Type.EmptyTypes) == null)
+                    {
+                        skipped.Add(x.OuterXml);
+                        continue;
+                    }
+                    Ele el = (Ele)Activator.CreateInstance(t);
+                    foreach (System.Xml.XmlAttribute a in x.Attributes)
+                        if (a.Name != "type") SetMember(el, a.Name, a.Value);
+                    el.owner = s;
+                    el.AfterLoad();
+                    el.endMoveRedim();
+                    s.List.Add(el);
+                    s.storeDo("I", el);
+                }
+                if (skipped.Count > 0 && !string.IsNullOrEmpty(logPath) && Directory.Exists(logPath))
+                    File.WriteAllLines(Path.Combine(logPath, "import.log"), skipped.ToArray());
+                After();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Msg.ShowError(this, ex.Message, "Помилка імпорту схеми");
+            }
+            return false;
+        }
+
+        private static void SetMember(object o, string name, string value)
+        {
+            Type t = o.GetType();
+            System.Reflection.FieldInfo fi = t.GetField(name);
+            System.Reflection.PropertyInfo pi = fi == null ? t.GetProperty(name) : null;
+            Type mt = fi != null ? fi.FieldType : pi != null && pi.CanWrite ? pi.PropertyType : null;
+            if (mt == null) return;
+            TypeConverter tc = mt == typeof(Color) ? null : TypeDescriptor.GetConverter(mt);
+            object v = mt == typeof(Color) ? (value.StartsWith("#") ? ColorTranslator.FromHtml(value) : Color.FromName(value))
+                : tc.ConvertFromString(null, System.Globalization.CultureInfo.InvariantCulture, value);
+            if (fi != null) fi.SetValue(o, v); else pi.SetValue(o, v, null);
+        }
+
         public void setSchemePath(string path)
         {
             s.schemePath = path;

@@ -103,7 +103,12 @@ namespace ARM
         {
             base.OnVisibleChanged(e);
             if (Visible) ScadaVar.curSchemeForm = this;
-            else if (ScadaVar.curSchemeForm == this) ScadaVar.curSchemeForm = null;
+            else
+            {
+                // A hidden scheme stops reading its signals until it is shown (and made Active) again.
+                scheme.Active = false;
+                if (ScadaVar.curSchemeForm == this) ScadaVar.curSchemeForm = null;
+            }
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
