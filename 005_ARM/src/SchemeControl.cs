@@ -720,6 +720,7 @@ namespace ARM
 
         private void After()
         {
+            foreach (Ele e in s.List) e.owner = s;
             redraw(true);
             FireSelected();
         }
@@ -1014,8 +1015,8 @@ namespace ARM
         }
 
         /// <summary>
-        /// On a running scheme: a linked scheme opens in the main window; otherwise manual entry
-        /// for the element's signal.
+        /// On a running scheme: a linked scheme opens in the main window; otherwise a command for
+        /// a TU element, manual entry for a TI or TS one.
         /// </summary>
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
@@ -1027,7 +1028,10 @@ namespace ARM
             int id;
             if (h.LinkScheme.shType == 1 && int.TryParse(h.LinkScheme.shPath, out id) && MainVar.mainForm != null)
                 ToMainForm(ScadaVar.WM_OPEN_SCHEME, (IntPtr)id);
-            else if (h.RealId > 0 && (h.SignType == SignalType.TI || h.SignType == SignalType.TS || h.SignType == SignalType.TU))
+            else if (h.RealId > 0 && h.SignType == SignalType.TU)
+                using (SetTUForm f = new SetTUForm(h, h.IdTS > 0))
+                    f.ShowDialog(this);
+            else if (h.RealId > 0 && (h.SignType == SignalType.TI || h.SignType == SignalType.TS))
                 using (SetManualForm f = new SetManualForm(h, zoom))
                     f.ShowDialog(this);
             redraw(true);
