@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Data.Common;
 using Newtonsoft.Json;
+using Formatting = Newtonsoft.Json.Formatting;
 
 namespace ARM.RestHandlers
 {

@@ -454,7 +454,7 @@ namespace ARM.RestHandlers
 			if (string.IsNullOrEmpty(mes))
 				mes = $@"Error in parameter '{paramName}', value = '{val}'{(string.IsNullOrEmpty(expected) ? string.Empty : $@" ({expected} expected)")}";
 
-			ApiLog.ToLog(uInfo, mes, isError ? MsgType.Error : MsgType.Warn);
+			ApiLog.ToLog(uInfo, mes, isError ? MsgType.ERROR : MsgType.WARNING);
 
 			return JsonReply.GetBadRequestError(Route, mes);
 		}
@@ -517,7 +517,7 @@ namespace ARM.RestHandlers
 		/// <param name="methodName">Название метода</param>
 		/// <param name="ex">Исключение</param>
 		/// <returns>Ответ с маркером внутренней ошибки</returns>
-		protected string GetInternalServerError(string methodName, Exception ex)
+		protected string GetInternalServerError(string methodName, Exception ex = null)
 		{
 			ApiLog.ToLogError(uInfo, $@"Error in {methodName}", ex ?? new Exception());
 			return JsonReply.GetInternalServerError(Route);

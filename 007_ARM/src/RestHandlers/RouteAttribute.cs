@@ -18,6 +18,12 @@ namespace ARM.RestHandlers
       this._isUserPassCheck = userPassCheck;
     }
 
+    // Without flags a route needs a token, except sign-in, the token check and the liveness test.
+    public RouteAttribute(string route, string contentType)
+      : this(route, contentType, Array.IndexOf(new[] { "/api/v1/login", "/api/v1/checktoken", "/api/v1/callbacktest" }, route.ToLower()) < 0)
+    {
+    }
+
     public virtual string Route
     {
       get

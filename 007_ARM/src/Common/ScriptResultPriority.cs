@@ -1,0 +1,12 @@
+namespace ARM.Common
+{
+    /// <summary>
+    /// Priority of a script result.
+    /// </summary>
+    public enum ScriptResultPriority
+    {
+        High,
+        Middle,
+        Low,
+    }
+}
