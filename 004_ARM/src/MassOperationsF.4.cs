@@ -445,7 +445,7 @@ namespace ARM
             // their Index order and not their display order.
             bool addHeaders = false;
             bool useDisplayIndex = false;
-            ARM.Office.ATableDocument doc = ARM.Office.ATableDocument.GetInstance();
+            Office.ATableDocument doc = Office.ATableDocument.GetInstance();
             try
             {
                 if (doc == null)

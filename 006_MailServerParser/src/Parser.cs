@@ -985,7 +985,6 @@ namespace MailServer.Parser
             ExcelPackage package = null;
             ExcelWorksheet workSheet0 = null;
             
-            ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.Commercial;
             package = new ExcelPackage(new FileInfo(fileTemplate));
             // pageNum counts from 1, while the worksheet index counts from 0.
             workSheet0 = package.Workbook.Worksheets[rp.pageNum - 1];
