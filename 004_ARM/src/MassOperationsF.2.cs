@@ -580,12 +580,12 @@ WHERE idTask={idTask} order by 1,2"))
 						res.eicList = dm.GetStringNE($"select listEIC from t_MassTasks where idTask={res.id}");
 					switch (res.tp)
 					{
-						case eTaskType.localDisconnect:
-						case eTaskType.localConnect:
+						case eTaskType.SetRelay:
+						case eTaskType.GetRelay:
 							res.viewObj = new ClientAPI.cApiDisconnectControl();
 							break;
-						case eTaskType.getEnerg:
-						case eTaskType.setEnerg:
+						case eTaskType.GetThreshold:
+						case eTaskType.SetThreshold:
 							res.viewObj = new ClientAPI.cApiLimiter();
 							break;
 					}
@@ -680,7 +680,7 @@ WHERE idTask={idTask} order by 1,2"))
 			{
 				int idxTask = 0, idxMeter = 0;
 				if (int.TryParse(grMeters.CurrentRow.Cells[0].Value?.ToString(), out idxTask) == true &&
-					int.TryParse(grMeters.CurrentRow.Cells[1].Value?.ToString(), out idxMeter) == true)
+					int.TryParse(grMeters.CurrentRow.Cells[2].Value?.ToString(), out idxMeter) == true)
 				{
 					try
 					{
@@ -722,7 +722,7 @@ WHERE idTask={idTask} order by 1,2"))
 						foreach (var roww in rowSel)
 						{
 							if (int.TryParse(roww.Cells[0].Value?.ToString(), out idxTask) == true &&
-								int.TryParse(roww.Cells[1].Value?.ToString(), out idxMeter) == true)
+								int.TryParse(roww.Cells[2].Value?.ToString(), out idxMeter) == true)
 							{
 								queries.Add(string.Format("delete from t_MassFiders where idTask={0} and idF={1}", idxTask, idxMeter));
 							}
@@ -786,12 +786,12 @@ WHERE idTask={idTask} order by 1,2"))
 							// пока все не разослано - то очищать статусы не надо
 							// а вот если разослано полностью, то начинаем проверять --  state=2
 							queryUpdateState = string.Format("UPDATE t_MassTasks set adminId={0}, dtConfirm={1},state={2}, dtDone=null, info=null WHERE idTask={3}; \n",
-								   MainVar.UserInfo.userId, MainVar.SqlNow(), (int)eTaskState.runing, idxTask);
+								   MainVar.UserInfo.userId, MainVar.SqlNow(), (int)eTaskState.Confirmed, idxTask);
 
 							// A re-check resets only DCUs below 100% progress, and only the meters
 							// already sent to a DCU in the list. Completed work is kept.
 							queryUpdateState += string.Format("UPDATE t_MassDCU set state={0},error=null,data=null WHERE idTask={1} AND coalesce(procdone,0)<100; \n", 
-								(int)eTaskState.runing, idxTask);
+								(int)eTaskState.Confirmed, idxTask);
 
 							foreach (var dcu in thisTask.dcuList)
 							{
@@ -803,9 +803,9 @@ WHERE idTask={idTask} order by 1,2"))
 						else
 						{
 							queryUpdateState = string.Format("UPDATE t_MassTasks set adminId={0}, dtConfirm={1},state={2} WHERE idTask={3}; \n",
-								MainVar.UserInfo.userId, MainVar.SqlNow(), (int)eTaskState.runing, idxTask);
+								MainVar.UserInfo.userId, MainVar.SqlNow(), (int)eTaskState.Confirmed, idxTask);
 
-							queryUpdateState += string.Format("UPDATE t_MassDCU set state={0},error=null,data=null WHERE idTask={1}; \n", (int)eTaskState.runing, idxTask);
+							queryUpdateState += string.Format("UPDATE t_MassDCU set state={0},error=null,data=null WHERE idTask={1}; \n", (int)eTaskState.Confirmed, idxTask);
 						}
 						dm.ExecCommand(queryUpdateState);
 						RefreshTasks(idxTask, false);
@@ -819,8 +819,8 @@ WHERE idTask={idTask} order by 1,2"))
 						if (!onlyRecheck)
 						{
 							dm.ExecCommand(string.Format("UPDATE t_MassTasks set state={0}, adminId=null, dtConfirm=null, info='{1} {2}' WHERE idTask={3}",
-								(int)eTaskState.error, Properties.CommonResource.cError, ex.Message.Replace("'", "''"), idxTask));
-							dm.ExecCommand(string.Format("UPDATE t_MassDCU set state={0},error=null,data=null WHERE idTask={1}", (int)eTaskState.error, idxTask));
+								(int)eTaskState.DoneWithError, Properties.CommonResource.cError, ex.Message.Replace("'", "''"), idxTask));
+							dm.ExecCommand(string.Format("UPDATE t_MassDCU set state={0},error=null,data=null WHERE idTask={1}", (int)eTaskState.DoneWithError, idxTask));
 						}
 						else
 						{

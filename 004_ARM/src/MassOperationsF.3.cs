@@ -400,7 +400,7 @@ namespace ARM
                         break;
 
                     // connect
-                    var cl = new ClientAPI($"https://{mIP}:{mPort}", task.useDump, to, logger);
+                    var cl = new ClientAPI.ClientAPI($"https://{mIP}:{mPort}", task.useDump, to, logger);
 
                     // When no password is stored, a default credential string is sent.
                     if (!cl.GetToken(string.IsNullOrEmpty(pass) ? $"admin;{"admin"}" : pass, out string err))
@@ -733,7 +733,7 @@ namespace ARM
                                     if (proc >= 100)
                                         grTasks.Rows[e.RowIndex].DefaultCellStyle.BackColor = Color.LightGreen;
                                     else
-                                        grTasks.Rows[e.RowIndex].DefaultCellStyle.BackColor = this.ChangeBrightness(Color.LightGreen, 0.9F);
+                                        grTasks.Rows[e.RowIndex].DefaultCellStyle.BackColor = ChangeBrightness(Color.LightGreen, 0.9F);
                                 }
                                 else
                                     grTasks.Rows[e.RowIndex].DefaultCellStyle.BackColor = Color.LightGreen;

@@ -57,11 +57,11 @@ namespace ARM
                         // source holds the new value.
                         DataRowView row = (DataRowView)r.DataBoundItem;
                         if (state != eTaskState.None)
-                            row["fdcustatus"] = (int)state;
+                            row["state"] = (int)state;
                         if (info != null)
-                            row["fdcuError"] = info;
+                            row["error"] = info;
                         if (clearProc)
-                            row["fdcuProc"] = null;
+                            row["procdone"] = DBNull.Value;
                         grTaskOnDCU.Refresh();
                         // Only one row is updated, since each task and concentrator pair is taken
                         // to appear once.
@@ -159,7 +159,7 @@ namespace ARM
                                 // concentrators at 100 and 50 shows 150.00.
                                 int total = findTasks.Sum(x => x.dcuList.Sum(d => d.progress));
                                 DataRowView row = (DataRowView)r.DataBoundItem;
-                                row[taskProcIdx] = ((double)total / (double)dcucnt).ToString("F2");
+                                row["proc_done"] = ((double)total / (double)dcucnt).ToString("F2");
                             }
                             // The concentrator grid holds one task at a time. Its first row tells
                             // whether that task is this one; if not, it is left alone.
@@ -170,9 +170,9 @@ namespace ARM
                                 if (Convert.ToInt32(rDcu.Cells[1].Value) == dcuId)
                                 {
                                     DataRowView rowDcu = (DataRowView)rDcu.DataBoundItem;
-                                    rowDcu["fdcuProc"] = progres.ToString("F2");
+                                    rowDcu["procdone"] = progres;
                                     if (progres >= 100f)
-                                        rowDcu["fdcustatus"] = (int)eTaskState.Done;
+                                        rowDcu["state"] = (int)eTaskState.Done;
                                     break;
                                 }
                             }
@@ -214,11 +214,11 @@ namespace ARM
                         {
                             DataRowView row = (DataRowView)r.DataBoundItem;
                             if (st != "null")
-                                row["fState2"] = st.Trim(new char[] { '\'' });
+                                row["status"] = st.Trim(new char[] { '\'' });
                             if (dcerr != "null")
-                                row["fError"] = dcerr.Trim(new char[] { '\'' });
+                                row["error"] = dcerr.Trim(new char[] { '\'' });
                             if (data != "null")
-                                row["fData1"] = data.Trim(new char[] { '\'' });
+                                row["data"] = data.Trim(new char[] { '\'' });
                             if (idOnDcu != null)
                                 row["idOnDCU"] = idOnDcu;
                         }
@@ -445,7 +445,7 @@ namespace ARM
             // their Index order and not their display order.
             bool addHeaders = false;
             bool useDisplayIndex = false;
-            ARM.Office.ATableDocument doc = ARM.Office.ATableDocument.GetInstance();
+            Office.ATableDocument doc = Office.ATableDocument.GetInstance();
             try
             {
                 if (doc == null)
