@@ -201,9 +201,9 @@ namespace ARM
                         {
                             // Если записывается потребление, то перемещаем потребление в почасовое потребление и профиль
                             int idTypeSchet = calcDM.GetNumberNE($"SELECT idtypeschet FROM t_schet WHERE idschet = {idSchet}");
-                            // GetNumberNE returns -1 when nothing is found, so the recalculation
-                            // is skipped for a point that has no meter.
-                            if (idSchet != -1 && idTypeSchet != -1)
+                            // GetNumber gives 0 and GetNumberNE int.MinValue when nothing is found,
+                            // so the recalculation is skipped for a point that has no meter.
+                            if (idSchet > 0 && idTypeSchet > 0)
                             {
                                 if (showLog)
                                     Program.Logger.ToLog(string.Format("Start recalc archive data for point {0}", fiderId), MsgType.TRACE);
