@@ -200,7 +200,7 @@ namespace ARM
             this.grTasks.Columns["fThreshold"].HeaderText = MainVar.ToLang(Config.Instance.activeLanguage, "Поріг, кВт", "Threshold, kW", "Порог, кВт");
 
             this.gbTaskOnDCU.Text = MainVar.ToLang(Config.Instance.activeLanguage, "Завдання на ДЦУ", "Task on DCU", "Задание на ДЦУ");
-            this.grTaskOnDCU.Columns["fdcuIdOnDCU"].HeaderText = MainVar.ToLang(Config.Instance.activeLanguage, "ID на ДЦУ", "ID on DCU", "ID на ДЦУ");
+            this.grTaskOnDCU.Columns["fdcuidOnDCU"].HeaderText = MainVar.ToLang(Config.Instance.activeLanguage, "ID на ДЦУ", "ID on DCU", "ID на ДЦУ");
             this.grTaskOnDCU.Columns["fdcuDCUInfo"].HeaderText = "DCU";
             this.grTaskOnDCU.Columns["fdcuSerial"].HeaderText = Properties.CommonResource.LSer;
             this.grTaskOnDCU.Columns["fdcudcuvers"].HeaderText = MainVar.ToLang(Config.Instance.activeLanguage, "Версія", "Vers", "Версия");
@@ -370,8 +370,7 @@ order by 1 desc";
             this.onRefreshTasks = true;
             if (this.dm.ExecQry(this.ds, "Tasks", qrs, false))
             {
-                this.grTasks.DataSource = this.ds;
-                this.grTasks.DataMember = "Tasks";
+                this.grTasks.DataSource = this.ds.Tables["Tasks"];
 
                 foreach (DataGridViewRow row in this.grTasks.Rows)
                 {
