@@ -33,6 +33,7 @@ namespace ARM {
         ecPayment = 122, // 0x0000007A
         APIServer = 123, // 0x0000007B
         APIClient = 124, // 0x0000007C
+        selteLix = ecScada, // SCADA workstation (ARM.exe)
         Veldavo_Reimport = 199, // 0x000000C7
         Veldavo_Dashboard_OL = 198, // 0x000000C6
     }

@@ -320,7 +320,7 @@ namespace ARM
                                 // The leading space is needed because the clause is appended
                                 // directly to the table name. A type with value 3 gives " where
                                 // etype=3".
-                                if (sc.SchemeType != ScadaVar.SchemeType.General)
+                                if (sc.SchemeType != eSchemeType.None)
                                     sql = " where etype=" + ((int)sc.SchemeType).ToString();
                             }
 

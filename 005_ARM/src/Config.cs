@@ -75,6 +75,8 @@ namespace ARM
             // A null DB_TYPE falls back to "PG" before being published to MainVar.cDB_TYPE.
             if (Instance.DB_TYPE == null) Instance.DB_TYPE = "PG";
             MainVar.cDB_TYPE = Instance.DB_TYPE;
+            // Pushes the query timeout into MainVar, so a reload takes effect for later database calls.
+            MainVar.CommandTimeout = Instance.SQLQueryTimeoutSec;
         }
 
         /// <summary>
@@ -159,5 +161,105 @@ namespace ARM
         public bool ShowSerial = true;
         public bool ShowBillingNum = false;
         public int zoneGroup = 2001;
+
+        // APIServer (007)
+        public bool CheckConnect = true;
+        public string LogDir = @".\log";
+        public int PortAPI = 8765;
+        public int MaxThreads = 16;
+        public MsgType LogLevel = MsgType.MSG;
+        public Size MainFormSize;
+        public Point MainFormPoint;
+        public FormWindowState MainFormFormState;
+        public int AutoLoginTimeout = 1000;
+        public bool AutoLogin = false;
+        public bool AutoStart = false;
+        public int RequestTimeoutMin;
+        public bool UseHttps = false;
+        public bool autoStart;
+        public bool SaveLogToDB = false;
+        public int DeepDaysForGetEIC;
+        public bool UseNewUnbal;
+        public bool UseBaseKeyData = true;
+        public int SQLQueryTimeoutSec = 600;
+        public bool ToTray = false;
+        public int UaIaColorR = 220;
+        public int UaIaColorG = 205;
+        public int UaIaColorB;
+        public int UbIbColorG = 200;
+        public int UbIbColorR;
+        public int UbIbColorB;
+        public int UcIcColorR = 255;
+        public int UcIcColorG;
+        public int UcIcColorB;
+        public bool NetworkHasp = false;
+        public string ZeroMask = "0";
+        public string ZeroMaskAutoread = "0";
+        public string NullMask = "0";
+        public string NullMaskAutoread = "0";
+        public string NumberMask = "0.000000";
+        public string NumberMaskAutoread = "0.000000";
+        public char DecSeparator = ',';
+        public char DecSeparatorAutoread = ',';
+        public int LoggerLevel = 1;
+        public int MaxDecimalPrecision= 6;
+        public int CheckDBConnectionMin;
+        public bool CommonMaket_CR = true;
+        public bool CommonMaket_ld = true;
+        public string CommonMaket_dm = "yyMMdd";
+        public string CommonMaket_nm = "0.000000";
+        public char CommonMaket_ds = ',';
+        public string CommonMaket_0 = "0";
+        public string logDir = @".\LogMail";
+        public bool MultiLog = true;
+        public int TaskDurationInMin = 30;
+        public int TaskQueryTimeoutInMin = 20;
+        public int TaskWaitDataTimeoutSec = 5;
+        public bool CheckRunning = true;
+        public bool Show25h = false;
+        public bool IsUseDaylightSavingTime;
+        public bool UseElectroMeterData = true;
+
+        // TelegramTest (008)
+        public int TYPE_TG_SEND = 1;
+        public string TG_BOT_ID = "";
+        public System.Int64 Last_User_ID = 0;
+        public int API_ID = 0;
+        public string API_HASH = "";
+
+        // calriVex (002): archive database
+        public int CommandTimeout = 600;
+        public string arcServer = "";
+        public string arcDataBase = "";
+        public string arcUserName = "";
+        public bool arcCopy = false;
+        public string arcServerDir = "";
+
+        // ecManual (004)
+        public bool AllowMeterDataEdit = false;
+        public bool dontShowGeneral = false;
+        public bool AutoCheckFailTasks = false;
+        public int AutoCheckIntervalForFailTasksMin = 10;
+        public Size wSizeMass;
+        public Point wPointMass;
+        public int massSplitter1 = 200;
+        public int massSplitter2 = 200;
+        public bool UseLogDetail = false;
+        public bool UseDebug = false;
+
+        // MailServer (006)
+        public bool V29122018OfMaket30900 = false;
+        public bool DataSummCheck = false;
+        public bool UseObjectIdFor30900 = false;
+        public bool useReportCache = false;
+
+        // tree and module switches read through MainVar
+        public bool UseSpeedTree = false;
+        public bool UseFilterTree = false;
+        public bool UseOldTreeFinder = false;
+        public bool UseBacklightInTree = false;
+        public bool UseNewChannels = false;
+        public bool UseZipUpdate = false;
+        public bool UseApiClientAccess = false;
     }
 }

@@ -288,7 +288,7 @@ namespace ARM
             LastException = null;
             try
             {
-                return true;
+                return Dm.ExecCommand(sqlInsert, (int)Type, ObjRef, MainVar.DateToDateTimeFormatMiSec(EventDt), MainVar.FormatValue(ObjVal), ObjStatus, AuthorRef);
             }
             catch (Exception ex)
             {
@@ -309,6 +309,18 @@ namespace ARM
                 LastException = ex;
             }
             return false;
+        }
+
+        /// <summary> Записи журнала не удаляются </summary>
+        public override bool CommitDelete()
+        {
+            return false;
+        }
+
+        /// <summary> Новое событие записывается без диалога </summary>
+        public override bool New(IWin32Window owner)
+        {
+            return CommitInsert();
         }
 
         public override bool Edit(IWin32Window owner)

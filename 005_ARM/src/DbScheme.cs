@@ -43,7 +43,9 @@ namespace ARM
             /// <summary>Любое кроме группы</summary>
             NotGroup,
             /// <summary> Любое</summary>
-            All
+            All,
+            /// <summary>Корневой тип дерева: группа</summary>
+            Root = Group
         }
 
         #region Поля

@@ -280,6 +280,18 @@ namespace ARM
       }
     }
 
+    /// <summary> Новый параметр записывается без диалога </summary>
+    public override bool New(IWin32Window owner)
+    {
+      return CommitInsert();
+    }
+
+    /// <summary> Изменения параметра записываются без диалога </summary>
+    public override bool Edit(IWin32Window owner)
+    {
+      return CommitUpdate();
+    }
+
     private const string sqlAddToData = "select addtodata({0},{1},'{2}',{3});";
     public const string sqlAddToDataByRegNum =
       "select addtodata({0},(select ioa from t_devicesignal ds, t_device d, t_signal s where iddevice = {3} and d.iddevice = ds.deviceref and s.idsignal = ds.signalref and regnum = {4}),'{1}',{2});";

@@ -41,7 +41,8 @@ namespace ARM
         /// <summary>
         /// По алфавиту
         /// </summary>
-        Alphabet = 1 
+        Alphabet = 1,
+        ParameterValue = 2
     }
 
     /// <summary>

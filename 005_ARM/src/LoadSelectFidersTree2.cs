@@ -644,7 +644,7 @@ namespace ARM
 
             if (tree.UseMultiSelect)
             {
-                foreach (var nw in tree.SelNodes.Values)
+                foreach (MWTreeNodeWrapper nw in tree.SelNodes.Values)
                 {
                     var node = nw.Node;
                     string fiderList;
@@ -726,7 +726,7 @@ namespace ARM
             {
                 if (tree.UseMultiSelect)
                 {
-                    foreach (var nw in tree.SelNodes.Values)
+                    foreach (MWTreeNodeWrapper nw in tree.SelNodes.Values)
                     {
                         var node = nw.Node;
                         if (node != null)
@@ -774,7 +774,7 @@ namespace ARM
             var SelectedFiderNodes = "";
             if (tree.UseMultiSelect)
             {
-                foreach (var nw in tree.SelNodes.Values)
+                foreach (MWTreeNodeWrapper nw in tree.SelNodes.Values)
                 {
                     var node = (ViewTreeNode)nw.Node;
                     if (node != null)

@@ -8,5 +8,8 @@ namespace ARM {
         MSG = 3,
         DEBUG = 4,
         TRACE = 5,
+        Error = ERROR,
+        Warn = WARNING,
+        INFO = MSG,
     }
 }

@@ -795,6 +795,7 @@ namespace ARM
                     }
                     else
                         MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), edUser.Text, edPwd.Text, srv, edDBName.Text, MainVar.DbPort);
+                    MainVar.localDM = new DM();
 
                     MainVar.cBaseDTime = MainVar.GetBaseDTime();
                     MainVar.cFirma = "";

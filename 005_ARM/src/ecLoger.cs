@@ -148,6 +148,10 @@ namespace ARM
             this.FileName = fName;
         }
 
+        public ecLogger(string dir, string fName, MsgType max) : this(dir, fName, max, IntPtr.Zero, null) { }
+
+        public ecLogger(string dir, MsgType max) : this(dir, max, IntPtr.Zero, null) { }
+
         public ecLogger(string dir, int portId, string portName, MsgType max, IntPtr win, object obj)
             : this(dir, max, win, obj)
         {
