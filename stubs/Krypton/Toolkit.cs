@@ -172,6 +172,8 @@ namespace ComponentFactory.Krypton.Toolkit
         public void EndInit() { }
     }
 
+    public enum ButtonEnabled { True, False, Container }
+
     public class ButtonSpecHeaderGroup : Component
     {
         internal readonly Button View = new Button { FlatStyle = FlatStyle.Flat, Dock = DockStyle.Right, Width = 22, TabStop = false };
@@ -191,7 +193,8 @@ namespace ComponentFactory.Krypton.Toolkit
         public ButtonCheckState Checked { get { return isChecked; } set { isChecked = value; Show(); } }
         public Image Image { get { return View.Image; } set { View.Image = value; Show(); } }
         public string ToolTipBody { get { return toolTipBody; } set { toolTipBody = value; tip.SetToolTip(View, value); } }
-        public bool Enabled { get { return View.Enabled; } set { View.Enabled = value; } }
+        public ButtonEnabled Enabled { get { return enabled; } set { enabled = value; View.Enabled = value != ButtonEnabled.False; } }
+        ButtonEnabled enabled = ButtonEnabled.Container;
         public bool Visible { get { return visible; } set { visible = value; View.Visible = value; } }
         bool visible = true;
         void Show()

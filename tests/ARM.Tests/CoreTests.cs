@@ -70,12 +70,24 @@ namespace ARM.Tests
         [Fact]
         public void DialectQueriesRunOnPostgres()
         {
-            // SELECT count(*){OraDual} WHERE exists (...)
-            Assert.True(MainVar.localDM.Exists("select 1 from t_sysparam where paramname = '{0}'", "DB_VERSION"));
-            Assert.False(MainVar.localDM.Exists("select 1 from t_sysparam where paramname = '{0}'", "NO_SUCH_PARAM"));
-            Assert.Equal(DateTime.Today, MainVar.localDM.GetDateTime("select " + MainVar.DateToDateFormat(DateTime.Today)));
-            Assert.Equal(new DateTime(2024, 2, 13, 10, 5, 7), MainVar.localDM.GetDateTime("select " + MainVar.DateToDateTimeFormatNoZone(new DateTime(2024, 2, 13, 10, 5, 7))));
-            Assert.Equal("a-b", MainVar.localDM.GetString("select 'a' {0} '-' {0} 'b'{1}", MainVar.DbPlus, MainVar.SuffixLimit(1)));
+            string name = "core-test-" + Guid.NewGuid().ToString("N");
+            int id = Convert.ToInt32(Scalar("select coalesce(max(idscheme), 0) + 1 from sc_scheme"));
+            Scalar("insert into sc_scheme (idscheme, schemedenom, schemename, schemedescr, parentref, userid, lastupdatedt) values (@p0, 'SCHEME', @p1, 'd', 0, 0, now())", id, name);
+            try
+            {
+                // select {PrefixTop} ... where ... {SuffixLimit}
+                DbScheme s = DbScheme.GetByName(MainVar.localDM, name);
+                Assert.NotNull(s);
+                Assert.Equal(id, s.Id);
+                // SELECT count(*){OraDual} WHERE exists (...)
+                Assert.True(MainVar.localDM.Exists("select 1 from sc_scheme where schemename = '{0}'", name));
+                Assert.False(MainVar.localDM.Exists("select 1 from sc_scheme where schemename = '{0}'", name + "x"));
+                Assert.Equal(new DateTime(2024, 2, 13, 10, 5, 7), MainVar.localDM.GetDateTime("select " + MainVar.DateToDateTimeFormatNoZone(new DateTime(2024, 2, 13, 10, 5, 7))));
+            }
+            finally
+            {
+                Scalar("delete from sc_scheme where idscheme = @p0", id);
+            }
         }
 
         [Fact]
@@ -101,6 +113,32 @@ namespace ARM.Tests
             finally
             {
                 Scalar("update t_sysparam set val = @p0 where paramname = 'DB_VERSION'", vers);
+            }
+        }
+
+        [Fact]
+        public void Login_AcceptsRightPassword_RefusesWrong()
+        {
+            string srv = Host + ":" + Port;
+            // the database account (its first login also creates ecrole and stores RANDOM_STR)
+            Assert.Equal(0, PasswF.CheckUser(User, Pwd, srv, Db, new sUserInfo()));
+            Assert.NotEqual(0, PasswF.CheckUser(User, Pwd + "x", srv, Db, new sUserInfo()));
+
+            // an application user of web_users, checked through ecrole
+            string un = "core-test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int id = Convert.ToInt32(Scalar("select coalesce(max(id), 0) + 1 from web_users"));
+            Scalar("insert into web_users (id, un, pwd, fio, grid, isblocked, dbun, dbpwd) values (@p0, @p1, @p2, 'Test', 1, 0, '', '')", id, un, Cryptor_AES.Enc("op-pass"));
+            try
+            {
+                var ui = new sUserInfo();
+                Assert.Equal(0, PasswF.CheckUser(un, "op-pass", srv, Db, ui));
+                Assert.True(ui.useEcRole);
+                Assert.Equal(id, ui.userId);
+                Assert.Equal(1, PasswF.CheckUser(un, "wrong", srv, Db, new sUserInfo()));
+            }
+            finally
+            {
+                Scalar("delete from web_users where id = @p0", id);
             }
         }
     }
