@@ -314,7 +314,7 @@ namespace ARM
             return false;
         }
 
-        internal static int CheckEcRole(string un, string pwd, string srv, string dbn, sUserInfo userInfo, int? accessApp = null)
+        public static int CheckEcRole(string un, string pwd, string srv, string dbn, sUserInfo userInfo, int? accessApp = null)
         {
             if (MainVar.NotECDataBase)
             {
