@@ -34,7 +34,7 @@ namespace ARM
         private float zoom = 1f;
         private int grid;
         private string option = "select";
-        private bool active, started, isnew = true, traspLocateChanged;
+        private bool active, started, isnew = true, traspLocateChanged, showTransp = true;
         private readonly Timer timer = new Timer();
         private Image backImg;
         private List<byte> backImage;
@@ -74,6 +74,7 @@ namespace ARM
                 zoom = value;
                 if (!IsEmbedded && CanResize)
                     Size = new Size((int)Math.Round(Width * k), (int)Math.Round(Height * k));
+                foreach (TransparantControl2 t in TranspList) { t.SetCurrentLocation(); t.SetCurrentSize(); }
                 redraw(true);
             }
         }
@@ -84,7 +85,11 @@ namespace ARM
         public bool CanResize { get; set; }
         public bool IsEmbedded { get; set; }
         public int RefreshInterval { get; set; }
-        public bool ShowTransparant { get; set; }
+        public bool ShowTransparant
+        {
+            get { return showTransp; }
+            set { showTransp = value; foreach (TransparantControl2 t in TranspList) t.Visible = value; }
+        }
         public eSchemeType SchemeType { get { return s.schemeType; } set { s.schemeType = value; } }
         public Color BackGroundColor { get; set; }
         public CompositingQuality CompositingQuality { get; set; }
@@ -576,6 +581,7 @@ namespace ARM
                 .Select(x => "'" + x.Replace("'", "") + "'").Distinct().ToArray());
             if (dm != null) s.ReadAllSignalsInfo(dm, list, signalEles, true);
             started = true;
+            LoadTransparants();
             ReadValues();
             return true;
         }
@@ -589,6 +595,7 @@ namespace ARM
 
         private void OnTimer()
         {
+            SaveTraspLocate();
             if (Frozen) return;
             ReadValues();
             redraw(true);
@@ -669,18 +676,13 @@ namespace ARM
                 int.TryParse(getSchemePath(), out schemeRef);
                 using (IDbCommand c = Command("select coalesce(max(idtr),0)+1 from t_transparant"))
                     trId = Convert.ToInt32(c.ExecuteScalar());
-                using (IDbCommand c = Command("insert into t_transparant(idtr,signref,objname,tp,schemeref,lastupdate) values (@p0,@p1,@p2,@p3,@p4,now())",
-                    trId, signRef, objName ?? "", trCode, schemeRef))
+                using (IDbCommand c = Command("insert into t_transparant(idtr,signref,objname,tp,schemeref,lastupdate,trtype) values (@p0,@p1,@p2,@p3,@p4,now(),@p5)",
+                    trId, signRef, objName ?? "", trCode, schemeRef, (short)trType))
                     c.ExecuteNonQuery();
                 using (IDbCommand c = Command("insert into t_transp_history(trref,infotype,tm,userref,txt,trtype) values (@p0,1,now(),@p1,@p2,@p3)",
                     trId, MainVar.UserInfo != null ? MainVar.UserInfo.userId : 0, reason ?? "", (short)trType))
                     c.ExecuteNonQuery();
-                if (show && ShowTransparant)
-                {
-                    TransparantControl2 t = new TransparantControl2 { Id = trId, LinkedSignal = signRef, LinkedObject = objName, Impotance = trType, Cont = this };
-                    TranspList.Add(t);
-                    Controls.Add(t);
-                }
+                if (show) AddTransparant(trId, signRef, objName, trType, null);
                 return true;
             }
             catch (Exception ex)
@@ -691,11 +693,77 @@ namespace ARM
         }
 
         /// <summary>
-        /// A placard was moved: its place is kept with the scheme the next time it is saved.
+        /// A placard on the scheme, at its saved place or else at the element it belongs to.
+        /// </summary>
+        private void AddTransparant(int trId, int signRef, string objName, int trType, Point? at)
+        {
+            TransparantControl2 t = new TransparantControl2 { Id = trId, LinkedSignal = signRef, LinkedObject = objName, Impotance = trType, Cont = this };
+            t.TransparantType = trType;
+            t.Text = objName;
+            t.Frozen = !EditorMode && IsHistory;
+            Ele el = s.ListEle.Find(x => x.Caption == objName);
+            Controls.Add(t);
+            t.startLocation = at ?? (el != null ? new Point(el.getX() + dx, el.getY() + dy) : Point.Empty);
+            t.Visible = ShowTransparant;
+            TranspList.Add(t);
+        }
+
+        /// <summary>
+        /// The open placards (t_transparant without closetime) of this database scheme.
+        /// </summary>
+        private void LoadTransparants()
+        {
+            foreach (TransparantControl2 t in TranspList) { Controls.Remove(t); t.Dispose(); }
+            TranspList.Clear();
+            int schemeRef;
+            if (dm == null || dm.DBCon == null || !s.isDB || !int.TryParse(s.schemePath, out schemeRef)) return;
+            List<object[]> rows = new List<object[]>();
+            try
+            {
+                using (IDbCommand c = Command("select t.idtr, t.signref, t.objname, t.trtype, l.x, l.y from t_transparant t left join t_transp_locate l on l.trref = t.idtr and l.schemeref = t.schemeref where t.schemeref = @p0 and t.closetime is null order by t.idtr", schemeRef))
+                using (IDataReader r = c.ExecuteReader())
+                    while (r.Read())
+                    {
+                        object[] v = new object[6];
+                        r.GetValues(v);
+                        rows.Add(v);
+                    }
+            }
+            catch
+            {
+                return;
+            }
+            foreach (object[] v in rows)
+                AddTransparant(Convert.ToInt32(v[0]), v[1] is DBNull ? 0 : Convert.ToInt32(v[1]), v[2] as string ?? "", v[3] is DBNull ? 0 : Convert.ToInt32(v[3]),
+                    v[4] is DBNull || v[5] is DBNull ? (Point?)null : new Point(Convert.ToInt32(v[4]), Convert.ToInt32(v[5])));
+        }
+
+        /// <summary>
+        /// A placard was moved: the places are written to t_transp_locate on the next refresh.
         /// </summary>
         public void SetAutoSaveTraspLocate()
         {
             traspLocateChanged = true;
+        }
+
+        private void SaveTraspLocate()
+        {
+            int schemeRef;
+            if (!traspLocateChanged || dm == null || dm.DBCon == null || !int.TryParse(s.schemePath, out schemeRef)) return;
+            traspLocateChanged = false;
+            try
+            {
+                foreach (TransparantControl2 t in TranspList)
+                {
+                    using (IDbCommand c = Command("delete from t_transp_locate where trref = @p0 and schemeref = @p1", t.Id, schemeRef))
+                        c.ExecuteNonQuery();
+                    using (IDbCommand c = Command("insert into t_transp_locate (trref, schemeref, x, y) values (@p0, @p1, @p2, @p3)", t.Id, schemeRef, t.startLocation.X, t.startLocation.Y))
+                        c.ExecuteNonQuery();
+                }
+            }
+            catch
+            {
+            }
         }
 
         /// <summary>
