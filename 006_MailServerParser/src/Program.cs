@@ -19,7 +19,7 @@ namespace MailServer
     /// outgoing transport ('O') writes its maket of the day before into the transport's folder.
     /// Arguments: "-once" runs one pass and ends; "-date dd.MM.yyyy" sets the day of outgoing makets.
     /// </summary>
-    static class Program
+    public static class Program
     {
         public static ecLogger Logger;
         public static dbManager dbManager;
@@ -37,6 +37,10 @@ namespace MailServer
             int d = Array.IndexOf(args, "-date");
             DateTime? date = d >= 0 && d + 1 < args.Length ? DateTime.ParseExact(args[d + 1], MainVar.cDT, null) : (DateTime?)null;
 
+            string[] srv = Config.Instance.Server.Split(':');
+            if (srv.Length == 2) int.TryParse(srv[1], out MainVar.DbPort);
+            MainVar.ConStr = String.Format(MainVar.GetConStr(), MainVar.GetProviderName(), Config.Instance.UserName, Config.Instance.Password,
+                srv[0], Config.Instance.DataBase, MainVar.DbPort);
             MainVar.localDM = new DM();
             if (!MainVar.localDM.Connect(null))
             {

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
 
@@ -72,7 +73,7 @@ namespace Office
             Close();
             path = fileName;
             package = new ExcelPackage(new FileInfo(fileName));
-            sheet = package.Workbook.Worksheets.Count > 0 ? package.Workbook.Worksheets[1] : package.Workbook.Worksheets.Add("1");
+            sheet = package.Workbook.Worksheets.FirstOrDefault() ?? package.Workbook.Worksheets.Add("1");
         }
 
         public void SetCellValue(int row, int col, object value)
