@@ -1,6 +1,7 @@
 -- What the mail server (006) needs beyond 005_ARM/db/schema.sql. Load it after schema.sql:
 --   psql -h 127.0.0.1 -U postgres -d arm -f 006_MailServerParser/db/mail.sql
 -- Safe to load again.
+SET client_min_messages = warning;
 
 -- The makets (ms_maket.idmaket is the number the mail server picks its parser by).
 INSERT INTO ms_maket (idmaket, maketname) VALUES (1, '30817'), (2, '30900'), (3, '30700 journal'),

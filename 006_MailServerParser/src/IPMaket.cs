@@ -121,7 +121,7 @@ namespace MailServer.Parser
                 }
                 if (fider == null)
                 {
-                    WWErrors.ToConsole((int)Errors.eMSG.Error, inTaskID, CommonResource.errProcessID, d.mCodeFider, d.mCodeParam);
+                    WWErrors.ToConsole((int)Errors.eMSG.Error, inTaskID, CommonResource.errProcessErrData, d.mCodeFider, d.mCodeParam);
                     continue;
                 }
                 int id = Convert.ToInt32(fider["subelement_id"]);

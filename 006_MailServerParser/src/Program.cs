@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -12,11 +13,11 @@ using MailServer.Parser;
 namespace MailServer
 {
     /// <summary>
-    /// The mail server. Every TaskDurationInMin minutes it runs the mail tasks (ms_tasks): a task of
-    /// an incoming transport ('I') takes the files of the transport's folder (ms_transport.outbox)
-    /// one by one through the parser of the task's maket into the database, and moves each file to
-    /// the folder's "done" subfolder, or to "error" when it could not be read or stored; a task of an
-    /// outgoing transport ('O') writes its maket of the day before into the transport's folder.
+    /// The mail server. Every TaskDurationInMin minutes it runs the mail tasks (ms_tasks): the files
+    /// of an incoming transport's folder ('I', ms_transport.outbox) go one by one through the parsers
+    /// of the transport's tasks into the database, and each file moves to the folder's "done"
+    /// subfolder, or to "error" when no task could read and store it; a task of an outgoing
+    /// transport ('O') writes its maket of the day before into the transport's folder.
     /// Arguments: "-once" runs one pass and ends; "-date dd.MM.yyyy" sets the day of outgoing makets.
     /// </summary>
     public static class Program
@@ -68,15 +69,23 @@ namespace MailServer
         public static void RunTasks(DateTime day)
         {
             DataTable tasks = MainVar.localDM.ExecQryNE("select t.idtask, r.direction, r.outbox from ms_tasks t join ms_transport r on r.idtransport = t.idtransport order by t.idtask");
+            var incoming = new Dictionary<string, List<MailTaskRecord>>();
+            var outgoing = new List<KeyValuePair<MailTaskRecord, string>>();
             foreach (DataRow row in tasks.Rows)
             {
                 MailTaskRecord task = dbManager.GetTaskById(Convert.ToInt32(row["idtask"]), day);
                 string folder = Path.GetFullPath(row["outbox"].ToString());
-                if (row["direction"].ToString().Trim() == "I")
-                    ReadFolder(task, folder);
+                if (row["direction"].ToString().Trim() != "I")
+                    outgoing.Add(new KeyValuePair<MailTaskRecord, string>(task, folder));
+                else if (incoming.ContainsKey(folder))
+                    incoming[folder].Add(task);
                 else
-                    WriteMaket(task, day, folder);
+                    incoming[folder] = new List<MailTaskRecord> { task };
             }
+            foreach (var folder in incoming)
+                ReadFolder(folder.Key, folder.Value.ToArray());
+            foreach (var task in outgoing)
+                WriteMaket(task.Key, day, task.Value);
         }
 
         /// <summary>
@@ -97,12 +106,16 @@ namespace MailServer
             return null;
         }
 
-        public static void ReadFolder(MailTaskRecord task, string folder)
+        /// <summary>
+        /// Hands each file of an incoming folder to the tasks of the folder's transport in turn,
+        /// until one of them reads and stores it.
+        /// </summary>
+        public static void ReadFolder(string folder, params MailTaskRecord[] tasks)
         {
             if (!Directory.Exists(folder)) return;
             foreach (string file in Directory.GetFiles(folder).OrderBy(f => f))
             {
-                string dest = Path.Combine(folder, ReadFile(task, file) ? "done" : "error");
+                string dest = Path.Combine(folder, tasks.Any(t => ReadFile(t, file)) ? "done" : "error");
                 Directory.CreateDirectory(dest);
                 dest = Path.Combine(dest, Path.GetFileName(file));
                 if (File.Exists(dest)) File.Delete(dest);
@@ -140,7 +153,7 @@ namespace MailServer
             }
             catch (Exception e)
             {
-                WWErrors.ToConsole(1, task.TransportId, CommonResource.errProcessBody + " " + Path.GetFileName(file) + ": " + e);
+                WWErrors.ToConsole(1, task.TransportId, CommonResource.errProcessBody + " " + Path.GetFileName(file) + ": " + e.Message);
                 if (e.Source == DM.DbConnectionLost) throw;
                 return false;
             }
