@@ -192,6 +192,8 @@ namespace ARM
             // 
             this.split.Dock = System.Windows.Forms.DockStyle.Fill;
             this.split.Name = "split";
+            this.split.Size = new System.Drawing.Size(1200, 726);
+            this.split.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
             this.split.SplitterDistance = 300;
             this.split.Panel1.Controls.Add(this.Tree);
             this.split.Panel2.Controls.Add(this.TCData);

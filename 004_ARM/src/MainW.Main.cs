@@ -40,7 +40,7 @@ namespace ARM
                 Close();
                 return;
             }
-            dm = new DM();
+            dm = MainVar.localDM = new DM();
             Text += " (" + Properties.CommonResource.cUser + "-" + MainVar.UserInfo.userName + ")";
             MainVar.ilConfTree = new imListControl().ilConfTree;
             dm.LoadTreeImg(MainVar.ilConfTree);
