@@ -65,6 +65,8 @@ namespace ARM
             this.gridAuto.Columns.Add("edRcode", "rcode");
             this.gridAuto.Columns[6].Visible = this.gridAuto.Columns[7].Visible = this.gridAuto.Columns[8].Visible = false;
             this.gridAuto.Columns[0].ReadOnly = this.gridAuto.Columns[1].ReadOnly = true;
+            this.gridAuto.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.grid_CellBeginEdit);
+            this.btPostAutoread.Click += new System.EventHandler(this.btPostAutoread_Click);
             this.tabAuto = NewPage("tabAuto", "Показання", this.gridAuto, NewBar(this.dtAuto, this.clcDr, this.grbSourceTypePokaz, this.cbUseZone, this.edPik, this.edPoluPik, this.edNight, this.btPostAutoread));
             // 
             // tabGr: hourly profile
@@ -86,6 +88,8 @@ namespace ARM
             this.gridGr.Columns.Add("edFiderGr", "idFiders");
             this.gridGr.Columns["ed25"].Visible = this.gridGr.Columns["koef60"].Visible = this.gridGr.Columns["edFiderGr"].Visible = false;
             this.gridGr.Columns[0].ReadOnly = this.gridGr.Columns[1].ReadOnly = true;
+            this.gridGr.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.grid_CellBeginEdit);
+            this.btPostGr.Click += new System.EventHandler(this.btPostGr_Click);
             this.tabGr = NewPage("tabGr", "Погодинні", this.gridGr, NewBar(this.dtGr, this.clcDrGr, this.chbMonthGrForecast, this.cbUseEmpty60, this.cb60Koef, this.cb25h, this.btPostGr, this.btCancel));
             // 
             // tabGr30: half-hour profile
@@ -111,6 +115,7 @@ namespace ARM
             this.gridGr30.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.gridGr30_CellBeginEdit);
             this.gridGr30.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.gridGr30_CellEndEdit);
             this.btGenerateGr30.Click += new System.EventHandler(this.btGenerateGr30_Click);
+            this.btPostGr30.Click += new System.EventHandler(this.btPostGr30_Click);
             this.tabGr30 = NewPage("tabGr30", "Півгодинні", this.gridGr30, NewBar(this.dtGr30, this.clcDrGr30, this.cbUseEmpty30, this.cb30Koef, this.cb25h30, this.btPostGr30, this.btGenerateGr30));
             // 
             // tcPotr: consumption for a period
@@ -159,11 +164,15 @@ namespace ARM
             this.grTn = NewGrid("grTn");
             foreach (var c in new[] { "Точка обліку", "Період", "Хвилин", "Значення", "Нове значення", "idFiders", "dr", "dtB", "dtE", "interval" })
                 this.grTn.Columns.Add("grTn" + this.grTn.Columns.Count, c);
+            for (int c = 0; c < 10; c++)
+                this.grTn.Columns[c].ReadOnly = c != 4;
             for (int c = 5; c < 10; c++)
                 this.grTn.Columns[c].Visible = false;
             this.dtB.ValueChanged += new System.EventHandler(this.dtB_ValueChanged);
             this.dtE.ValueChanged += new System.EventHandler(this.dtB_ValueChanged);
             this.btFind.Click += new System.EventHandler(this.btFind_Click);
+            this.grTn.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.grid_CellBeginEdit);
+            this.btTnPost.Click += new System.EventHandler(this.btTnPost_Click);
             this.tabNoBalance = NewPage("tabNoBalance", "Пропуски", this.grTn, NewBar(this.dtB, this.dtE, this.clcDrTn, this.btFind, this.btTnPost));
             // 
             // tabFix: fixing

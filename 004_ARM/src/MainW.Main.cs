@@ -80,6 +80,95 @@ namespace ARM
             new MassOperationsF(dm).Show(this);
         }
 
+        /// <summary>An edited cell gets Tag 1 (as gridGr30 and gridPotr mark theirs) and its tab's save button is enabled.</summary>
+        private void grid_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
+        {
+            var g = (DataGridView)sender;
+            g[e.ColumnIndex, e.RowIndex].Tag = 1;
+            (g == gridAuto ? btPostAutoread : g == gridGr ? btPostGr : btTnPost).Enabled = true;
+        }
+
+        private bool Edited(DataGridView g, int col, int row)
+        {
+            return g[col, row].Tag is int t && t == 1 && g[col, row].Value != null && g[col, row].Value.ToString() != "";
+        }
+
+        private double CellVal(DataGridView g, int col, int row)
+        {
+            return double.Parse(g[col, row].Value.ToString().ReplaceDecSeparator("."), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Writes an edited period of the profile (d_gr) of a point through Recalc and rebuilds its half-hour profile.</summary>
+        private void SaveProfile(int fiderId, int dr, DateTime dtBegin, DateTime dtEnd, double val)
+        {
+            int idSchet = dm.GetNumber($"SELECT {MainVar.FuncPrefix}fgetidschet({fiderId}, {MainVar.StrToDateTimeFormatNoZone(dtBegin.ToString())}){MainVar.OraDual}");
+            object ret = Recalc.FillMeterData(dm, fiderId, idSchet, dr, 0, "-1", dtBegin, dtEnd, val, MainVar.Rcode.HandEditedValue, false, true, 6);
+            if (ret is string s)
+                Err.ShowError(Properties.CommonResource.cError, s);
+            else
+                dm.ExecSQL((string[])((System.Collections.ArrayList)ret).ToArray(typeof(string)));
+        }
+
+        private void btPostAutoread_Click(object sender, EventArgs e)
+        {
+            for (int i = 0; i < gridAuto.Rows.Count; i++)
+                for (int c = 2; c <= 5; c++)
+                    if (Edited(gridAuto, c, i))
+                        dm.ExecCommand(MainVar.MakeExecSQL("AddToData", gridAuto[6, i].Value + ", '" + dtAuto.Value.Date.ToString(MainVar.cDTime) + "', "
+                            + CellVal(gridAuto, c, i).ToString(System.Globalization.CultureInfo.InvariantCulture) + ", 1, 1, " + gridAuto[7, i].Value + ", 8, " + (c - 2) + ", 255, " + (int)MainVar.Rcode.HandEditedValue + ", 0"));
+            RefreshGridData();
+        }
+
+        /// <summary>Each edited hour is spread over the meter's intervals of that hour (the 25th hour of a day is not written).</summary>
+        private void btPostGr_Click(object sender, EventArgs e)
+        {
+            for (int i = 0; i < gridGr.Rows.Count; i++)
+            {
+                int fiderId = Convert.ToInt32(gridGr[FID_IDX, i].Value);
+                for (int h = 1; h <= 24; h++)
+                    if (Edited(gridGr, h + 1, i))
+                        SaveProfile(fiderId, GrDr, dtGr.Value.Date.AddHours(h - 1), dtGr.Value.Date.AddHours(h),
+                            CellVal(gridGr, h + 1, i) / (cb60Koef.Checked ? ObjToDouble(gridGr["koef60", i].Value) : 1));
+                dm.CopyGrToGr30(fiderId, dtGr.Value.Date, dtGr.Value.Date.AddDays(1));
+            }
+            RefreshGridData();
+        }
+
+        private void btPostGr30_Click(object sender, EventArgs e)
+        {
+            for (int i = 0; i < gridGr30.Rows.Count; i++)
+            {
+                int fiderId = Convert.ToInt32(gridGr30[FID_IDX30, i].Value);
+                for (int h = 1; h <= 48; h++)
+                    if (Edited(gridGr30, h + 1, i))
+                        SaveProfile(fiderId, GrDr30, dtGr30.Value.Date.AddMinutes((h - 1) * 30), dtGr30.Value.Date.AddMinutes(h * 30),
+                            CellVal(gridGr30, h + 1, i) / (cb30Koef.Checked ? ObjToDouble(gridGr30["koef30", i].Value) : 1));
+                dm.CopyGrToGr30(fiderId, dtGr30.Value.Date, dtGr30.Value.Date.AddDays(1));
+            }
+            RefreshGridData();
+        }
+
+        /// <summary>The new value of a gap is spread over its empty intervals only.</summary>
+        private void btTnPost_Click(object sender, EventArgs e)
+        {
+            for (int i = 0; i < grTn.Rows.Count; i++)
+                if (Edited(grTn, 4, i))
+                {
+                    int fiderId = Convert.ToInt32(grTn[5, i].Value);
+                    DateTime b = (DateTime)grTn[7, i].Value, en = (DateTime)grTn[8, i].Value;
+                    int idSchet = dm.GetNumber($"SELECT {MainVar.FuncPrefix}fgetidschet({fiderId}, {MainVar.StrToDateTimeFormatNoZone(b.ToString())}){MainVar.OraDual}");
+                    object ret = Recalc.FillMeterData(dm, fiderId, idSchet, Convert.ToInt32(grTn[6, i].Value), -1, "-1", b, en, CellVal(grTn, 4, i), MainVar.Rcode.HandEditedValue, false, false, 6);
+                    if (ret is string s)
+                        Err.ShowError(Properties.CommonResource.cError, s);
+                    else
+                    {
+                        dm.ExecSQL((string[])((System.Collections.ArrayList)ret).ToArray(typeof(string)));
+                        dm.CopyGrToGr30(fiderId, b, en);
+                    }
+                }
+            RefreshGridData();
+        }
+
         /// <summary>
         /// Imports consumption from a file laid out as TemplateConsumption: from row 2, the point's
         /// EIC, the direction, the first and last day, the value; saved as the consumption tab saves.
