@@ -109,7 +109,7 @@ CREATE TABLE t_masstasks (idtask integer PRIMARY KEY, name varchar(255), type in
   dtdone timestamp, data text, info varchar(4000), listeic text);
 CREATE TABLE t_massdcu (idtask integer, iddcu integer, idondcu integer, procdone numeric,
   state integer, error varchar(4000), data varchar(4000));
-CREATE TABLE t_massfiders (idtask integer, iddcu integer, idf integer, idondcu integer,
+CREATE TABLE t_massfiders (idtask integer, iddcu integer, idf integer, idondcu integer, eiccode varchar(50),
   status varchar(50), error varchar(4000), data varchar(4000));
 
 -- Measured data (columns and keys as the archive tool creates them)
