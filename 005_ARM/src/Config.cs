@@ -226,6 +226,7 @@ namespace ARM
         public System.Int64 Last_User_ID = 0;
         public int API_ID = 0;
         public string API_HASH = "";
+        public string TG_API_URL = ""; // address of the Bot API server; empty: the package's own
 
         // calriVex (002): archive database
         public int CommandTimeout = 600;

@@ -19,7 +19,7 @@ namespace ARM
             TelegramBotClient botClient = null;
             try
             {
-                botClient = new TelegramBotClient(Config.Instance.TG_BOT_ID);
+                botClient = new TelegramBotClient(new TelegramBotClientOptions(Config.Instance.TG_BOT_ID, string.IsNullOrEmpty(Config.Instance.TG_API_URL) ? null : Config.Instance.TG_API_URL));
             }
             catch
             {
