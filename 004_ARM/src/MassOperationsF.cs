@@ -263,11 +263,11 @@ namespace ARM
             this.Tree.OldTreeFinder = null;
             this.Tree.OldSortBtn = null;
             
-            this.LoadResources();
-            this.LoadTreeView();
             this.grTasks.AutoGenerateColumns = false;
             this.grTaskOnDCU.AutoGenerateColumns = false;
             this.grMeters.AutoGenerateColumns = false;
+            this.LoadResources();
+            this.LoadTreeView();
 
             this.SetLang();
 
