@@ -311,8 +311,7 @@ namespace ARM
                 grid.DataSource = null;
                 return;
             }
-            var dm = new DM();
-            if (dm.ExecQryNE(ds, "fix", "select f.idfiders, f.namefider, p.val as fixed_day, (select max(dt) from t_fiderscontroldate c where c.idfiders=f.idfiders) as control_date " +
+            if (MainVar.localDM.ExecQryNE(ds, "fix", "select f.idfiders, f.namefider, p.val as fixed_day, (select max(dt) from t_fiderscontroldate c where c.idfiders=f.idfiders) as control_date " +
                 "from t_fiders f left join t_fidersparam p on p.idfiders=f.idfiders and p.paramname='FIXED_DAY' where f.idfiders in ({0}) order by 1", idFiders))
                 grid.DataSource = ds.Tables["fix"];
         }
