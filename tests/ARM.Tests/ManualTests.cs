@@ -97,6 +97,27 @@ namespace ARM.Tests
             Assert.Equal(0L, Value("select count(*) from d_autoread where idfiders=9102 and dt>='" + day.ToString("yyyy-MM-dd") + "'"));
         }
 
+        /// <summary>Imported values go to the point of their code; calculated points sharing a code are told apart by direction.</summary>
+        [Fact]
+        public void ImportMatchesCalculatedPointsByDirection()
+        {
+            var dm = Db();
+            var day = DateTime.Today.AddDays(-20);
+            Point(9401, day);
+            Point(9402, day);
+            typeof(MainW).Assembly.GetType("ARM.Program").GetField("Logger").SetValue(null, new ecLogger(Path.GetTempPath(), "manual-test.log", MsgType.MSG));
+            var fiders = new List<FiderInfo> { new FiderInfo { FiderId = 9401, FindValue = "CALC", FiderDr = 1, IsCalcData = true },
+                new FiderInfo { FiderId = 9402, FindValue = "CALC", FiderDr = 2, IsCalcData = true } };
+            var vals = new List<ImportVal> { new ImportVal { FindValue = "CALC", Dr = 2, DtBegin = day, DtEnd = day, Val = 12 } };
+            using (var w = new MainW())
+            {
+                typeof(MainW).GetField("dm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(w, dm);
+                Assert.Empty((List<string>)Call(w, "ImportConsumption", vals, 0, 1, fiders, 0, "-1", 0));
+            }
+            Assert.Equal(0L, Value("select count(*) from d_gr where idfiders=9401"));
+            Assert.Equal(12.0, Convert.ToDouble(Value("select sum(val) from d_gr30 where idfiders=9402 and dr=2")), 6);
+        }
+
         [Fact]
         public void MeterReadIntervalsStayUnlessEditIsAllowed()
         {
