@@ -16,12 +16,16 @@ namespace Common
     {
         private readonly DM dm;
 
-        /// <summary>The contract number written into a maket header whose object is "0".</summary>
+        /// <summary>
+        /// The number of this system (t_sysparam SYSTEM_ID, 0 without one), written into a maket
+        /// header whose object is "0".
+        /// </summary>
         public int ContractId;
 
         public dbManager(DM dm)
         {
             this.dm = dm;
+            ContractId = Math.Max(0, dm.GetNumberNE("select val from t_sysparam where paramname = 'SYSTEM_ID'"));
         }
 
         /// <summary>
