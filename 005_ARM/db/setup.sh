@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the local PostgreSQL cluster, sets the password of user postgres, (re)creates the
-# database and loads schema.sql into it. Safe to run again: the database is dropped first.
+# database and loads schema.sql and mail.sql (the mail server's tables) into it. Safe to run again: the database is dropped first.
 # Settings (see README.md): ARM_DB_NAME (arm), ARM_DB_PASSWORD (postgres), port 5432.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -20,4 +20,5 @@ DO \$\$ BEGIN DROP ROLE IF EXISTS ecrole; EXCEPTION WHEN others THEN RAISE WARNI
 CREATE DATABASE "$db" TEMPLATE template0 ENCODING 'UTF8';
 SQL
 as_pg psql -q -v ON_ERROR_STOP=1 -d "$db" < schema.sql
+as_pg psql -q -v ON_ERROR_STOP=1 -d "$db" < mail.sql
 echo "database $db ready on 127.0.0.1:5432 (user postgres)"

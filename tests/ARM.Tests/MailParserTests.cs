@@ -35,7 +35,7 @@ namespace ARM.Tests
             {
                 if (!ready)
                 {
-                    string sql = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "006_MailServerParser", "db", "mail.sql");
+                    string sql = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "005_ARM", "db", "mail.sql");
                     Sql(File.ReadAllText(sql));
                     MainVar.cDB_TYPE = "PG";
                     MainVar.ConStr = ConnStr;
