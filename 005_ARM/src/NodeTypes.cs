@@ -11,12 +11,4 @@ namespace ARM
         public const string TARIFF = "TARIFF";
     }
 
-    /// <summary>
-    /// Оконные сообщения, которые получает главное окно сервера
-    /// </summary>
-    public enum MessageTypes
-    {
-        LOG_MESSAGE = ecLogger.WM_ecLOGGER,
-        REQUEST_NUMBER = ecLogger.WM_ecLOGGER + 10,
-    }
 }
