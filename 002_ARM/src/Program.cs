@@ -4,7 +4,7 @@ using ARM;
 
 namespace calriVex
 {
-    static class Program
+    public static class Program
     {
         public static MainForm mainForm;
         public static ecLogger Logger;

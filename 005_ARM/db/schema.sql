@@ -502,3 +502,7 @@ INSERT INTO sp_grcom (idgrcom, value) VALUES (1, 30), (2, 60), (3, 15);
 -- The administrators' group with full access to every application (tp 100 = AppList.ALL).
 INSERT INTO web_groups (idgr, namegr) VALUES (1, 'Administrators');
 INSERT INTO web_grouplink (idgr, tp, idlink) VALUES (1, 100, 65535), (1, 0, 0), (1, 1, 0), (1, 3, 0);
+-- Archive tool (002): the BEFORE UPDATE trigger of the d_*_oper / d_*_arc partitions lets the update through;
+-- LAST_ARCBASE_DATE holds the split date of the last archive run (empty: no archive yet).
+CREATE FUNCTION tr_fix_update() RETURNS trigger LANGUAGE plpgsql AS $$ BEGIN RETURN NEW; END $$;
+INSERT INTO t_sysparam (idparam, paramname, val, paramdescr) VALUES (9, 'LAST_ARCBASE_DATE', '', 'Split date of the archive database');

@@ -12,11 +12,30 @@ namespace ARM.Tests
     /// The three dialogs (001 fViewGr, 002 MakeArcBaseF, 003 AccZvitBForm) on a database of their
     /// own, loaded from 005_ARM/db/schema.sql.
     /// </summary>
-    public class DialogTests
+    public class DialogTests : IDisposable
     {
         static string Env(string name, string def) { return Environment.GetEnvironmentVariable(name) ?? def; }
         static readonly string Host = Env("ARM_DB_HOST", "127.0.0.1"), Port = Env("ARM_DB_PORT", "5432"),
             User = Env("ARM_DB_USER", "postgres"), Pwd = Env("ARM_DB_PASSWORD", "postgres");
+
+        // The core's globals as other tests left them; each test here points them at its own database.
+        readonly string conStr = MainVar.ConStr, confFile = MainVar.cConfFileName, server = Config.Instance.Server,
+            dataBase = Config.Instance.DataBase, userName = Config.Instance.UserName, password = Config.Instance.Password;
+        readonly DM localDM = MainVar.localDM;
+        readonly int dbPort = MainVar.DbPort;
+
+        public void Dispose()
+        {
+            MainVar.ConStr = conStr;
+            MainVar.cConfFileName = confFile;
+            MainVar.localDM = localDM;
+            MainVar.DbPort = dbPort;
+            MainVar.ExistsArcBase = false;
+            Config.Instance.Server = server;
+            Config.Instance.DataBase = dataBase;
+            Config.Instance.UserName = userName;
+            Config.Instance.Password = password;
+        }
 
         /// <summary>Creates the database anew from the schema and points the core at it.</summary>
         static DM UseNewDb(string db)
@@ -25,6 +44,7 @@ namespace ARM.Tests
             while (!File.Exists(Path.Combine(root, "ARM.sln"))) root = Path.GetDirectoryName(root);
             Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\" -c \"CREATE DATABASE " + db + "\"");
             Psql(db, "-f \"" + Path.Combine(root, "005_ARM", "db", "schema.sql") + "\"");
+            MainVar.cConfFileName = Path.Combine(Path.GetTempPath(), "dialog-tests.cfg");
             Config.Instance.Server = Host;
             Config.Instance.DataBase = db;
             Config.Instance.UserName = User;
@@ -111,6 +131,7 @@ namespace ARM.Tests
             DM dm = UseNewDb("arm_dialogs_002");
             dm.ExecCommand("insert into d_gr (idfiders, dt, ind, val, dr, h25) values (1, '2023-06-01', 1, 1, 1, 0), (1, '2024-06-01', 1, 2, 1, 0)");
             MainVar.ExistsArcBase = false;
+            calriVex.Program.Logger = new ecLogger(Path.GetTempPath(), "calriVex.log", MsgType.MSG, IntPtr.Zero, null);
             using (MakeArcBaseF f = new MakeArcBaseF())
             using (Timer yes = AnswerYes())
             {
@@ -126,6 +147,7 @@ namespace ARM.Tests
                 Assert.Equal(1, dm.GetNumber("select count(*) from d_gr_oper where dt >= '2024-01-01'"));
                 Assert.Equal(2, dm.GetNumber("select count(*) from d_gr"));
                 Assert.Equal(2, dm.GetNumber("select count(*) from pg_inherits where inhparent = 'd_gr'::regclass"));
+                Assert.Equal(new DateTime(2024, 1, 1).ToString(MainVar.cDT), MainVar.GetLastArcDate(dm));
             }
         }
 
@@ -142,7 +164,9 @@ insert into t_schet (idschet, idfiders, serial, dt_start) values (9201, 9101, 11
 insert into d_autoread (idfiders, dt, zn1, dr) values (9101, '2024-01-01', 1000, 1), (9101, '2024-02-01', 1500, 1),
  (9102, '2024-01-01', 100, 1), (9102, '2024-02-01', 500, 1);
 insert into t_fidersparam (idfiders, paramname, val) values (9101, 'CALC_DR_IN', '1');
-insert into t_switchktp (idktp, idfider, dt) values (9006, 9101, '2020-01-01')");
+insert into t_switchktp (idktp, idfider, dt) values (9006, 9101, '2020-01-01');
+insert into sp_typenode (typedenom, idtype, typename, parenttype) values
+ ('BALANCE04', 20, '0.4 kV balance', ' 0 '), ('REM', 21, 'District', ' 20 '), ('PL', 22, '0.4 kV panel', ' 1 '), ('SHINA_KTP', 23, 'Substation bus', ' 4 5 ')");
             using (AccZvitBForm f = new AccZvitBForm())
             {
                 f.Show();
