@@ -110,7 +110,8 @@ namespace ARM
 
             // In service mode this call blocks until the service stops. GC.KeepAlive keeps the
             // mutex alive until then, so the single-instance lock is held for the whole run.
-            if (StartService())
+            // The service dispatcher exists only on Windows; elsewhere the desktop start follows.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && StartService())
             {
                 GC.KeepAlive(running);
                 return;

@@ -211,7 +211,8 @@ namespace ARM.Common
 
         /// <summary>
         /// Reads the values the tags of the template need for the points and channels in the period
-        /// (profiles: dtStart &lt; dt &lt;= dtEnd, readings: dtStart &lt;= dt &lt;= dtEnd).
+        /// (profile values are stamped at the start of their interval: dtStart &lt;= dt &lt; dtEnd;
+        /// readings: dtStart &lt;= dt &lt;= dtEnd).
         /// </summary>
         public static List<DataElem> GetFullData(TemplateWorkingParts wp, List<int> fiders, List<int> drs, DateTime dtStart, DateTime dtEnd,
             bool hideH25, bool useLoss, bool lossOnly, bool useKoef, ERoundType roundType, int roundPlace, EnergyUnits unit)
@@ -234,12 +235,12 @@ namespace ARM.Common
             if (keys.Contains("Gr30") || keys.Contains("Gr60"))
             {
                 var rows = Query(dm, "SELECT idfiders, dt, dr, val, h25 FROM d_gr30 WHERE idfiders IN (" + fIn + ") AND " + dIn +
-                                     " AND dt > @b AND dt <= @e ORDER BY idfiders, dr, dt, h25", pars).Rows.Cast<DataRow>()
+                                     " AND dt >= @b AND dt < @e ORDER BY idfiders, dr, dt, h25", pars).Rows.Cast<DataRow>()
                     .Where(r => !hideH25 || Convert.ToInt32(r["h25"]) == 0)
                     .Select(r => Elem(ElemType.Gr30, r, r["val"], k, eic)).ToList();
                 if (keys.Contains("Gr30")) result.AddRange(rows);
                 if (keys.Contains("Gr60"))
-                    result.AddRange(rows.GroupBy(e => new { e.Fider, e.Dr, Dt = e.Dt.AddMinutes(-1).Date.AddHours(e.Dt.AddMinutes(-1).Hour + 1) })
+                    result.AddRange(rows.GroupBy(e => new { e.Fider, e.Dr, Dt = e.Dt.Date.AddHours(e.Dt.Hour) })
                         .Select(g => new DataElem
                         {
                             Type = ElemType.Gr60, Fider = g.Key.Fider, Dr = g.Key.Dr, Dt = g.Key.Dt, Eic = g.First().Eic,
@@ -378,7 +379,7 @@ namespace ARM.Common
                 case "fider": return e.Fider.ToString("D10");
                 case "dr": return e.Dr.ToString("D6");
                 case "eic": return e.Eic ?? string.Empty;
-                case "day": return e.Dt.AddMinutes(-1).ToString("yyyyMMdd");
+                case "day": return e.Dt.ToString("yyyyMMdd");
                 case "dt": return e.Dt.ToString("yyyyMMddHHmm");
                 default: return string.Empty;
             }

@@ -109,7 +109,7 @@ namespace ARM.RestHandlers
 				}
 
 			if (result.Count > 0)
-				ApiLog.ToLogDebug(uInfo, "Url params: {0}",
+				ApiLog.ToLogDebug(uInfo, "Url params: {0}{1}",
 					Environment.NewLine,
 					string.Join("&", result.Select(p => $"{p.Key}={p.Value}"))
 				);
@@ -130,7 +130,7 @@ namespace ARM.RestHandlers
 			//Проход по всему объекту разбора
 			if (jToken != null && jToken.Count() == 0) return result;
 
-			return jToken.Cast<KeyValuePair<string, JToken>>().ToDictionary(
+			return jToken.Cast<KeyValuePair<string, JToken>>().ToDictionary<KeyValuePair<string, JToken>, string, object>(
 				k => k.Key.ToLower(),
 				k =>
 				{

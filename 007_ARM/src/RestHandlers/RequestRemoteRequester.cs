@@ -169,7 +169,7 @@ SELECT l.dt as dt, l.idtypemes, l.mes, l.val, p.paramdescr
 FROM d_log l
 LEFT JOIN t_sysparam p ON l.idtypemes = p.val AND p.paramname = 'VOC_SOB'
 WHERE l.dt > {0} AND l.idports = {1}", MainVar.DateToDateTimeFormatMiSec(lastDate), portId);
-			_dm.ExecQry(result, "Logs", qryLogs, false, DM.ExceptionAction.ThrowException);
+			_dm.ExecQryCommon(result, "Logs", qryLogs, false, DM.ExceptionAction.ThrowException);
 
 			return result;
 		}
@@ -190,7 +190,7 @@ WHERE l.dt > {0} AND l.idports = {1}", MainVar.DateToDateTimeFormatMiSec(lastDat
 		{
 			const string queryString = "SELECT * FROM remotetasks WHERE idtask = {0}";
 			var result = new DataSet();
-			_dm.ExecQry(result, "TaskInfo", queryString, false, DM.ExceptionAction.ThrowException, taskId);
+			_dm.ExecQryCommon(result, "TaskInfo", queryString, false, DM.ExceptionAction.ThrowException, taskId);
 			return result;
 		}
 	}
