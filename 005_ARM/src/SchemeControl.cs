@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -1096,12 +1096,18 @@ namespace ARM
             int id;
             if (h.LinkScheme.shType == 1 && int.TryParse(h.LinkScheme.shPath, out id) && MainVar.mainForm != null)
                 ToMainForm(ScadaVar.WM_OPEN_SCHEME, (IntPtr)id);
+            else if (!string.IsNullOrEmpty(h.OnDblClick))
+                scCalc.ExecuteObjectScript(h, h.OnDblClick, null, out string err);
             else if (h.RealId > 0 && h.SignType == SignalType.TU)
                 using (SetTUForm f = new SetTUForm(h, h.IdTS > 0))
-                    f.ShowDialog(this);
+                {
+                    double tp = h.CurVal;
+                    if (f.SelectTypeTU(ref tp) && Func.SetTU(h.RealId, tp))
+                    { TUMonitorControl m = new TUMonitorControl(h) { Location = e.Location }; Controls.Add(m); m.BringToFront(); m.Start(); }
+                }
             else if (h.RealId > 0 && (h.SignType == SignalType.TI || h.SignType == SignalType.TS))
                 using (SetManualForm f = new SetManualForm(h, zoom))
-                    f.ShowDialog(this);
+                    f.SetManual();
             redraw(true);
         }
 

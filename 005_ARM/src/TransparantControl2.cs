@@ -111,6 +111,7 @@ namespace ARM
         {
             try
             {
+                pic.Image = _trType == 2 ? Properties.Resources.tr_fail : _trType == 1 ? Properties.Resources.tr_warning : Properties.Resources.tr_info;
             }
             catch
             {
