@@ -16,6 +16,9 @@ namespace ARM
         {
             ilConfTree = new ImageList { ColorDepth = ColorDepth.Depth32Bit, ImageSize = new Size(16, 16) };
             ilConfTree.Images.Add("alinkblue", new Bitmap(16, 16));
+            // TreeSignalSelect accepts only nodes with image 296, the signal image
+            while (ilConfTree.Images.Count < 296) ilConfTree.Images.Add(new Bitmap(16, 16));
+            ilConfTree.Images.Add("SIGNAL", new Bitmap(16, 16));
         }
     }
 }
