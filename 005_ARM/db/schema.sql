@@ -502,3 +502,10 @@ INSERT INTO sp_grcom (idgrcom, value) VALUES (1, 30), (2, 60), (3, 15);
 -- The administrators' group with full access to every application (tp 100 = AppList.ALL).
 INSERT INTO web_groups (idgr, namegr) VALUES (1, 'Administrators');
 INSERT INTO web_grouplink (idgr, tp, idlink) VALUES (1, 100, 65535), (1, 0, 0), (1, 1, 0), (1, 3, 0);
+-- Tree filter parameters (ParamFilter): the columns its SQL knows for nodes, meters and points.
+INSERT INTO sp_filterparam (paramdenom, paramname, paramtype, paramdescr, vocabsql, sortid) VALUES
+  ('NODE', 'NAME', 'S', 'Node name', NULL, 1),
+  ('NODE', 'TYPE', 'S', 'Node type', 'select typedenom, typename from sp_typenode order by idtype', 2),
+  ('METER', 'SERIAL', 'S', 'Meter serial number', NULL, 10),
+  ('FIDER', 'NAMEFIDER', 'S', 'Metering point name', NULL, 20),
+  ('FIDER', 'EICCODE', 'S', 'EIC code', NULL, 21);
