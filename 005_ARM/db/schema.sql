@@ -177,7 +177,7 @@ CREATE TABLE t_alarm (alarmid integer PRIMARY KEY, alarmname varchar(255), alarm
 CREATE TABLE sp_userobjecttype (id integer PRIMARY KEY, txt varchar(255));
 CREATE TABLE sp_interval (idinterval integer PRIMARY KEY, val integer);
 CREATE TABLE sp_tu_command (objref integer, val integer, denom varchar(50), txt varchar(255));
-CREATE TABLE sp_tu_object (objid integer PRIMARY KEY, objname varchar(255));
+CREATE TABLE sp_tu_object (objid integer PRIMARY KEY, txt varchar(255));
 CREATE TABLE sc_scheme (idscheme integer PRIMARY KEY, schemedenom varchar(20), schemename varchar(255),
   schemedescr varchar(1000), parentref integer DEFAULT 0, userid integer,
   lastupdatedt timestamp(0) DEFAULT now(), schemefile bytea);
@@ -188,7 +188,7 @@ CREATE TABLE sc_valtu (signalref integer, dt timestamp DEFAULT now(), val double
   sendok integer DEFAULT 0, userid integer);
 CREATE TABLE sc_elementmenu (idelement integer PRIMARY KEY, elementdenom varchar(50), elementname varchar(255),
   elementdescr varchar(1000), parentref integer DEFAULT 0, elementmode integer DEFAULT 0, imgtype char(1),
-  tuobjref integer, visible integer DEFAULT 1);
+  tuobjref integer, visible integer DEFAULT 0);
 CREATE TABLE sc_elementimage (idimage bigint PRIMARY KEY, elementref integer, val integer, img bytea);
 CREATE TABLE t_script (s_id integer PRIMARY KEY, s_text text);
 CREATE TABLE t_transparant (idtr integer PRIMARY KEY, signref integer, objname varchar(255), tp integer,
@@ -513,3 +513,17 @@ INSERT INTO sp_filterparam (paramdenom, paramname, paramtype, paramdescr, vocabs
   ('METER', 'SERIAL', 'S', 'Meter serial number', NULL, 10),
   ('FIDER', 'NAMEFIDER', 'S', 'Metering point name', NULL, 20),
   ('FIDER', 'EICCODE', 'S', 'EIC code', NULL, 21);
+-- Element library (scheme editor): group 1 holds the drawing primitives (SchemeControl's denoms; ids below 130
+-- also form the user-object editor's palette), group 2 the telemetry elements; elementmode 1 keeps them out of
+-- the library export. visible 0 puts an element on the editor's palette. One switching TU object with its commands.
+INSERT INTO sc_elementmenu (idelement, elementdenom, elementname, parentref, elementmode, visible) VALUES
+  (1, 'GROUP', 'Примітиви', 0, 1, 1), (2, 'GROUP', 'Телемеханіка', 0, 1, 1),
+  (101, 'RECT', 'Прямокутник', 1, 1, 0), (102, 'RRECT', 'Заокруглений прямокутник', 1, 1, 0), (103, 'CIRC', 'Коло', 1, 1, 0),
+  (104, 'ELLIPS', 'Еліпс', 1, 1, 0), (105, 'ARC', 'Дуга', 1, 1, 0), (106, 'LINE', 'Лінія', 1, 1, 0),
+  (107, 'HLINE', 'Горизонтальна лінія', 1, 1, 0), (108, 'VLINE', 'Вертикальна лінія', 1, 1, 0), (109, 'TEXT', 'Текст', 1, 1, 0),
+  (110, 'RTEXT', 'Форматований текст', 1, 1, 0), (111, 'IMG', 'Зображення', 1, 1, 0), (112, 'TRNGL', 'Трикутник', 1, 1, 0),
+  (113, 'POLY', 'Багатокутник', 1, 1, 0), (114, 'CON_POINT', 'Точка з''єднання', 1, 1, 0),
+  (130, 'CONTAINER', 'Контейнер схеми', 1, 1, 0), (131, 'LINK', 'Зв''язок', 1, 1, 0),
+  (140, 'IZM', 'Вимірювання (ТВ)', 2, 1, 0), (141, 'SIG', 'Сигнал (ТС)', 2, 1, 0), (142, 'UPR', 'Керування (ТК)', 2, 1, 0);
+INSERT INTO sp_tu_object (objid, txt) VALUES (1, 'Комутаційний апарат');
+INSERT INTO sp_tu_command (objref, val, denom, txt) VALUES (1, 0, 'OFF', 'Вимкнути'), (1, 1, 'ON', 'Увімкнути');

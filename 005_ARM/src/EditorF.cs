@@ -3519,7 +3519,8 @@ namespace ARM
       this.propertyGrid.ContextMenuStrip = this.contextProperty;
       this.propertyGrid.Dock = System.Windows.Forms.DockStyle.Fill;
       this.propertyGrid.HelpBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(248)))), ((int)(((byte)(248)))), ((int)(((byte)(248)))));
-      this.propertyGrid.HelpBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(191)))), ((int)(((byte)(219)))), ((int)(((byte)(255)))));
+      // HelpBorderColor is set by reflection: Mono's PropertyGrid does not have it.
+      typeof(System.Windows.Forms.PropertyGrid).GetProperty("HelpBorderColor")?.SetValue(this.propertyGrid, System.Drawing.Color.FromArgb(((int)(((byte)(191)))), ((int)(((byte)(219)))), ((int)(((byte)(255))))), null);
       this.propertyGrid.HelpForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(21)))), ((int)(((byte)(66)))), ((int)(((byte)(139)))));
       this.propertyGrid.LineColor = System.Drawing.Color.FromArgb(((int)(((byte)(222)))), ((int)(((byte)(236)))), ((int)(((byte)(255)))));
       this.propertyGrid.Location = new System.Drawing.Point(0, 0);
