@@ -1062,6 +1062,15 @@ namespace ARM
 						RefreshMenu();
 						timObjTree.Enabled = true;
             return true;
+					case PageType.ptPROJECT:
+						// The page holds the project composer itself, as the open and save
+						// commands expect.
+						psProject proj = new psProject(dm) { Dock = DockStyle.Fill };
+						myPage.Controls.Add(proj);
+						TCDoc.SelectedPage = myPage;
+						curSchemeControl = null;
+						RefreshMenu();
+						return true;
 					default:
 						break;
         }

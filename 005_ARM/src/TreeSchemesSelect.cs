@@ -10,6 +10,8 @@ namespace ARM
         private readonly EditMode editMode;
 
         private SchemeTreeNode nodeForSave;
+        // The node selected last: under Mono a closed dialog's tree loses its selection with its handle.
+        private SchemeTreeNode lastSelected;
 
         private KryptonPanel kryptonPanel3;
         private KryptonButton btOK;
@@ -41,7 +43,7 @@ namespace ARM
                 if (editMode == EditMode.Saving)
                     return nodeForSave;
                 else 
-                   return TreeControl.Tree.SelectedNode as SchemeTreeNode;
+                   return TreeControl.Tree.SelectedNode as SchemeTreeNode ?? lastSelected;
             }
             set
             {
@@ -236,6 +238,7 @@ namespace ARM
 
         private void TreeControl_NodeAfterSelect(object sender, TreeViewEventArgs e)
         {
+            lastSelected = e.Node as SchemeTreeNode;
             if (editMode == EditMode.Saving)
             {
                 DbScheme.ElemType et = (e.Node as SchemeTreeNode).Scheme.Type;
