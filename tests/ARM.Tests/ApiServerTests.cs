@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Text;
 using Npgsql;
 using Newtonsoft.Json.Linq;
@@ -32,10 +34,7 @@ namespace ARM.Tests
             MainVar.cDB_TYPE = "PG";
             MainVar.CurrentAppName = AppList.APIServer;
             MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), User, Pwd, Host, Db, Port);
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            HttpPort = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            HttpPort = FreePort();
             Apply();
             // the database account's first login creates ecrole, through which web users sign in
             MainVar.DbPort = int.Parse(Port);
@@ -50,6 +49,15 @@ namespace ARM.Tests
             ApiProgram.Logger = new ecLogger(Path.Combine(Path.GetTempPath(), "api-test-log"), MsgType.DEBUG) { AddPort = false };
             Server = new ApiServer(MainVar.localDM, ApiProgram.Logger);
             Server.Start();
+        }
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
         }
 
         /// <summary>The settings the server reads on each request (other tests reload Config).</summary>
@@ -134,9 +142,9 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
             f.Apply();
         }
 
-        HttpStatusCode Call(string method, string path, out string text, string auth = null, string body = null)
+        HttpStatusCode Call(string method, string path, out string text, string auth = null, string body = null, int port = 0)
         {
-            var req = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + f.HttpPort + path);
+            var req = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + (port == 0 ? f.HttpPort : port) + path);
             req.Method = method;
             req.Timeout = 60000;
             if (auth != null) req.Headers["Authorization"] = auth;
@@ -190,6 +198,48 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
             {
                 ApiProgram.ProgRunning = false;
                 MainVar.localDM = dm;
+                MainVar.cConfFileName = null;
+                File.Delete(cfg);
+                Config.Reload();
+                f.Apply();
+            }
+        }
+
+        [Fact]
+        public void Window_StartsAndStopsTheServerAndSavesItsSettings()
+        {
+            string cfg = Path.Combine(Path.GetTempPath(), "api-test-" + Guid.NewGuid().ToString("N") + ".cfg");
+            MainVar.cConfFileName = cfg;
+            int port = ApiServerFixture.FreePort(), newPort = ApiServerFixture.FreePort();
+            Config.Instance.PortAPI = port;
+            Config.Instance.MainFormSize = new System.Drawing.Size(800, 600);
+            var server = ApiProgram.Server = new ApiServer(MainVar.localDM, ApiProgram.Logger);
+            var form = new api::ARM.Main();
+            T Field<T>(string name) => (T)typeof(api::ARM.Main).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+            try
+            {
+                form.Show();
+                Application.DoEvents();
+                // a service start (MainVar.isService) presses Start when the window is shown
+                Assert.True(server.IsRunning);
+                Assert.Equal(HttpStatusCode.OK, Call("GET", "/api/v1/callbacktest", out var t, port: port));
+                form.btnStop.PerformClick();
+                Assert.False(server.IsRunning);
+
+                Field<TabControl>("tcnMain").SelectedIndex = 1;
+                Application.DoEvents();
+                Field<Control>("txtPort").Text = newPort.ToString();
+                Field<CheckBox>("chbAutostartServer").Checked = true;
+                Field<Button>("btnSave").PerformClick();
+                Config.Reload();
+                Assert.Equal(newPort, Config.Instance.PortAPI);
+                Assert.True(Config.Instance.AutoStart);
+            }
+            finally
+            {
+                form.Dispose();
+                server.Stop(true);
+                ApiProgram.Server = null;
                 MainVar.cConfFileName = null;
                 File.Delete(cfg);
                 Config.Reload();
