@@ -109,7 +109,7 @@ namespace ARM.RestHandlers
 				}
 
 			if (result.Count > 0)
-				ApiLog.ToLogDebug(uInfo, "Url params: {0}{1}",
+				ApiLog.ToLogDebug(uInfo, "Url params: {0}",
 					Environment.NewLine,
 					string.Join("&", result.Select(p => $"{p.Key}={p.Value}"))
 				);
