@@ -5,16 +5,14 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using DBProcessTypeEnum = global::Common.DBProcessTypeEnum;
+using EnergyUnits = global::Common.EnergyUnits;
 
 namespace ARM.Common
 {
     public enum WPTemplateType { C_Body, C_Group }
 
-    public enum DBProcessTypeEnum { Graph, Autoread }
-
     public enum ERoundType { NOTHING }
-
-    public enum EnergyUnits { KWt, MWt }
 
     /// <summary>Kinds of data a maket template asks for.</summary>
     public enum ElemType { Gr30, Gr60, AutoreadZn1, AutoreadZn2, AutoreadZn3, AutoreadZn4 }

@@ -17,7 +17,7 @@ namespace ARM.RestHandlers
         public string MaketGet(
             int maketId, List<int> fiders, List<int> drs, string objectId, bool hideH25,
             DateTime dtStart, DateTime dtEnd, bool useLoss, bool lossOnly, bool useKoef,
-            Common.ERoundType roundType, int roundPlace, Common.EnergyUnits unit, bool crAfterData, bool lastDots,
+            Common.ERoundType roundType, int roundPlace, global::Common.EnergyUnits unit, bool crAfterData, bool lastDots,
             string zeroMask, string zeroMaskAutoread,
             string nullMask, string nullMaskAutoread,
             string numberMask, string numberMaskAutoread,
@@ -77,7 +77,7 @@ namespace ARM.RestHandlers
               .ToList()
               .ForEach(p => { data.RemoveAll(d => string.IsNullOrEmpty(d.AddParams.Get<string>(p.NodeDenom, p.ParamName))); });
 
-            var autoread = dbProcessType == Common.DBProcessTypeEnum.Autoread;
+            var autoread = dbProcessType == global::Common.DBProcessTypeEnum.Autoread;
             if (wp.SelectMany(w => w.ArgList).Count() > 0) {
                 return Common.TemplateParser.GetFinalText(data, wp, crAfterData, lastDots, hideH25, useKoef,
                                                         autoread ? Config.Instance.ZeroMaskAutoread : Config.Instance.ZeroMask,
@@ -147,7 +147,7 @@ namespace ARM.RestHandlers
 
             return MaketGet(
                 maketId, fiders, drs, string.Empty, !Config.Instance.Show25h, dt, dt.AddDays(days), false, false, false,
-                Common.ERoundType.NOTHING, 0, Common.EnergyUnits.KWt, false, false,
+                Common.ERoundType.NOTHING, 0, global::Common.EnergyUnits.KWt, false, false,
                 Config.Instance.ZeroMask, Config.Instance.ZeroMaskAutoread, 
                 Config.Instance.NullMask, Config.Instance.NullMaskAutoread, 
                 Config.Instance.NumberMask, Config.Instance.NumberMaskAutoread, 
