@@ -372,7 +372,7 @@ namespace ARM
       Config.Instance.PortAPI = int.Parse(this.txtPort.Text);
       Config.Instance.MaxThreads = Convert.ToInt32(this.nudMaxThreads.Value);
       Config.Instance.UseHttps = this.chbUseHttps.Checked;
-      Config.Instance.LogLevel = chbExtendedLog.Checked ? MsgType.DEBUG : MsgType.MSG;
+      Config.Instance.LogLevel = chbExtendedLog.Checked ? MsgType.DEBUG : MsgType.INFO;
 
       if (!onlySettings)
       {

@@ -454,7 +454,7 @@ namespace ARM.RestHandlers
 			if (string.IsNullOrEmpty(mes))
 				mes = $@"Error in parameter '{paramName}', value = '{val}'{(string.IsNullOrEmpty(expected) ? string.Empty : $@" ({expected} expected)")}";
 
-			ApiLog.ToLog(uInfo, mes, isError ? MsgType.ERROR : MsgType.WARNING);
+			ApiLog.ToLog(uInfo, mes, isError ? MsgType.Error : MsgType.Warn);
 
 			return JsonReply.GetBadRequestError(Route, mes);
 		}
