@@ -482,7 +482,7 @@ namespace ARM
                 }
                 catch
                 {
-                    Msg.ShowError(this, "CommonResource.msgInputNoNumber", Properties.CommonResource.cError);
+                    Msg.ShowError(this, Properties.CommonResource.msgInputNoNumber, Properties.CommonResource.cError);
                     return;
                 }
             }
