@@ -509,3 +509,7 @@ INSERT INTO sp_filterparam (paramdenom, paramname, paramtype, paramdescr, vocabs
   ('METER', 'SERIAL', 'S', 'Meter serial number', NULL, 10),
   ('FIDER', 'NAMEFIDER', 'S', 'Metering point name', NULL, 20),
   ('FIDER', 'EICCODE', 'S', 'EIC code', NULL, 21);
+-- Archive tool (002): the BEFORE UPDATE trigger of the d_*_oper / d_*_arc partitions lets the update through;
+-- LAST_ARCBASE_DATE holds the split date of the last archive run (empty: no archive yet).
+CREATE FUNCTION tr_fix_update() RETURNS trigger LANGUAGE plpgsql AS $$ BEGIN RETURN NEW; END $$;
+INSERT INTO t_sysparam (idparam, paramname, val, paramdescr) VALUES (9, 'LAST_ARCBASE_DATE', '', 'Split date of the archive database');
