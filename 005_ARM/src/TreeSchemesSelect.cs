@@ -41,7 +41,7 @@ namespace ARM
                 if (editMode == EditMode.Saving)
                     return nodeForSave;
                 else 
-                   return TreeControl.Tree.SelectedNode as SchemeTreeNode;
+                   return TreeControl.Tree.SelectedNode as SchemeTreeNode ?? nodeForSave;
             }
             set
             {
@@ -166,6 +166,8 @@ namespace ARM
                         return;
                     }
 
+                    // Mono's tree forgets its selected node when the dialog closes
+                    nodeForSave = n;
                     DialogResult = DialogResult.OK;
                 }
             }
