@@ -109,7 +109,7 @@ namespace ARM.RestHandlers
 				}
 
 			if (result.Count > 0)
-				ApiLog.ToLogDebug(uInfo, "Url params: {0}{1}",
+				ApiLog.ToLogDebug(uInfo, "Url params: {0}",
 					Environment.NewLine,
 					string.Join("&", result.Select(p => $"{p.Key}={p.Value}"))
 				);
@@ -454,7 +454,7 @@ namespace ARM.RestHandlers
 			if (string.IsNullOrEmpty(mes))
 				mes = $@"Error in parameter '{paramName}', value = '{val}'{(string.IsNullOrEmpty(expected) ? string.Empty : $@" ({expected} expected)")}";
 
-			ApiLog.ToLog(uInfo, mes, isError ? MsgType.ERROR : MsgType.WARNING);
+			ApiLog.ToLog(uInfo, mes, isError ? MsgType.Error : MsgType.Warn);
 
 			return JsonReply.GetBadRequestError(Route, mes);
 		}
