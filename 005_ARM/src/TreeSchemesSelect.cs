@@ -10,8 +10,6 @@ namespace ARM
         private readonly EditMode editMode;
 
         private SchemeTreeNode nodeForSave;
-        // The node selected last: under Mono a closed dialog's tree loses its selection with its handle.
-        private SchemeTreeNode lastSelected;
 
         private KryptonPanel kryptonPanel3;
         private KryptonButton btOK;
@@ -43,7 +41,7 @@ namespace ARM
                 if (editMode == EditMode.Saving)
                     return nodeForSave;
                 else 
-                   return TreeControl.Tree.SelectedNode as SchemeTreeNode ?? lastSelected;
+                   return TreeControl.Tree.SelectedNode as SchemeTreeNode ?? nodeForSave;
             }
             set
             {
@@ -168,6 +166,8 @@ namespace ARM
                         return;
                     }
 
+                    // Mono's tree forgets its selected node when the dialog closes
+                    nodeForSave = n;
                     DialogResult = DialogResult.OK;
                 }
             }
@@ -238,7 +238,6 @@ namespace ARM
 
         private void TreeControl_NodeAfterSelect(object sender, TreeViewEventArgs e)
         {
-            lastSelected = e.Node as SchemeTreeNode;
             if (editMode == EditMode.Saving)
             {
                 DbScheme.ElemType et = (e.Node as SchemeTreeNode).Scheme.Type;
