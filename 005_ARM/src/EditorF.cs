@@ -330,7 +330,8 @@ namespace ARM
 
 				// получение метафайла
 				string path = string.Format("{0}\\{1}{2}.{3}", Config.Instance.ImgDir, oldDenom.ToLower(), addstr, "wmf");
-				path = Path.GetFullPath(path);
+				// GDI+ opens the file itself, so the path gets this system's separators.
+				path = Path.GetFullPath(path.Replace('\\', Path.DirectorySeparatorChar));
 				if (File.Exists(path))
 				{
 					try
@@ -442,7 +443,7 @@ namespace ARM
               {
                 shape.Draw(g, x, y, scale);
               }
-              string pathpng = Path.ChangeExtension(path, ".png");
+              string pathpng = Path.ChangeExtension(path, ".png").Replace('\\', Path.DirectorySeparatorChar);
 
               // The "OBJ_" prefix matches the tag CreateOneMenu gives to items of imgType 'O', so
               // getImgIdx finds this icon.
