@@ -8,7 +8,7 @@ namespace ARM
         public static ecLogger Logger;
 
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
@@ -20,7 +20,7 @@ namespace ARM
             if (Pwd.CheckPwd(Properties.CommonResource.cUserIdent, "", true, 5, true) != 0)
                 return;
             MainVar.localDM = new DM();
-            Application.Run(new fViewGr(MainVar.localDM, "", 1));
+            Application.Run(new fViewGr(MainVar.localDM, args.Length > 0 ? args[0] : "", 1));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace ARM
         private bool noRefresh = true;
         private readonly DM nq;
         private readonly DataSet ds = new DataSet();
-        private int panSutHeight = 64, panSutHeightTime = 120, panSutHeightTime2 = 96;
+        private int panSutHeight = 92, panSutHeightTime = 110, panSutHeightTime2 = 104;
 
         /// <summary>
         /// Period type: 0 up to a date, 1 a month, 2 days with a time, 3 the last data date,
@@ -47,8 +47,15 @@ namespace ARM
             InitializeComponent();
             dtSutBeg.Value = dtSutEnd.Value = DateTime.Today;
             SutType = 0;
+            cbZone.SelectedIndex = cbUnits.SelectedIndex = 0;
             noRefresh = false;
             AdjustControlsEx();
+            if (ds.Tables.Contains("tblDRall"))
+            {
+                cbDS.DisplayMember = "name_param";
+                cbDS.ValueMember = "val";
+                cbDS.DataSource = ds.Tables["tblDRall"];
+            }
         }
 
         private bool isTxtMode()
@@ -163,11 +170,11 @@ namespace ARM
             cbUnits.Items.AddRange(new object[] { "кВт", "МВт" });
             panUnits.Controls.Add(cbUnits);
 
-            panDate = new KryptonPanel { Location = new Point(544, 0), Size = new Size(260, 60) };
-            labdtSut1 = new KryptonLabel { Location = new Point(4, 2), AutoSize = true };
-            labdtSut2 = new KryptonLabel { Location = new Point(134, 2), AutoSize = true };
-            dtSutBeg = new KryptonDateTimePicker { Format = DateTimePickerFormat.Short, Location = new Point(4, 20), Width = 118 };
-            dtSutEnd = new KryptonDateTimePicker { Format = DateTimePickerFormat.Short, Location = new Point(134, 20), Width = 118 };
+            panDate = new KryptonPanel { Location = new Point(544, 0), Size = new Size(300, 60) };
+            labdtSut1 = new KryptonLabel { Location = new Point(40, 2), AutoSize = true };
+            labdtSut2 = new KryptonLabel { Location = new Point(170, 2), AutoSize = true };
+            dtSutBeg = new KryptonDateTimePicker { Format = DateTimePickerFormat.Short, Location = new Point(40, 20), Width = 118 };
+            dtSutEnd = new KryptonDateTimePicker { Format = DateTimePickerFormat.Short, Location = new Point(170, 20), Width = 118 };
             btDelMonthB_GR = StepButton(dtSutBeg, DateOper.DelMonths, "<<");
             btDelDayB_GR = StepButton(dtSutBeg, DateOper.DelDay, "<");
             btAddDayB_GR = StepButton(dtSutBeg, DateOper.AddDay, ">");
@@ -176,29 +183,29 @@ namespace ARM
             btDelDayE_GR = StepButton(dtSutEnd, DateOper.DelDay, "<");
             btAddDayE_GR = StepButton(dtSutEnd, DateOper.AddDay, ">");
             btAddMonthE_GR = StepButton(dtSutEnd, DateOper.AddMonth, ">>");
-            btDateSet = new KryptonButton { Text = "Дати...", Location = new Point(4, 20), Size = new Size(118, 24) };
+            btDateSet = new KryptonButton { Text = "Дати...", Location = new Point(40, 20), Size = new Size(118, 24) };
             lblTime = new KryptonLabel { Text = "Час", AutoSize = true };
             stmTime = new TimeSpanEdit { Width = 70 };
-            stmTime2 = new TimeSpanEdit { Width = 70, Location = new Point(134, 70) };
-            cbTime = new KryptonCheckBox { Text = "Час", Location = new Point(256, 2), AutoSize = true };
-            cbShiftTime = new KryptonCheckBox { Text = "Зсув", Location = new Point(256, 22), AutoSize = true };
-            cbTimeRefresh = new KryptonCheckBox { Text = "Оновлювати", Location = new Point(256, 42), AutoSize = true };
+            stmTime2 = new TimeSpanEdit { Width = 70, Location = new Point(170, 71) };
+            cbTime = new KryptonCheckBox { Text = "Час", Location = new Point(6, 86), AutoSize = true };
+            cbShiftTime = new KryptonCheckBox { Text = "Зсув", Location = new Point(90, 86), AutoSize = true };
+            cbTimeRefresh = new KryptonCheckBox { Text = "Оновлювати", Location = new Point(448, 62), AutoSize = true };
             panDate.Controls.AddRange(new Control[] { labdtSut1, labdtSut2, dtSutBeg, dtSutEnd, btDelMonthB_GR, btDelDayB_GR, btAddDayB_GR, btAddMonthB_GR,
-                btDelMonthE_GR, btDelDayE_GR, btAddDayE_GR, btAddMonthE_GR, btDateSet, lblTime, stmTime, stmTime2, cbTime, cbShiftTime, cbTimeRefresh });
+                btDelMonthE_GR, btDelDayE_GR, btAddDayE_GR, btAddMonthE_GR, btDateSet, lblTime, stmTime, stmTime2 });
 
             panPred = new KryptonPanel { Location = new Point(6, 60), Size = new Size(150, 24) };
             cbUsePred = new KryptonCheckBox { Text = "Прогноз", Dock = DockStyle.Fill };
             panPred.Controls.Add(cbUsePred);
-            panDS = new KryptonPanel { Location = new Point(160, 60), Size = new Size(180, 24) };
+            panDS = new KryptonPanel { Location = new Point(160, 60), Size = new Size(140, 24) };
             cbDS = new KryptonComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
             panDS.Controls.Add(cbDS);
-            panLim = new KryptonPanel { Location = new Point(344, 60), Size = new Size(180, 24), Visible = false };
+            panLim = new KryptonPanel { Location = new Point(304, 60), Size = new Size(140, 24), Visible = false };
             lblLim = new KryptonLabel { Text = "Ліміт", Dock = DockStyle.Left, AutoSize = true };
             edLim = new KryptonTextBox { Dock = DockStyle.Fill };
             panLim.Controls.Add(edLim);
             panLim.Controls.Add(lblLim);
 
-            panSut.Controls.AddRange(new Control[] { rbPokaz, rbPotr, rbPower, rbTech, btGr1, btnSum, btInOut, btTxtMode, cbSutType, panZoneSut, panUnits, panDate, panPred, panDS, panLim });
+            panSut.Controls.AddRange(new Control[] { rbPokaz, rbPotr, rbPower, rbTech, btGr1, btnSum, btInOut, btTxtMode, cbSutType, panZoneSut, panUnits, panDate, panPred, panDS, panLim, cbTime, cbShiftTime, cbTimeRefresh });
             foreach (Control c in new Control[] { rbPokaz, rbPotr, rbPower, rbTech, btGr1, btTxtMode, cbSutType, cbTime, cbShiftTime, cbTimeRefresh })
             {
                 if (c is RadioButton) ((RadioButton)c).CheckedChanged += Panel_Changed;
@@ -207,6 +214,7 @@ namespace ARM
                 else ((ComboBox)c).SelectedIndexChanged += Panel_Changed;
             }
             dtSutBeg.ValueChanged += dtSutBeg_ValueChanged;
+            stmTime.VisibleChanged += (s, e) => lblTime.Visible = stmTime.Visible;
             Controls.Add(panSut);
             ClientSize = new Size(900, 500);
             Text = "Перегляд даних";

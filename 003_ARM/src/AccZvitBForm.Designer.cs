@@ -174,6 +174,8 @@ namespace ARM
             // split
             //
             this.split.Dock = DockStyle.Fill;
+            this.split.Size = new Size(1100, 640);
+            this.split.FixedPanel = FixedPanel.Panel1;
             this.split.SplitterDistance = 260;
             //
             // AccZvitBForm

@@ -26,6 +26,8 @@ namespace ARM
         public AccZvitBForm()
         {
             InitializeComponent();
+            // The header grids above grdZ scroll with it.
+            grdZ.Scroll += (s, e) => grdZH.HorizontalScrollingOffset = grdZH2.HorizontalScrollingOffset = grdZ.HorizontalScrollingOffset;
         }
 
         private void AccZvitBForm_Load(object sender, EventArgs e)

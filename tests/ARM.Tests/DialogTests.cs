@@ -157,7 +157,7 @@ namespace ARM.Tests
             DM dm = UseNewDb("arm_dialogs_003");
             dm.ExecCommand(@"insert into t_conftree (idnode, typedenom, nodename, objref, parentref, etype) values
  (9001, 'BALANCE04', 'Баланс', 0, 0, 1), (9002, 'REM', 'РЕМ', 0, 9001, 1), (9003, 'OBJECT', 'ПС-1', 0, 9002, 1),
- (9004, 'PL', 'РП 0,4', 0, 9003, 1), (9005, 'FIDER', 'Л-1', 9101, 9004, 1), (9006, 'SHINA_KTP', 'КТП-1', 0, 9005, 1),
+ (9004, 'PL', 'РП 0,4', 0, 9003, 1), (9005, 'FIDER', 'Л-1', 9101, 9004, 1), (9006, 'SHINA_KTP', 'КТП-1', 0, 9004, 1),
  (9007, 'FIDER', 'КТП-1 ввід', 9102, 9006, 1);
 insert into t_fiders (idfiders, namefider) values (9101, 'Л-1'), (9102, 'КТП-1 ввід');
 insert into t_schet (idschet, idfiders, serial, dt_start) values (9201, 9101, 111, '2020-01-01'), (9202, 9102, 222, '2020-01-01');
