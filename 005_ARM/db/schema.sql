@@ -506,3 +506,10 @@ INSERT INTO web_grouplink (idgr, tp, idlink) VALUES (1, 100, 65535), (1, 0, 0), 
 -- LAST_ARCBASE_DATE holds the split date of the last archive run (empty: no archive yet).
 CREATE FUNCTION tr_fix_update() RETURNS trigger LANGUAGE plpgsql AS $$ BEGIN RETURN NEW; END $$;
 INSERT INTO t_sysparam (idparam, paramname, val, paramdescr) VALUES (9, 'LAST_ARCBASE_DATE', '', 'Split date of the archive database');
+-- Tree filter parameters (ParamFilter): the columns its SQL knows for nodes, meters and points.
+INSERT INTO sp_filterparam (paramdenom, paramname, paramtype, paramdescr, vocabsql, sortid) VALUES
+  ('NODE', 'NAME', 'S', 'Node name', NULL, 1),
+  ('NODE', 'TYPE', 'S', 'Node type', 'select typedenom, typename from sp_typenode order by idtype', 2),
+  ('METER', 'SERIAL', 'S', 'Meter serial number', NULL, 10),
+  ('FIDER', 'NAMEFIDER', 'S', 'Metering point name', NULL, 20),
+  ('FIDER', 'EICCODE', 'S', 'EIC code', NULL, 21);
