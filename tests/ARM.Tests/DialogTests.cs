@@ -162,8 +162,8 @@ namespace ARM.Tests
 insert into t_fiders (idfiders, namefider) values (9101, 'Л-1'), (9102, 'КТП-1 ввід');
 insert into t_schet (idschet, idfiders, serial, dt_start) values (9201, 9101, 111, '2020-01-01'), (9202, 9102, 222, '2020-01-01');
 insert into d_autoread (idfiders, dt, zn1, dr) values (9101, '2024-01-01', 1000, 1), (9101, '2024-02-01', 1500, 1),
- (9102, '2024-01-01', 100, 1), (9102, '2024-02-01', 500, 1);
-insert into t_fidersparam (idfiders, paramname, val) values (9101, 'CALC_DR_IN', '1');
+ (9101, '2024-01-01', 50, 2), (9101, '2024-02-01', 80, 2), (9102, '2024-01-01', 100, 1), (9102, '2024-02-01', 500, 1);
+insert into t_fidersparam (idfiders, paramname, val) values (9101, 'CALC_DR_IN', '1'), (9101, 'CALC_DR_OUT', '2');
 insert into t_switchktp (idktp, idfider, dt) values (9006, 9101, '2020-01-01');
 insert into sp_typenode (typedenom, idtype, typename, parenttype) values
  ('BALANCE04', 20, '0.4 kV balance', ' 0 '), ('REM', 21, 'District', ' 20 '), ('PL', 22, '0.4 kV panel', ' 1 '), ('SHINA_KTP', 23, 'Substation bus', ' 4 5 ')");
@@ -176,8 +176,9 @@ insert into sp_typenode (typedenom, idtype, typename, parenttype) values
                 Call(f, "btRefresh_Click", null, EventArgs.Empty);
                 DataGridView grd = Get<DataGridView>(f, "grdZ");
                 DataGridViewRow line = grd.Rows.Cast<DataGridViewRow>().First(r => "Л-1".Equals(r.Cells["col102"].Value));
-                Assert.Equal("100", line.Cells["col112"].Value);
-                Assert.Equal("20", line.Cells["col111"].Value);
+                // in 500 - out 30 - substations 400 = 70, 14 % of the input
+                Assert.Equal("70", line.Cells["col112"].Value);
+                Assert.Equal("14", line.Cells["col111"].Value);
                 Assert.Contains(grd.Rows.Cast<DataGridViewRow>(), r => "КТП-1".Equals(r.Cells["col103"].Value) && "400".Equals(r.Cells["col109"].Value));
                 Assert.True(Get<Control>(f, "btExcel").Enabled);
             }
