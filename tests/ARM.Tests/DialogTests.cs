@@ -24,8 +24,13 @@ namespace ARM.Tests
         readonly DM localDM = MainVar.localDM;
         readonly int dbPort = MainVar.DbPort;
 
+        string db;
+
         public void Dispose()
         {
+            if (MainVar.localDM != localDM) MainVar.localDM.Disconnect();
+            Npgsql.NpgsqlConnection.ClearAllPools();
+            if (db != null) Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\"");
             MainVar.ConStr = conStr;
             MainVar.cConfFileName = confFile;
             MainVar.localDM = localDM;
@@ -37,9 +42,10 @@ namespace ARM.Tests
             Config.Instance.Password = password;
         }
 
-        /// <summary>Creates the database anew from the schema and points the core at it.</summary>
-        static DM UseNewDb(string db)
+        /// <summary>Creates a database of this run from the schema and points the core at it.</summary>
+        DM UseNewDb(string name)
         {
+            db = name + "_" + Process.GetCurrentProcess().Id;
             string root = Path.GetDirectoryName(typeof(DialogTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "ARM.sln"))) root = Path.GetDirectoryName(root);
             Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\" -c \"CREATE DATABASE " + db + "\"");
@@ -157,7 +163,7 @@ namespace ARM.Tests
             DM dm = UseNewDb("arm_dialogs_003");
             dm.ExecCommand(@"insert into t_conftree (idnode, typedenom, nodename, objref, parentref, etype) values
  (9001, 'BALANCE04', 'Баланс', 0, 0, 1), (9002, 'REM', 'РЕМ', 0, 9001, 1), (9003, 'OBJECT', 'ПС-1', 0, 9002, 1),
- (9004, 'PL', 'РП 0,4', 0, 9003, 1), (9005, 'FIDER', 'Л-1', 9101, 9004, 1), (9006, 'SHINA_KTP', 'КТП-1', 0, 9004, 1),
+ (9004, 'PL', 'РП 0,4', 0, 9003, 1), (9005, 'LINK', 'Л-1', 9101, 9004, 1), (9006, 'SHINA_KTP', 'КТП-1', 0, 9004, 1),
  (9007, 'FIDER', 'КТП-1 ввід', 9102, 9006, 1);
 insert into t_fiders (idfiders, namefider) values (9101, 'Л-1'), (9102, 'КТП-1 ввід');
 insert into t_schet (idschet, idfiders, serial, dt_start) values (9201, 9101, 111, '2020-01-01'), (9202, 9102, 222, '2020-01-01');
