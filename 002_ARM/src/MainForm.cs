@@ -55,18 +55,22 @@ namespace ARM
             }
         }
 
+        // The time-series tables the archive database takes over.
+        private static readonly string[] arcTabNames = { "d_autoread", "d_gr", "d_gr30", "d_quality", "d_jurnal", "d_log" };
+
         /// <summary>
-        /// Backs the operative database up into dir (custom format, schema only if asked) and
-        /// copies the file to altPath when one is given. namebak returns the file, or the error.
+        /// Backs the operative database up into dir (custom format; without the rows of the
+        /// archived tables if asked) and copies the file to altPath when one is given. namebak
+        /// returns the file, or the error.
         /// </summary>
-        public bool Backup(string dir, string altPath, ref string namebak, bool schemaOnly, bool quiet)
+        public bool Backup(string dir, string altPath, ref string namebak, bool withoutArcData, bool quiet)
         {
             try
             {
                 Directory.CreateDirectory(dir);
                 namebak = Path.Combine(dir, Config.Instance.DataBase + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".backup");
                 string err;
-                int code = RunPg("pg_dump", "-F c" + (schemaOnly ? " -s" : "") + " -f \"" + namebak + "\" \"" + Config.Instance.DataBase + "\"", out err);
+                int code = RunPg("pg_dump", "-F c" + (withoutArcData ? " --exclude-table-data=" + string.Join(" --exclude-table-data=", arcTabNames) : "") + " -f \"" + namebak + "\" \"" + Config.Instance.DataBase + "\"", out err);
                 if (code != 0)
                     throw new Exception("pg_dump exitcode = " + code + " " + err);
                 if (!string.IsNullOrEmpty(altPath))

@@ -513,3 +513,13 @@ INSERT INTO sp_filterparam (paramdenom, paramname, paramtype, paramdescr, vocabs
   ('METER', 'SERIAL', 'S', 'Meter serial number', NULL, 10),
   ('FIDER', 'NAMEFIDER', 'S', 'Metering point name', NULL, 20),
   ('FIDER', 'EICCODE', 'S', 'EIC code', NULL, 21);
+-- Its fast mode addresses the keys and indexes of the archived tables by the names it gives them.
+ALTER TABLE d_gr RENAME CONSTRAINT d_gr_pkey TO pk_d_gr;
+ALTER TABLE d_gr30 RENAME CONSTRAINT d_gr30_pkey TO pk_d_gr30;
+ALTER TABLE d_autoread RENAME CONSTRAINT d_autoread_pkey TO pk_d_autoread;
+ALTER TABLE d_quality RENAME CONSTRAINT d_quality_pkey TO pk_d_quality;
+ALTER TABLE d_jurnal RENAME CONSTRAINT d_jurnal_pkey TO pk_d_jurnal;
+CREATE INDEX idx_d_autoread ON d_autoread (dt);
+CREATE INDEX idx_d_quality ON d_quality (dt);
+CREATE INDEX idx_d_jurnal ON d_jurnal (dt);
+CREATE INDEX idx_d_log_idsession ON d_log (idsession);
