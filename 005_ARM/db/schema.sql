@@ -355,10 +355,11 @@ CREATE FUNCTION rcode_au_stat(p_id integer, p_kind text, p_start timestamp, p_en
     WHERE idfiders = p_id AND dt >= p_start AND dt < p_end GROUP BY rcode) x $$;
 
 -- SCADA signal values
+-- The last value of a signal; a time given (TU reads pass now less the timeout) keeps only values since then.
 CREATE FUNCTION getlast_tx(p_id integer, p_dt timestamp, p_x integer, p_ch integer)
   RETURNS TABLE(val double precision, dt timestamp, rcode smallint) LANGUAGE sql STABLE AS $$
   SELECT a.val, a.dt, a.rcode FROM d_arcvalti a WHERE a.signalref = p_id AND a.channel = coalesce(p_ch, 0)
-    AND a.dt <= coalesce(p_dt, 'infinity') ORDER BY a.dt DESC LIMIT 1 $$;
+    AND a.dt >= coalesce(p_dt, '-infinity') ORDER BY a.dt DESC LIMIT 1 $$;
 CREATE FUNCTION getlast_tu(p_id integer) RETURNS TABLE(val double precision, dt timestamp, sendok integer)
   LANGUAGE sql STABLE AS $$
   SELECT v.val, v.dt, v.sendok FROM sc_valtu v WHERE v.signalref = p_id ORDER BY v.dt DESC LIMIT 1 $$;
