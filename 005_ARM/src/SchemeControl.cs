@@ -651,6 +651,7 @@ namespace ARM
         /// </summary>
         private IDbCommand Command(string sql, params object[] vals)
         {
+            if (dm.DBCon.State != ConnectionState.Open) dm.Connect();
             IDbCommand c = dm.DBCon.CreateCommand();
             c.CommandText = sql;
             for (int i = 0; i < vals.Length; i++)
