@@ -314,7 +314,7 @@ namespace ARM
             return false;
         }
 
-        internal static int CheckEcRole(string un, string pwd, string srv, string dbn, sUserInfo userInfo, int? accessApp = null)
+        public static int CheckEcRole(string un, string pwd, string srv, string dbn, sUserInfo userInfo, int? accessApp = null)
         {
             if (MainVar.NotECDataBase)
             {
@@ -795,6 +795,7 @@ namespace ARM
                     }
                     else
                         MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), edUser.Text, edPwd.Text, srv, edDBName.Text, MainVar.DbPort);
+                    MainVar.localDM = new DM();
 
                     MainVar.cBaseDTime = MainVar.GetBaseDTime();
                     MainVar.cFirma = "";
