@@ -1109,6 +1109,8 @@ namespace ARM
             else if (h.RealId > 0 && (h.SignType == SignalType.TI || h.SignType == SignalType.TS))
                 using (SetManualForm f = new SetManualForm(h, zoom))
                     f.SetManual();
+            // The element was selected only for what its double-click runs; a running scheme shows no selection.
+            s.deSelect();
             redraw(true);
         }
 
