@@ -39,6 +39,7 @@ namespace ARM
         private Image backImg;
         private List<byte> backImage;
         private List<Ele> signalEles = new List<Ele>();
+        private string signalList = "";
 
         // mouse
         private enum Drag { None, Move, Resize, Points, Band, Create }
@@ -576,10 +577,10 @@ namespace ARM
             }
             signalEles = new List<Ele>();
             foreach (Ele el in s.List) Collect(el, signalEles);
-            string list = string.Join(",", signalEles.Where(x => x.RealId > 0 || x.IdTI > 0 || x.IdTS > 0)
+            signalList = string.Join(",", signalEles.Where(x => x.RealId > 0 || x.IdTI > 0 || x.IdTS > 0)
                 .SelectMany(x => new[] { x.Id, x.IdTI.ToString(), x.IdTS.ToString() }).Where(x => x != "0")
                 .Select(x => "'" + x.Replace("'", "") + "'").Distinct().ToArray());
-            if (dm != null) s.ReadAllSignalsInfo(dm, list, signalEles, true);
+            if (dm != null) s.ReadAllSignalsInfo(dm, signalList, signalEles, true);
             started = true;
             LoadTransparants();
             ReadValues();
@@ -597,6 +598,8 @@ namespace ARM
         {
             SaveTraspLocate();
             if (Frozen) return;
+            // Only signals whose description changed since the last read (v_signal.udt) come back.
+            if (dm != null && started) s.ReadAllSignalsInfo(dm, signalList, signalEles, false);
             ReadValues();
             redraw(true);
         }
