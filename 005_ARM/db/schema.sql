@@ -355,10 +355,11 @@ CREATE FUNCTION rcode_au_stat(p_id integer, p_kind text, p_start timestamp, p_en
     WHERE idfiders = p_id AND dt >= p_start AND dt < p_end GROUP BY rcode) x $$;
 
 -- SCADA signal values
+-- The last value of a signal; a time given (TU reads pass now less the timeout) keeps only values since then.
 CREATE FUNCTION getlast_tx(p_id integer, p_dt timestamp, p_x integer, p_ch integer)
   RETURNS TABLE(val double precision, dt timestamp, rcode smallint) LANGUAGE sql STABLE AS $$
   SELECT a.val, a.dt, a.rcode FROM d_arcvalti a WHERE a.signalref = p_id AND a.channel = coalesce(p_ch, 0)
-    AND a.dt <= coalesce(p_dt, 'infinity') ORDER BY a.dt DESC LIMIT 1 $$;
+    AND a.dt >= coalesce(p_dt, '-infinity') ORDER BY a.dt DESC LIMIT 1 $$;
 CREATE FUNCTION getlast_tu(p_id integer) RETURNS TABLE(val double precision, dt timestamp, sendok integer)
   LANGUAGE sql STABLE AS $$
   SELECT v.val, v.dt, v.sendok FROM sc_valtu v WHERE v.signalref = p_id ORDER BY v.dt DESC LIMIT 1 $$;
@@ -513,6 +514,16 @@ INSERT INTO sp_filterparam (paramdenom, paramname, paramtype, paramdescr, vocabs
   ('METER', 'SERIAL', 'S', 'Meter serial number', NULL, 10),
   ('FIDER', 'NAMEFIDER', 'S', 'Metering point name', NULL, 20),
   ('FIDER', 'EICCODE', 'S', 'EIC code', NULL, 21);
+-- Its fast mode addresses the keys and indexes of the archived tables by the names it gives them.
+ALTER TABLE d_gr RENAME CONSTRAINT d_gr_pkey TO pk_d_gr;
+ALTER TABLE d_gr30 RENAME CONSTRAINT d_gr30_pkey TO pk_d_gr30;
+ALTER TABLE d_autoread RENAME CONSTRAINT d_autoread_pkey TO pk_d_autoread;
+ALTER TABLE d_quality RENAME CONSTRAINT d_quality_pkey TO pk_d_quality;
+ALTER TABLE d_jurnal RENAME CONSTRAINT d_jurnal_pkey TO pk_d_jurnal;
+CREATE INDEX idx_d_autoread ON d_autoread (dt);
+CREATE INDEX idx_d_quality ON d_quality (dt);
+CREATE INDEX idx_d_jurnal ON d_jurnal (dt);
+CREATE INDEX idx_d_log_idsession ON d_log (idsession);
 -- Element library (scheme editor): group 1 holds the drawing primitives (SchemeControl's denoms; ids below 130
 -- also form the user-object editor's palette), group 2 the telemetry elements; elementmode 1 keeps them out of
 -- the library export. visible 0 puts an element on the editor's palette. TU objects: 0 none (the library editor's
