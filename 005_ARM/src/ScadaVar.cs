@@ -369,12 +369,12 @@ namespace ARM
         /// <returns>результат</returns>
         public static string RelativePath(string relativeTo)
         {
-            // Splits both paths on backslashes and compares the parts from the left, exactly and
+            // Splits both paths on backslashes (or slashes) and compares the parts from the left, exactly and
             // case-sensitively; with a different drive or first part there is no common root and
             // an ArgumentException is thrown.
             string path = Application.StartupPath;
-            var p1 = path.Split('\\');
-            var p2 = relativeTo.Split('\\');
+            var p1 = path.Split('\\', '/');
+            var p2 = relativeTo.Split('\\', '/');
             int count = p1.Length < p2.Length ? p1.Length : p2.Length;
             int lastCommonRoot = -1;
             for (int index = 0; index < count; index++)

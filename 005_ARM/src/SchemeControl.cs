@@ -336,7 +336,9 @@ namespace ARM
         /// </summary>
         public bool LoaderFromBd(SchemeDescr sd, bool showErrors)
         {
-            if (sd.shType != 1) return !string.IsNullOrEmpty(sd.shPath) && File.Exists(sd.shPath) && LoaderFromFile(sd.shPath);
+            // A project's file scheme keeps its (relative) path in shName and leaves shPath empty.
+            string fn = (string.IsNullOrEmpty(sd.shPath) ? sd.shName : sd.shPath).Replace('\\', Path.DirectorySeparatorChar);
+            if (sd.shType != 1) return !string.IsNullOrEmpty(fn) && File.Exists(fn) && LoaderFromFile(fn);
             int id;
             if (!int.TryParse(sd.shPath, out id)) return false;
             DbScheme sc = new DbScheme(dm ?? MainVar.localDM) { Id = id };
