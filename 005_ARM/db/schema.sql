@@ -526,8 +526,8 @@ CREATE INDEX idx_d_jurnal ON d_jurnal (dt);
 CREATE INDEX idx_d_log_idsession ON d_log (idsession);
 -- Element library (scheme editor): group 1 holds the drawing primitives (SchemeControl's denoms; ids below 130
 -- also form the user-object editor's palette), group 2 the telemetry elements; elementmode 1 keeps them out of
--- the library export. visible 0 puts an element on the editor's palette. TU objects: 0 none (the library editor's
--- default), 1 a switching device with its commands.
+-- the library export. visible 0 puts an element on the editor's palette. TU object 0 is 'none', the library
+-- editor's default.
 INSERT INTO sc_elementmenu (idelement, elementdenom, elementname, parentref, elementmode, visible) VALUES
   (1, 'GROUP', 'Примітиви', 0, 1, 1), (2, 'GROUP', 'Телемеханіка', 0, 1, 1),
   (101, 'RECT', 'Прямокутник', 1, 1, 0), (102, 'RRECT', 'Заокруглений прямокутник', 1, 1, 0), (103, 'CIRC', 'Коло', 1, 1, 0),
@@ -537,5 +537,4 @@ INSERT INTO sc_elementmenu (idelement, elementdenom, elementname, parentref, ele
   (113, 'POLY', 'Багатокутник', 1, 1, 0), (114, 'CON_POINT', 'Точка з''єднання', 1, 1, 0),
   (130, 'CONTAINER', 'Контейнер схеми', 1, 1, 0), (131, 'LINK', 'Зв''язок', 1, 1, 0),
   (140, 'IZM', 'Вимірювання (ТВ)', 2, 1, 0), (141, 'SIG', 'Сигнал (ТС)', 2, 1, 0), (142, 'UPR', 'Керування (ТК)', 2, 1, 0);
-INSERT INTO sp_tu_object (objid, txt) VALUES (0, 'Без керування'), (1, 'Комутаційний апарат');
-INSERT INTO sp_tu_command (objref, val, denom, txt) VALUES (1, 0, 'OFF', 'Вимкнути'), (1, 1, 'ON', 'Увімкнути');
+INSERT INTO sp_tu_object (objid, txt) VALUES (0, 'Без керування');
