@@ -527,7 +527,7 @@ CREATE INDEX idx_d_log_idsession ON d_log (idsession);
 -- Element library (scheme editor): group 1 holds the drawing primitives (SchemeControl's denoms; ids below 130
 -- also form the user-object editor's palette), group 2 the telemetry elements; elementmode 1 keeps them out of
 -- the library export. visible 0 puts an element on the editor's palette. TU object 0 is 'none', the library
--- editor's default.
+-- editor's default, with the one state value 0 of an element's picture.
 INSERT INTO sc_elementmenu (idelement, elementdenom, elementname, parentref, elementmode, visible) VALUES
   (1, 'GROUP', 'Примітиви', 0, 1, 1), (2, 'GROUP', 'Телемеханіка', 0, 1, 1),
   (101, 'RECT', 'Прямокутник', 1, 1, 0), (102, 'RRECT', 'Заокруглений прямокутник', 1, 1, 0), (103, 'CIRC', 'Коло', 1, 1, 0),
@@ -538,3 +538,4 @@ INSERT INTO sc_elementmenu (idelement, elementdenom, elementname, parentref, ele
   (130, 'CONTAINER', 'Контейнер схеми', 1, 1, 0), (131, 'LINK', 'Зв''язок', 1, 1, 0),
   (140, 'IZM', 'Вимірювання (ТВ)', 2, 1, 0), (141, 'SIG', 'Сигнал (ТС)', 2, 1, 0), (142, 'UPR', 'Керування (ТК)', 2, 1, 0);
 INSERT INTO sp_tu_object (objid, txt) VALUES (0, 'Без керування');
+INSERT INTO sp_tu_command (objref, val, denom, txt) VALUES (0, 0, 'NONE', 'Без стану');

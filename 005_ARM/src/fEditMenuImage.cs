@@ -84,14 +84,14 @@ namespace ARM {
                     // Path.GetFileName drops the folder, so the temp file is written to and read
                     // from the working directory, not ImgDir.
                     tFName = string.Format(@".\{0}\tmp.wmf", Config.Instance.ImgDir);
-                    tFName = Path.GetFileName(tFName);
+                    tFName = Path.GetFileName(tFName.Replace('\\', Path.DirectorySeparatorChar));
                     MainVar.localDM.Blob2Image(tFName, "select img from sc_elementimage where idimage=" + idIm.ToString(), false);
                     picInFile.Load(tFName);
                 }
                 else
                 {
                     tFName = string.Format(@".\{0}\tmp.uobj", Config.Instance.ImgDir);
-                    tFName = Path.GetFileName(tFName);
+                    tFName = Path.GetFileName(tFName.Replace('\\', Path.DirectorySeparatorChar));
                     MainVar.localDM.Blob2Image(tFName, "select img from sc_elementimage where idimage=" + idIm.ToString(), false);
                     UserObject uoTmp;
                     // The zoom fits the longer side of the object into the preview. Example: a

@@ -96,6 +96,8 @@ namespace ARM
         // denomination share one file on disk.
         string fn = isObj ? string.Format("{0}\\{1}.{2}", Config.Instance.ObjDir, edDenom.Text.ToLower(), "scObj") :
           string.Format("{0}\\{1}.{2}", Config.Instance.ImgDir, edDenom.Text.ToLower(), "wmf");
+        // GDI+ opens the picture itself, so the path gets this system's separators.
+        fn = fn.Replace('\\', System.IO.Path.DirectorySeparatorChar);
         // A zero result is the only case treated as a readable file at fn. Any other value clears
         // the preview instead of loading it.
         int KeepSizeIfMore = MainVar.localDM.Blob2Image(fn, rec, false);
