@@ -134,19 +134,17 @@ namespace ARM.Tests
         }
 
         /// <summary>
-        /// A task over four meters on three DCUs: the relays of the meters the DCUs hold are switched
-        /// off; the meter its DCU does not hold, and the meter of the DCU that refuses the connection,
-        /// end in error and are offered for a new task.
+        /// Meters 9201-9204 (EIC9201...) on DCUs 9211 (port 9441, holds LN9201 and LN9202), 9212 (port 9442,
+        /// holds only LN9299) and 9213 (port 9443, no device there); earlier tasks of this name are removed.
         /// </summary>
-        [Fact]
-        public void MassTaskSwitchesRelaysThroughTheDcus()
+        static DM MassSetup(string name)
         {
             var devices = Path.Combine(Path.GetTempPath(), "arm_dcu.devices");
             File.WriteAllLines(devices, new[] { "https://127.0.0.1:9441 LN9201 connected", "https://127.0.0.1:9441 LN9202 connected", "https://127.0.0.1:9442 LN9299 connected" });
             Environment.SetEnvironmentVariable("CLIENTAPI_DEVICES", devices);
             var dm = Db();
-            var setup = new List<string> { "delete from t_massfiders where idtask in (select idtask from t_masstasks where name='relay test')",
-                "delete from t_massdcu where idtask in (select idtask from t_masstasks where name='relay test')", "delete from t_masstasks where name='relay test'" };
+            var setup = new List<string> { $"delete from t_massfiders where idtask in (select idtask from t_masstasks where name='{name}')",
+                $"delete from t_massdcu where idtask in (select idtask from t_masstasks where name='{name}')", $"delete from t_masstasks where name='{name}'" };
             foreach (var id in new[] { 9201, 9202, 9203, 9204, 9211, 9212, 9213 })
                 setup.AddRange(new[] { $"delete from t_fiders where idfiders={id}", $"delete from t_schet where idfiders={id}", $"delete from t_schetparam where idschet={id}",
                     $"delete from t_fiderlink where idslave={id}", $"delete from t_portdescr where idfiders={id}", $"delete from t_ports where idports={id}",
@@ -157,14 +155,30 @@ namespace ARM.Tests
             foreach (var id in new[] { 9211, 9212, 9213 })
                 setup.AddRange(new[] { $"insert into t_ports (idports, ipadres, ipport, readtm) values ({id}, '127.0.0.1', {id - 9211 + 9441}, 10)", $"insert into t_portdescr (idports, idfiders) values ({id}, {id})" });
             Sql(setup.ToArray());
+            return dm;
+        }
 
+        static TaskF NewTask(DM dm, string name, string eics)
+        {
             var f = new TaskF(dm, -1, null);
-            Field<TextBox>(f, "edName").Text = "relay test";
+            Field<TextBox>(f, "edName").Text = name;
             Field<ComboBox>(f, "cbType").SelectedValue = eTaskType.SetRelay;
             Field<ComboBox>(f, "cbRelay").SelectedItem = "disconnected";
-            Field<TextBox>(f, "edEic").Text = "EIC9201, EIC9202, EIC9203, EIC9204";
+            Field<TextBox>(f, "edEic").Text = eics;
             Call(f, "btOk_Click", null, EventArgs.Empty);
-            var task = f.GetTask();
+            return f;
+        }
+
+        /// <summary>
+        /// A task over four meters on three DCUs: the relays of the meters the DCUs hold are switched
+        /// off; the meter its DCU does not hold, and the meter of the DCU that refuses the connection,
+        /// end in error and are offered for a new task.
+        /// </summary>
+        [Fact]
+        public void MassTaskSwitchesRelaysThroughTheDcus()
+        {
+            var dm = MassSetup("relay test");
+            var task = NewTask(dm, "relay test", "EIC9201, EIC9202, EIC9203, EIC9204").GetTask();
             Assert.NotNull(task);
 
             using (var mf = new MassOperationsF(dm))
@@ -192,6 +206,55 @@ namespace ARM.Tests
             Assert.Equal(100m, Value($"select procdone from t_massdcu where idtask={task.id} and iddcu=9211"));
             Assert.Contains("\"disconnected\"", (string)Value($"select data from t_massfiders where idtask={task.id} and idf=9201"));
             Assert.Equal("EIC9203,EIC9204", TaskF.getNotProcessedEicList(dm, task.id, true));
+        }
+
+        /// <summary>
+        /// A task a DCU refused is offered as "check again" (the confirm button with Tag 1); once the
+        /// DCU answers, only that DCU gets the task again and the task ends done.
+        /// </summary>
+        [Fact]
+        public void CheckAgainResendsTheTaskOnlyToTheDcuThatFailed()
+        {
+            var dm = MassSetup("recheck test");
+            int id = NewTask(dm, "recheck test", "EIC9201, EIC9204").GetTask().id;
+            var yes = new System.Windows.Forms.Timer { Interval = 100 };
+            yes.Tick += (s, e) =>
+            {
+                foreach (Form m in Application.OpenForms)
+                    if (m.GetType().Name == "MessageBoxForm")
+                    {
+                        m.AcceptButton?.PerformClick();
+                        break;
+                    }
+            };
+            using (var mf = new MassOperationsF(dm))
+            {
+                mf.Show();
+                var confirm = Field<ToolStripButton>(mf, "btConfirm");
+                Action confirmAndWait = () =>
+                {
+                    Call(mf, "RefreshTasks", (int?)id, false);
+                    yes.Start();
+                    confirm.PerformClick();
+                    yes.Stop();
+                    for (var t0 = DateTime.Now; DateTime.Now - t0 < TimeSpan.FromSeconds(30) && Value($"select dtdone from t_masstasks where idtask={id}") is DBNull;)
+                        Application.DoEvents();
+                    for (var t0 = DateTime.Now; DateTime.Now - t0 < TimeSpan.FromSeconds(2);)
+                        Application.DoEvents();
+                };
+                confirmAndWait();
+                Assert.Equal((int)eTaskState.DoneWithError, Convert.ToInt32(Value($"select state from t_masstasks where idtask={id}")));
+                var firstJob = Value($"select idondcu from t_massdcu where idtask={id} and iddcu=9211");
+
+                Sql("update t_ports set ipport=9442 where idports=9213");
+                Call(mf, "RefreshTasks", (int?)id, false);
+                Assert.Equal(1, confirm.Tag);
+                confirmAndWait();
+                Assert.Equal(firstJob, Value($"select idondcu from t_massdcu where idtask={id} and iddcu=9211"));
+            }
+            Assert.Equal((int)eTaskState.Done, Convert.ToInt32(Value($"select state from t_masstasks where idtask={id}")));
+            Assert.Equal((int)eTaskState.Done, Convert.ToInt32(Value($"select state from t_massdcu where idtask={id} and iddcu=9213")));
+            Assert.Equal("Meter is not found on DCU", Value($"select error from t_massfiders where idtask={id} and idf=9204"));
         }
     }
 }
