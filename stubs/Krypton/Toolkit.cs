@@ -40,6 +40,8 @@ namespace ComponentFactory.Krypton.Toolkit
         public new KryptonSplitterPanel Panel1 { get; } = new KryptonSplitterPanel { Dock = DockStyle.Fill };
         public new KryptonSplitterPanel Panel2 { get; } = new KryptonSplitterPanel { Dock = DockStyle.Fill };
         public KryptonSplitContainer() { base.Panel1.Controls.Add(Panel1); base.Panel2.Controls.Add(Panel2); }
+        // Krypton takes a width of 0 (no splitter; MainF sets it when the tree is hidden); the plain container's least is 1.
+        public new int SplitterWidth { get { return base.SplitterWidth; } set { base.SplitterWidth = Math.Max(1, value); } }
     }
 
     public class KryptonButton : Button
