@@ -620,6 +620,7 @@ namespace ARM
             if (unitName == null) unitName = "";
             if (signalName == null) signalName = "";
             if (unitKoef == 0) unitKoef = 1;
+            if (tsBaseVal == 0 && tsAlarmVal == 0) tsBaseVal = 1;
         }
 
         /// <summary>

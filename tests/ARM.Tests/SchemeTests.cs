@@ -95,6 +95,29 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void TuObjectReadFromFileShowsOnForValueOne()
+        {
+            string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
+            SchemeControl sc = new SchemeControl { EditorMode = true, Size = new Size(400, 300), dm = MainVar.localDM };
+            using (RichTextBox t = new RichTextBox { Text = "TU" })
+                sc.s.addTUObject(10, 10, 100, 40, t, Color.Black, Color.White, 1, false, null, "TU");
+            try
+            {
+                Assert.True(sc.SaverFast(fn, true));
+                using (fShowScheme f = new fShowScheme(fn, MainVar.localDM))
+                {
+                    TUObject tu = (TUObject)f.sControl.s.ListEle[0];
+                    tu.SetData(1, DateTime.Now, 0);
+                    Assert.Equal("On", tu.text);
+                }
+            }
+            finally
+            {
+                File.Delete(fn);
+            }
+        }
+
+        [Fact]
         public void ClickSelectsSmallestElementUnderPointAndMoveIsUndone()
         {
             SchemeControl sc = new SchemeControl { EditorMode = true, Size = new Size(400, 300) };
