@@ -8,7 +8,7 @@ runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.conso
 dll=tests/ARM.Tests/bin/Debug/ARM.Tests.dll
 xml=tests/ARM.Tests/bin/results.xml
 rm -f "$xml"
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" "$dll" -xml "$xml" -noshadow -parallel none "$@"
+timeout 1500 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" "$dll" -xml "$xml" -noshadow -parallel none "$@"
 python3 - "$xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
 try:
