@@ -575,6 +575,8 @@ namespace ARM
                 el.owner = s;
                 el.OnStart(dm);
             }
+            // A scheme is saved with the editor's selection; a running scheme shows none.
+            s.deSelect();
             signalEles = new List<Ele>();
             foreach (Ele el in s.List) Collect(el, signalEles);
             signalList = string.Join(",", signalEles.Where(x => x.RealId > 0 || x.IdTI > 0 || x.IdTS > 0)

@@ -95,12 +95,13 @@ namespace ARM.Tests
         }
 
         [Fact]
-        public void TuObjectReadFromFileShowsOnForValueOne()
+        public void SchemeReadFromFileRunsWithoutItsSavedSelectionAndTuShowsOnForOne()
         {
             string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
             SchemeControl sc = new SchemeControl { EditorMode = true, Size = new Size(400, 300), dm = MainVar.localDM };
             using (RichTextBox t = new RichTextBox { Text = "TU" })
                 sc.s.addTUObject(10, 10, 100, 40, t, Color.Black, Color.White, 1, false, null, "TU");
+            Assert.True(sc.s.addRect(10, 50, 100, 90, Color.Blue, Color.Yellow, 2, true).Selected);
             try
             {
                 Assert.True(sc.SaverFast(fn, true));
@@ -109,6 +110,7 @@ namespace ARM.Tests
                     TUObject tu = (TUObject)f.sControl.s.ListEle[0];
                     tu.SetData(1, DateTime.Now, 0);
                     Assert.Equal("On", tu.text);
+                    Assert.False(f.sControl.s.ListEle[1].Selected);
                 }
             }
             finally
