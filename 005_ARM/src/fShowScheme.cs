@@ -51,7 +51,8 @@ namespace ARM
         public fShowScheme(SchemeDescr sd, DM dm)
             : this(dm)
         {
-            Id = sd.shPath;
+            // MainF finds a project member's node by a number in Tag; a file member has no id (0).
+            Id = sd.shType == 1 ? sd.shPath : "0";
             SchemeName = sd.shType == 1 ? sd.shPath : sd.shName;
             Text = sd.shName;
             if (!scheme.LoaderFromBd(sd)) throw new IOException("Scheme is not loaded: " + sd.shName);

@@ -120,6 +120,26 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void ProjectFileSchemeOpensInTheMainWindowOnFirstSelection()
+        {
+            string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
+            try
+            {
+                Assert.True(NewScheme().SaverFast(fn, true));
+                using (MainF m = new MainF())
+                {
+                    object f = typeof(MainF).GetMethod("ShowSelectForm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(m, new object[] { new SchemeDescr { shType = 0, shName = fn, shPath = "" } });
+                    Assert.Equal(fn, Assert.IsType<fShowScheme>(f).SchemeName);
+                }
+            }
+            finally
+            {
+                File.Delete(fn);
+            }
+        }
+
+        [Fact]
         public void ClickSelectsSmallestElementUnderPointAndMoveIsUndone()
         {
             SchemeControl sc = new SchemeControl { EditorMode = true, Size = new Size(400, 300) };
