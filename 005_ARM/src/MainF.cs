@@ -1061,6 +1061,9 @@ namespace ARM
             if (obj is fForm)
             {
                 ((fForm)obj).Close();
+                // A project's scheme goes with its panel button (the close message drops only the selected node's).
+                if (treeNode.formToolStripButton != null)
+                    if (!Config.Instance.useHorizontalPanel) formPanelV.Items.Remove(treeNode.formToolStripButton); else formPanelH.Items.Remove(treeNode.formToolStripButton);
                 treeNode.Remove();
             }
             else if (obj is psProject)
