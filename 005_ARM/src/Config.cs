@@ -168,7 +168,7 @@ namespace ARM
         public int PortAPI = 8765;
         public int MaxThreads = 16;
         public MsgType LogLevel = MsgType.MSG;
-        public Size MainFormSize;
+        public Size MainFormSize = new Size(700, 450);
         public Point MainFormPoint;
         public FormWindowState MainFormFormState;
         public int AutoLoginTimeout = 1000;

@@ -210,9 +210,9 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
         {
             string cfg = Path.Combine(Path.GetTempPath(), "api-test-" + Guid.NewGuid().ToString("N") + ".cfg");
             MainVar.cConfFileName = cfg;
+            Config.Reload(); // a first start: no settings file yet
             int port = ApiServerFixture.FreePort(), newPort = ApiServerFixture.FreePort();
             Config.Instance.PortAPI = port;
-            Config.Instance.MainFormSize = new System.Drawing.Size(800, 600);
             var server = ApiProgram.Server = new ApiServer(MainVar.localDM, ApiProgram.Logger);
             var form = new api::ARM.Main();
             T Field<T>(string name) => (T)typeof(api::ARM.Main).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
