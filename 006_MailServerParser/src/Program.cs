@@ -172,7 +172,7 @@ namespace MailServer
             string path = Path.Combine(folder, MaskEditF.GetFileNameByMask(task.FileMask, day, task.ObjectId, task.IsFiderListFromRP));
             string specialFileName = "", specialEmailSubject = "";
             SMaketProcessingResult result;
-            using (var writer = new StreamWriter(path, false, Encoding.GetEncoding(1251)))
+            using (var writer = new StreamWriter(path, false, Encoding.GetEncoding(1251)) { NewLine = "\r\n" })
                 result = parser.DoDeParsing(task, day, writer, ref specialFileName, ref specialEmailSubject);
             WWErrors.ToConsole(3, task.TransportId, "{0}: {1} {2}%", Path.GetFileName(path), result.ReturnCode, result.DataPercentage);
             if (result.ReturnCode == eMaketReturnCode.DontSend || (result.ReturnCode == eMaketReturnCode.DataError && task.SendFullDataOnly))

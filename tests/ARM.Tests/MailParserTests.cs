@@ -130,7 +130,7 @@ insert into t_schet (idschet, idfiders, serial, idtypeschet, idgrcom, dt_start) 
 
             MailTaskRecord export = Task(9602, 1, "O", null, 9601, 1, "001", 9602, 1, "002");
             string written = MailProgram.WriteMaket(export, Day, dir);
-            Assert.Equal(maket, File.ReadAllLines(written, Encoding.GetEncoding(1251)));
+            Assert.Equal(String.Join("\r\n", maket) + "\r\n", File.ReadAllText(written, Encoding.GetEncoding(1251)));
         }
 
         [Fact]
