@@ -8,7 +8,7 @@ namespace ARM.Tests
     /// </summary>
     public class TelegramTests
     {
-        const string Port = "18431";
+        static readonly string Port = ApiServerFixture.FreePort().ToString();
 
         static TelegramTests()
         {
