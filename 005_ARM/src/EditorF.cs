@@ -330,7 +330,8 @@ namespace ARM
 
 				// получение метафайла
 				string path = string.Format("{0}\\{1}{2}.{3}", Config.Instance.ImgDir, oldDenom.ToLower(), addstr, "wmf");
-				path = Path.GetFullPath(path);
+				// GDI+ opens the file itself, so the path gets this system's separators.
+				path = Path.GetFullPath(path.Replace('\\', Path.DirectorySeparatorChar));
 				if (File.Exists(path))
 				{
 					try
@@ -442,7 +443,7 @@ namespace ARM
               {
                 shape.Draw(g, x, y, scale);
               }
-              string pathpng = Path.ChangeExtension(path, ".png");
+              string pathpng = Path.ChangeExtension(path, ".png").Replace('\\', Path.DirectorySeparatorChar);
 
               // The "OBJ_" prefix matches the tag CreateOneMenu gives to items of imgType 'O', so
               // getImgIdx finds this icon.
@@ -1062,6 +1063,15 @@ namespace ARM
 						RefreshMenu();
 						timObjTree.Enabled = true;
             return true;
+					case PageType.ptPROJECT:
+						// The page holds the project composer itself, as the open and save
+						// commands expect.
+						psProject proj = new psProject(dm) { Dock = DockStyle.Fill };
+						myPage.Controls.Add(proj);
+						TCDoc.SelectedPage = myPage;
+						curSchemeControl = null;
+						RefreshMenu();
+						return true;
 					default:
 						break;
         }
@@ -3519,7 +3529,8 @@ namespace ARM
       this.propertyGrid.ContextMenuStrip = this.contextProperty;
       this.propertyGrid.Dock = System.Windows.Forms.DockStyle.Fill;
       this.propertyGrid.HelpBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(248)))), ((int)(((byte)(248)))), ((int)(((byte)(248)))));
-      this.propertyGrid.HelpBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(191)))), ((int)(((byte)(219)))), ((int)(((byte)(255)))));
+      // HelpBorderColor is set by reflection: Mono's PropertyGrid does not have it.
+      typeof(System.Windows.Forms.PropertyGrid).GetProperty("HelpBorderColor")?.SetValue(this.propertyGrid, System.Drawing.Color.FromArgb(((int)(((byte)(191)))), ((int)(((byte)(219)))), ((int)(((byte)(255))))), null);
       this.propertyGrid.HelpForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(21)))), ((int)(((byte)(66)))), ((int)(((byte)(139)))));
       this.propertyGrid.LineColor = System.Drawing.Color.FromArgb(((int)(((byte)(222)))), ((int)(((byte)(236)))), ((int)(((byte)(255)))));
       this.propertyGrid.Location = new System.Drawing.Point(0, 0);
