@@ -119,18 +119,31 @@ namespace ARM.Tests
             }
         }
 
+        /// <summary>
+        /// A project's file scheme opens when its node is chosen, and closing the project takes
+        /// the scheme's panel button with it.
+        /// </summary>
         [Fact]
-        public void ProjectFileSchemeOpensInTheMainWindowOnFirstSelection()
+        public void ProjectFileSchemeOpensOnSelectionAndLeavesNoButtonWhenTheProjectCloses()
         {
             string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
+            System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             try
             {
                 Assert.True(NewScheme().SaverFast(fn, true));
                 using (MainF m = new MainF())
                 {
-                    object f = typeof(MainF).GetMethod("ShowSelectForm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                        .Invoke(m, new object[] { new SchemeDescr { shType = 0, shName = fn, shPath = "" } });
-                    Assert.Equal(fn, Assert.IsType<fShowScheme>(f).SchemeName);
+                    psProject prj = new psProject(MainVar.localDM) { ProjectName = "P" };
+                    prj.GetProjectData.listScheme.Add(new SchemeDescr { shType = 0, shName = fn, shPath = "" });
+                    typeof(MainF).GetMethod("addToMenuTree", bf).Invoke(m, new object[] { prj });
+                    TreeView tree = (TreeView)typeof(MainF).GetField("menuTree", bf).GetValue(m);
+                    FormTreeNode project = (FormTreeNode)tree.Nodes["rootScheme"].Nodes[0], member = (FormTreeNode)project.Nodes[0];
+                    member.treeObj = typeof(MainF).GetMethod("ShowSelectForm", bf).Invoke(m, new object[] { member.treeObj });
+                    Assert.Equal(fn, Assert.IsType<fShowScheme>(member.treeObj).SchemeName);
+
+                    tree.SelectedNode = project;
+                    typeof(MainF).GetMethod("CloseTreeNode", bf).Invoke(m, new object[] { project });
+                    Assert.Empty(((ToolStrip)typeof(MainF).GetField("formPanelV", bf).GetValue(m)).Items);
                 }
             }
             finally
