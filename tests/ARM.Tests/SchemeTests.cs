@@ -95,6 +95,64 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void SchemeReadFromFileRunsWithoutItsSavedSelectionAndTuShowsOnForOne()
+        {
+            string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
+            SchemeControl sc = new SchemeControl { EditorMode = true, Size = new Size(400, 300), dm = MainVar.localDM };
+            using (RichTextBox t = new RichTextBox { Text = "TU" })
+                sc.s.addTUObject(10, 10, 100, 40, t, Color.Black, Color.White, 1, false, null, "TU");
+            Assert.True(sc.s.addRect(10, 50, 100, 90, Color.Blue, Color.Yellow, 2, true).Selected);
+            try
+            {
+                Assert.True(sc.SaverFast(fn, true));
+                using (fShowScheme f = new fShowScheme(fn, MainVar.localDM))
+                {
+                    TUObject tu = (TUObject)f.sControl.s.ListEle[0];
+                    tu.SetData(1, DateTime.Now, 0);
+                    Assert.Equal("On", tu.text);
+                    Assert.False(f.sControl.s.ListEle[1].Selected);
+                }
+            }
+            finally
+            {
+                File.Delete(fn);
+            }
+        }
+
+        /// <summary>
+        /// A project's file scheme opens when its node is chosen, and closing the project takes
+        /// the scheme's panel button with it.
+        /// </summary>
+        [Fact]
+        public void ProjectFileSchemeOpensOnSelectionAndLeavesNoButtonWhenTheProjectCloses()
+        {
+            string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
+            System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            try
+            {
+                Assert.True(NewScheme().SaverFast(fn, true));
+                using (MainF m = new MainF())
+                {
+                    psProject prj = new psProject(MainVar.localDM) { ProjectName = "P" };
+                    prj.GetProjectData.listScheme.Add(new SchemeDescr { shType = 0, shName = fn, shPath = "" });
+                    typeof(MainF).GetMethod("addToMenuTree", bf).Invoke(m, new object[] { prj });
+                    TreeView tree = (TreeView)typeof(MainF).GetField("menuTree", bf).GetValue(m);
+                    FormTreeNode project = (FormTreeNode)tree.Nodes["rootScheme"].Nodes[0], member = (FormTreeNode)project.Nodes[0];
+                    member.treeObj = typeof(MainF).GetMethod("ShowSelectForm", bf).Invoke(m, new object[] { member.treeObj });
+                    Assert.Equal(fn, Assert.IsType<fShowScheme>(member.treeObj).SchemeName);
+
+                    tree.SelectedNode = project;
+                    typeof(MainF).GetMethod("CloseTreeNode", bf).Invoke(m, new object[] { project });
+                    Assert.Empty(((ToolStrip)typeof(MainF).GetField("formPanelV", bf).GetValue(m)).Items);
+                }
+            }
+            finally
+            {
+                File.Delete(fn);
+            }
+        }
+
+        [Fact]
         public void ClickSelectsSmallestElementUnderPointAndMoveIsUndone()
         {
             SchemeControl sc = new SchemeControl { EditorMode = true, Size = new Size(400, 300) };
