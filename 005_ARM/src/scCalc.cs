@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 
@@ -305,7 +306,9 @@ namespace ARM
             /// </summary>
             private static object Call(string name, object[] a)
             {
-                foreach (MethodInfo m in typeof(Func).GetMethods(BindingFlags.Public | BindingFlags.Static))
+                // Of overloads such as SetTS(id, val) and SetTS(id, denom), the one whose text parameters get the text arguments comes first.
+                foreach (MethodInfo m in typeof(Func).GetMethods(BindingFlags.Public | BindingFlags.Static).OrderBy(x => x.GetParameters()
+                    .Count(p => p.Position < a.Length && p.ParameterType != typeof(object) && (a[p.Position] is string) != (p.ParameterType == typeof(string)))))
                 {
                     if (!string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase)) continue;
                     ParameterInfo[] ps = m.GetParameters();

@@ -84,6 +84,26 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void ElementScript_SetsTheTsStateByItsName()
+        {
+            Ele ts = Add(rt => sc.s.addTSObject(20, 20, 120, 60, null, "TS", Color.Black, 1f), "502");
+            ts.OnDblClick = "SetTS(502, 'ON')";
+            string fn = System.IO.Path.GetTempFileName();
+            try
+            {
+                Assert.True(sc.SaverFast(fn, true));
+                using (fShowScheme f = new fShowScheme(fn, dm))
+                {
+                    f.Show(); // the scheme window the script functions act on
+                    TreeDb.Call(f.sControl, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 50, 40, 0));
+                }
+            }
+            finally { System.IO.File.Delete(fn); }
+
+            Assert.Equal("1/107", dm.GetStringNE("select val || '/' || rcode from d_arcvalti where signalref = 502 order by dt desc limit 1", new object[0]));
+        }
+
+        [Fact]
         public void ElementScript_PlacesAPlacardOnTheScheme()
         {
             Ele q = sc.s.addRect(200, 20, 260, 60, Color.Black, Color.Yellow, 1f, true);
