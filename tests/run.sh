@@ -4,7 +4,12 @@ set -uo pipefail
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 dotnet build ARM.sln -nologo -v:q || { echo "build failed"; echo "0 passed, 1 failed"; exit 1; }
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+# The runner is copied beside the tests: programs under test write their settings beside the exe, and a
+# background thread of Mono's file dialog may throw after a test closed the dialog, which must not end the run.
+runner=tests/ARM.Tests/bin/runner/xunit.console.exe
+mkdir -p "$(dirname "$runner")"
+cp -r ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/. "$(dirname "$runner")"
+sed -i 's|<runtime>|<runtime><legacyUnhandledExceptionPolicy enabled="1"/>|' "$runner.config"
 dll=tests/ARM.Tests/bin/Debug/ARM.Tests.dll
 xml=tests/ARM.Tests/bin/results.xml
 rm -f "$xml"
