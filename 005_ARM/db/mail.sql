@@ -36,23 +36,3 @@ ALTER TABLE rt_report ADD COLUMN IF NOT EXISTS r_name varchar(255), ADD COLUMN I
 CREATE TABLE IF NOT EXISTS rt_reportxls (id integer PRIMARY KEY, data bytea, sha1 varchar(40));
 CREATE TABLE IF NOT EXISTS rt_reportparam (r_id integer, name varchar(50), sqltext text, sortnum integer DEFAULT 0);
 
--- addtodata as schema.sql has it, plus data type 30: a register reading of a profile interval,
--- kept in d_gr.val_pokaz (the profile value of the interval is computed from the readings).
-CREATE OR REPLACE FUNCTION addtodata(p_id bigint, p_dt timestamp, p_val double precision, p_a integer, p_b integer,
-  p_dr integer, p_type integer, p_zone integer, p_c integer, p_rcode integer, p_ind integer) RETURNS text
-LANGUAGE plpgsql AS $$
-BEGIN
-  IF p_type = 8 THEN
-    IF p_zone NOT BETWEEN 0 AND 3 THEN RETURN 'zone ' || p_zone; END IF;
-    INSERT INTO d_autoread (idfiders, dt, dr, rcode) VALUES (p_id, p_dt, p_dr, p_rcode) ON CONFLICT DO NOTHING;
-    EXECUTE format('UPDATE d_autoread SET zn%s = $1, rcode = $2 WHERE idfiders = $3 AND dt = $4 AND dr = $5', p_zone + 1)
-      USING p_val, p_rcode, p_id, p_dt, p_dr;
-  ELSIF p_type = 30 THEN
-    INSERT INTO d_gr (idfiders, dt, ind, val_pokaz, rcode, dr, h25) VALUES (p_id, p_dt, p_ind, p_val, p_rcode, p_dr, p_zone)
-      ON CONFLICT (idfiders, dt, ind, dr, h25) DO UPDATE SET val_pokaz = excluded.val_pokaz, rcode = excluded.rcode;
-  ELSE
-    INSERT INTO d_gr (idfiders, dt, ind, val, rcode, dr, h25) VALUES (p_id, p_dt, p_ind, p_val, p_rcode, p_dr, p_zone)
-      ON CONFLICT (idfiders, dt, ind, dr, h25) DO UPDATE SET val = excluded.val, rcode = excluded.rcode;
-  END IF;
-  RETURN 'OK';
-END $$;

@@ -301,37 +301,52 @@ CREATE FUNCTION channels_get_all() RETURNS TABLE(idfiders integer, dr integer, p
   integration integer, unit integer, usekoef integer) LANGUAGE sql STABLE AS $$
   SELECT f.idfiders, c.* FROM t_fiders f, channels_get(f.idfiders) c $$;
 
--- Writing measured data. addtodata: data type 8 = register reading (p_zone 0..3 -> zn1..zn4),
--- any other = load profile row in d_gr (p_zone = h25). Returns 'OK'.
+-- Writing measured data. addtodata: data type 8 = register reading (p_zone 0..3 -> zn1..zn4), 30 = the
+-- reading of a profile interval (d_gr.val_pokaz), any other = load profile row in d_gr (p_zone = h25).
+-- Returns 'OK'.
 CREATE FUNCTION addtodata(p_id bigint, p_dt timestamp, p_val double precision, p_a integer, p_b integer,
   p_dr integer, p_type integer, p_zone integer, p_c integer, p_rcode integer, p_ind integer) RETURNS text
 LANGUAGE plpgsql AS $$
 BEGIN
+  -- Update, else insert: the archive tool turns these tables into partitioned ones without keys.
   IF p_type = 8 THEN
     IF p_zone NOT BETWEEN 0 AND 3 THEN RETURN 'zone ' || p_zone; END IF;
-    INSERT INTO d_autoread (idfiders, dt, dr, rcode) VALUES (p_id, p_dt, p_dr, p_rcode) ON CONFLICT DO NOTHING;
+    IF NOT EXISTS (SELECT 1 FROM d_autoread WHERE idfiders = p_id AND dt = p_dt AND dr = p_dr) THEN
+      INSERT INTO d_autoread (idfiders, dt, dr, rcode) VALUES (p_id, p_dt, p_dr, p_rcode);
+    END IF;
     EXECUTE format('UPDATE d_autoread SET zn%s = $1, rcode = $2 WHERE idfiders = $3 AND dt = $4 AND dr = $5', p_zone + 1)
       USING p_val, p_rcode, p_id, p_dt, p_dr;
   ELSE
-    INSERT INTO d_gr (idfiders, dt, ind, val, rcode, dr, h25) VALUES (p_id, p_dt, p_ind, p_val, p_rcode, p_dr, p_zone)
-      ON CONFLICT (idfiders, dt, ind, dr, h25) DO UPDATE SET val = excluded.val, rcode = excluded.rcode;
+    UPDATE d_gr SET val = CASE WHEN p_type = 30 THEN val ELSE p_val END,
+        val_pokaz = CASE WHEN p_type = 30 THEN p_val ELSE val_pokaz END, rcode = p_rcode
+      WHERE idfiders = p_id AND dt = p_dt AND ind = p_ind AND dr = p_dr AND h25 = p_zone;
+    IF NOT FOUND THEN
+      INSERT INTO d_gr (idfiders, dt, ind, val, val_pokaz, rcode, dr, h25) VALUES (p_id, p_dt, p_ind,
+        CASE WHEN p_type = 30 THEN NULL ELSE p_val END, CASE WHEN p_type = 30 THEN p_val END, p_rcode, p_dr, p_zone);
+    END IF;
   END IF;
   RETURN 'OK';
 END $$;
 CREATE FUNCTION addtoquality(p_id bigint, p_dt timestamp, p_param integer, p_val double precision) RETURNS text
-LANGUAGE sql AS $$
-  INSERT INTO d_quality (idfiders, dt, idparam, val) VALUES (p_id, p_dt, p_param, p_val)
-    ON CONFLICT (idfiders, dt, idparam) DO UPDATE SET val = excluded.val;
-  SELECT 'OK' $$;
+LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE d_quality SET val = p_val WHERE idfiders = p_id AND dt = p_dt AND idparam = p_param;
+  IF NOT FOUND THEN INSERT INTO d_quality (idfiders, dt, idparam, val) VALUES (p_id, p_dt, p_param, p_val); END IF;
+  RETURN 'OK';
+END $$;
 -- Half-hour profile from d_gr: sums per half hour, real_val scaled by the point's ratio.
 CREATE FUNCTION fupdate_gr30(p_id integer, p_start timestamp, p_end timestamp) RETURNS text LANGUAGE sql AS $$
+  WITH g AS (SELECT h, (extract(epoch FROM h - h::date) / 1800)::int + 1 AS ind, dr, h25, sum(val) AS val,
+      sum(val) * fgetfiderkoef(p_id, h) AS real_val, max(rcode) AS rcode
+    FROM (SELECT date_trunc('hour', dt) + floor(extract(minute FROM dt) / 30) * interval '30 minute' AS h, dr, h25, val, rcode
+          FROM d_gr WHERE idfiders = p_id AND dt >= p_start AND dt <= p_end) x
+    GROUP BY h, dr, h25),
+  u AS (UPDATE d_gr30 d SET val = g.val, real_val = g.real_val, rcode = g.rcode FROM g
+        WHERE d.idfiders = p_id AND d.dt = g.h AND d.ind = g.ind AND d.dr = g.dr AND d.h25 = g.h25
+        RETURNING d.dt, d.ind, d.dr, d.h25)
   INSERT INTO d_gr30 (idfiders, dt, ind, dr, h25, val, real_val, rcode)
-  SELECT p_id, h, (extract(epoch FROM h - h::date) / 1800)::int + 1, dr, h25, sum(val),
-    sum(val) * fgetfiderkoef(p_id, h), max(rcode)
-  FROM (SELECT date_trunc('hour', dt) + floor(extract(minute FROM dt) / 30) * interval '30 minute' AS h, dr, h25, val, rcode
-        FROM d_gr WHERE idfiders = p_id AND dt >= p_start AND dt <= p_end) g
-  GROUP BY h, dr, h25
-  ON CONFLICT (idfiders, dt, ind, dr, h25) DO UPDATE SET val = excluded.val, real_val = excluded.real_val, rcode = excluded.rcode;
+  SELECT p_id, h, ind, dr, h25, val, real_val, rcode FROM g
+  WHERE NOT EXISTS (SELECT 1 FROM u WHERE u.dt = g.h AND u.ind = g.ind AND u.dr = g.dr AND u.h25 = g.h25);
   SELECT 'OK' $$;
 -- Consumption from register readings: (reading at the end - reading at the start) * ratio; the
 -- end is p_to or, when null, one day/month/year ('d', 'm', 'y') after p_from.
