@@ -203,7 +203,6 @@ namespace ARM
 
         #region Сигнал
         [Category("Сигнал"), Description("Код сигналу в базі даних (код.канал)")]
-        [Editor(typeof(IdEditor), typeof(UITypeEditor))]
         public string Id
         {
             get { return sId; }
@@ -213,6 +212,14 @@ namespace ARM
                 id = ScadaVar.ParseSignalId(sId, out idCh);
             }
         }
+
+        /// <summary>
+        /// The signal's plain code, edited with the signal picker: the picker sets Id with the chosen
+        /// channel and hands back the plain code, which leaves that Id as it is.
+        /// </summary>
+        [Category("Сигнал"), Description("Код сигналу в базі даних")]
+        [Editor(typeof(IdEditor), typeof(UITypeEditor))]
+        public string SignalCode { get { return id.ToString(); } set { if (value != id.ToString()) Id = value; } }
 
         [Browsable(false)]
         public int IdCh { get { return idCh; } }

@@ -125,6 +125,20 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
         }
 
         [Fact]
+        public void SignalPickersAnswer_KeepsTheChannelItSetOnTheElement()
+        {
+            // IdEditor sets Id with the chosen channel, then the grid writes the plain code it hands back
+            Rect ele = new Rect();
+            System.ComponentModel.PropertyDescriptor code = System.ComponentModel.TypeDescriptor.GetProperties(ele)["SignalCode"];
+            Assert.NotNull(code.GetEditor(typeof(System.Drawing.Design.UITypeEditor)) as IdEditor);
+            ele.Id = "101.1";
+            code.SetValue(ele, "101");
+            Assert.Equal("101.1", ele.Id);
+            code.SetValue(ele, "205");
+            Assert.Equal("205", ele.Id);
+        }
+
+        [Fact]
         public void Filter_ByNodeName_NarrowsTheTreeToTheMatchingBranch()
         {
             using (Form f = new Form())
