@@ -42,8 +42,26 @@ namespace ARM
         /// </summary>
         public const string ecLOGGER_PROGRESS_MESSAGE = @"###progress_message";
 
-        [DllImport("user32.dll")]
-        public static extern IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
+        [DllImport("user32.dll", EntryPoint = "SendMessage")]
+        private static extern IntPtr SendMessageNative(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
+
+        /// <summary>
+        /// The platform's SendMessage on Windows; elsewhere (Mono, whose user32 only traces the call)
+        /// the message goes to the window's own handler on the window's thread, queued when sent from
+        /// another thread so that a logging thread never waits on the window.
+        /// </summary>
+        public static IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return SendMessageNative(hWnd, Msg, wParam, lParam);
+            System.Windows.Forms.Control c = System.Windows.Forms.Control.FromHandle(hWnd);
+            if (c == null || c.IsDisposed)
+                return IntPtr.Zero;
+            System.Windows.Forms.Message m = System.Windows.Forms.Message.Create(hWnd, Msg, wParam, lParam);
+            System.Windows.Forms.MethodInvoker deliver = () => c.WindowTarget.OnMessage(ref m);
+            if (c.InvokeRequired) c.BeginInvoke(deliver); else deliver();
+            return m.Result;
+        }
 
         public delegate string GetPortPathDelegate(string portid, string separator);
         GetPortPathDelegate GetPortPath;

@@ -225,6 +225,8 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
                 Assert.Equal(HttpStatusCode.OK, Call("GET", "/api/v1/callbacktest", out var t, port: port));
                 form.btnStop.PerformClick();
                 Assert.False(server.IsRunning);
+                Application.DoEvents();
+                Assert.NotEqual("", Field<TextBoxBase>("txtLog").Text); // the server's log lines reach the log tab
 
                 Field<TabControl>("tcnMain").SelectedIndex = 1;
                 Application.DoEvents();
