@@ -40,15 +40,8 @@ namespace Common
         {
             lock (dm)
             {
-                using (IDbCommand cmd = DM.getNewDbCommand(sql, dm.DBCon))
+                using (IDbCommand cmd = Command(sql, values))
                 {
-                    for (int i = 0; i < values.Length; i++)
-                    {
-                        IDbDataParameter p = cmd.CreateParameter();
-                        p.ParameterName = "p" + i;
-                        p.Value = values[i] ?? DBNull.Value;
-                        cmd.Parameters.Add(p);
-                    }
                     var table = new DataTable();
                     using (IDataReader reader = cmd.ExecuteReader())
                         table.Load(reader);
@@ -61,18 +54,25 @@ namespace Common
         {
             lock (dm)
             {
-                using (IDbCommand cmd = DM.getNewDbCommand(sql, dm.DBCon))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                    {
-                        IDbDataParameter p = cmd.CreateParameter();
-                        p.ParameterName = "p" + i;
-                        p.Value = values[i] ?? DBNull.Value;
-                        cmd.Parameters.Add(p);
-                    }
+                using (IDbCommand cmd = Command(sql, values))
                     cmd.ExecuteNonQuery();
-                }
             }
+        }
+
+        /// <summary>
+        /// A command on the data module's connection with the values as parameters @p0, @p1, ...
+        /// </summary>
+        private IDbCommand Command(string sql, object[] values)
+        {
+            IDbCommand cmd = DM.getNewDbCommand(sql, dm.DBCon);
+            for (int i = 0; i < values.Length; i++)
+            {
+                IDbDataParameter p = cmd.CreateParameter();
+                p.ParameterName = "p" + i;
+                p.Value = values[i] ?? DBNull.Value;
+                cmd.Parameters.Add(p);
+            }
+            return cmd;
         }
 
         private static string Str(DataRow r, string col, string def)
