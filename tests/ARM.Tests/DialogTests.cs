@@ -30,7 +30,7 @@ namespace ARM.Tests
         {
             if (MainVar.localDM != localDM) MainVar.localDM.Disconnect();
             Npgsql.NpgsqlConnection.ClearAllPools();
-            if (db != null) Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\"");
+            if (db != null) TreeDb.Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\"");
             MainVar.ConStr = conStr;
             MainVar.cConfFileName = confFile;
             MainVar.localDM = localDM;
@@ -46,10 +46,7 @@ namespace ARM.Tests
         DM UseNewDb(string name)
         {
             db = name + "_" + Process.GetCurrentProcess().Id;
-            string root = Path.GetDirectoryName(typeof(DialogTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(root, "ARM.sln"))) root = Path.GetDirectoryName(root);
-            Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\" -c \"CREATE DATABASE " + db + "\"");
-            Psql(db, "-f \"" + Path.Combine(root, "005_ARM", "db", "schema.sql") + "\"");
+            TreeDb.NewDb(db);
             MainVar.cConfFileName = Path.Combine(Path.GetTempPath(), "dialog-tests.cfg");
             Config.Instance.Server = Host;
             Config.Instance.DataBase = db;
@@ -62,20 +59,6 @@ namespace ARM.Tests
             MainVar.localDM = new DM();
             Assert.True(MainVar.localDM.Connect());
             return MainVar.localDM;
-        }
-
-        static void Psql(string db, string args)
-        {
-            ProcessStartInfo si = new ProcessStartInfo("psql", "-q -v ON_ERROR_STOP=1 -h " + Host + " -p " + Port + " -U " + User + " -d " + db + " " + args)
-            { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
-            si.EnvironmentVariables["PGPASSWORD"] = Pwd;
-            si.EnvironmentVariables["PGOPTIONS"] = "-c client_min_messages=warning";
-            using (Process p = Process.Start(si))
-            {
-                string err = p.StandardError.ReadToEnd();
-                p.WaitForExit();
-                Assert.True(p.ExitCode == 0, err);
-            }
         }
 
         static T Get<T>(object o, string name)

@@ -31,30 +31,13 @@ namespace ARM.Tests
 
         public EditorTests()
         {
-            string root = Path.GetDirectoryName(typeof(EditorTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(root, "ARM.sln"))) root = Path.GetDirectoryName(root);
-            Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + Db + " WITH (FORCE)\" -c \"CREATE DATABASE " + Db + "\"");
-            Psql(Db, "-f \"" + Path.Combine(root, "005_ARM", "db", "schema.sql") + "\"");
+            TreeDb.NewDb(Db);
             MainVar.cDB_TYPE = "PG";
             MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), User, Pwd, Host, Db, Port);
             MainVar.localDM = new DM();
             Assert.True(MainVar.localDM.Connect());
             Config.Instance.LastDir = Config.Instance.LastObjDir = Path.GetTempPath();
             Application.Idle += Answer;
-        }
-
-        static void Psql(string db, string args)
-        {
-            ProcessStartInfo si = new ProcessStartInfo("psql", "-q -v ON_ERROR_STOP=1 -h " + Host + " -p " + Port + " -U " + User + " -d " + db + " " + args)
-            { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
-            si.EnvironmentVariables["PGPASSWORD"] = Pwd;
-            si.EnvironmentVariables["PGOPTIONS"] = "-c client_min_messages=warning";
-            using (Process p = Process.Start(si))
-            {
-                string err = p.StandardError.ReadToEnd();
-                p.WaitForExit();
-                Assert.True(p.ExitCode == 0, err);
-            }
         }
 
         public void Dispose()

@@ -38,10 +38,7 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
         public static DM Use()
         {
             const string db = "arm_trees";
-            string root = Path.GetDirectoryName(typeof(TreeDb).Assembly.Location);
-            while (!File.Exists(Path.Combine(root, "ARM.sln"))) root = Path.GetDirectoryName(root);
-            Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\" -c \"CREATE DATABASE " + db + "\"");
-            Psql(db, "-f \"" + Path.Combine(root, "005_ARM", "db", "schema.sql") + "\"");
+            NewDb(db);
             Config.Instance.Server = Host;
             Config.Instance.DataBase = db;
             Config.Instance.DB_TYPE = MainVar.cDB_TYPE = "PG";
@@ -56,7 +53,16 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
             return MainVar.localDM;
         }
 
-        static void Psql(string db, string args)
+        /// <summary>Creates the database db anew from 005_ARM/db/schema.sql.</summary>
+        internal static void NewDb(string db)
+        {
+            string root = Path.GetDirectoryName(typeof(TreeDb).Assembly.Location);
+            while (!File.Exists(Path.Combine(root, "ARM.sln"))) root = Path.GetDirectoryName(root);
+            Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\" -c \"CREATE DATABASE " + db + "\"");
+            Psql(db, "-f \"" + Path.Combine(root, "005_ARM", "db", "schema.sql") + "\"");
+        }
+
+        internal static void Psql(string db, string args)
         {
             ProcessStartInfo si = new ProcessStartInfo("psql", "-q -v ON_ERROR_STOP=1 -h " + Host + " -p " + Port + " -U " + User + " -d " + db + " " + args)
             { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
