@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using ARM;
-using Npgsql;
 using Xunit;
 
 namespace ARM.Tests
@@ -25,18 +24,7 @@ namespace ARM.Tests
             MainVar.localDM = new DM();
         }
 
-        static object Scalar(string sql, params object[] args)
-        {
-            using (var con = new NpgsqlConnection(MainVar.ConStr))
-            {
-                con.Open();
-                using (var cmd = new NpgsqlCommand(sql, con))
-                {
-                    for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("p" + i, args[i]);
-                    return cmd.ExecuteScalar();
-                }
-            }
-        }
+        static object Scalar(string sql, params object[] args) => ApiServerFixture.Sql(sql, args);
 
         [Fact]
         public void ConfigSavedAndReloaded_PasswordEncryptedInFileAndPlainInMemory()

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using ARM;
-using Npgsql;
 using Xunit;
 
 namespace ARM.Tests
@@ -31,18 +30,7 @@ namespace ARM.Tests
             MainVar.localDM.Connect();
         }
 
-        static object Scalar(string sql, params object[] args)
-        {
-            using (var con = new NpgsqlConnection(MainVar.ConStr))
-            {
-                con.Open();
-                using (var cmd = new NpgsqlCommand(sql, con))
-                {
-                    for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("p" + i, args[i]);
-                    return cmd.ExecuteScalar();
-                }
-            }
-        }
+        static object Scalar(string sql, params object[] args) => ApiServerFixture.Sql(sql, args);
 
         /// <summary>
         /// A scheme of several kinds of elements, as the editor builds it.
