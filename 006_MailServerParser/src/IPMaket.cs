@@ -108,11 +108,11 @@ namespace MailServer.Parser
                 DayLightSavingTime.GetDayLightSavingTime(m.mDate, Config.Instance.IsUseDaylightSavingTime) == EDayLightSavingType.SummerToWinter;
             DateTime day = m.mDate.Date;
             int stored = 0, rows = 0;
+            DataTable f = MainVar.localDM.ExecQryNE("select subelement_id, coalesce(dr, 1) as dr, codeinmaket from ms_mailfiders where idtask = {0}", inTaskID);
 
             foreach (MaketData d in m.ParamList)
             {
                 rows++;
-                DataTable f = MainVar.localDM.ExecQryNE("select subelement_id, coalesce(dr, 1) as dr, codeinmaket from ms_mailfiders where idtask = {0}", inTaskID);
                 DataRow fider = null;
                 foreach (DataRow r in f.Rows)
                 {
