@@ -119,19 +119,20 @@ namespace ARM
         private void Save(List<string> eics)
         {
             var cmds = new List<IDbCommand>();
-            if (idTask <= 0)
+            // A new task takes its id only once its list is saved: a refused list leaves it new.
+            int id = idTask;
+            if (id <= 0)
             {
-                idTask = dm.GetNumber("select coalesce(max(idtask),0)+1 from t_MassTasks");
+                id = dm.GetNumber("select coalesce(max(idtask),0)+1 from t_MassTasks");
                 cmds.Add(Cmd("insert into t_MassTasks (idtask, name, type, state, dtcreate, userid, data, listeic) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
-                    idTask, task.name, (int)task.tp, (int)eTaskState.None, DateTime.Now, MainVar.UserInfo.userId, task.data, task.eicList));
+                    id, task.name, (int)task.tp, (int)eTaskState.None, DateTime.Now, MainVar.UserInfo.userId, task.data, task.eicList));
             }
             else
             {
-                cmds.Add(Cmd("update t_MassTasks set name=@p1, type=@p2, data=@p3, listeic=@p4 where idtask=@p0", idTask, task.name, (int)task.tp, task.data, task.eicList));
-                cmds.Add(Cmd("delete from t_MassFiders where idtask=@p0", idTask));
-                cmds.Add(Cmd("delete from t_MassDCU where idtask=@p0", idTask));
+                cmds.Add(Cmd("update t_MassTasks set name=@p1, type=@p2, data=@p3, listeic=@p4 where idtask=@p0", id, task.name, (int)task.tp, task.data, task.eicList));
+                cmds.Add(Cmd("delete from t_MassFiders where idtask=@p0", id));
+                cmds.Add(Cmd("delete from t_MassDCU where idtask=@p0", id));
             }
-            task.id = idTask;
             var dcus = new List<int>();
             foreach (var eic in eics)
             {
@@ -142,13 +143,14 @@ namespace ARM
                 if (idDcu > 0 && !dcus.Contains(idDcu))
                 {
                     dcus.Add(idDcu);
-                    cmds.Add(Cmd("insert into t_MassDCU (idtask, iddcu, state) values (@p0, @p1, @p2)", idTask, idDcu, (int)eTaskState.None));
+                    cmds.Add(Cmd("insert into t_MassDCU (idtask, iddcu, state) values (@p0, @p1, @p2)", id, idDcu, (int)eTaskState.None));
                 }
                 cmds.Add(Cmd("insert into t_MassFiders (idtask, iddcu, idf, eiccode, status) values (@p0, @p1, @p2, @p3, @p4)",
-                    idTask, idDcu > 0 ? (object)idDcu : null, idF, eic, idDcu > 0 ? null : "excluded"));
+                    id, idDcu > 0 ? (object)idDcu : null, idF, eic, idDcu > 0 ? null : "excluded"));
             }
             foreach (var c in cmds)
                 c.ExecuteNonQuery();
+            task.id = idTask = id;
         }
 
         private IDbCommand Cmd(string sql, params object[] vals)

@@ -370,6 +370,9 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
             Assert.Equal(new[] { 1.0, 2.0 }, JObject.Parse(t)["response"]["data"].Select(r => (double)r["val"]));
             Call("POST", "/api/v1/saprequest", out var again, Basic, "{\"transactionID\":\"" + JObject.Parse(req)["request"]["transactionID"] + "\"}");
             Assert.Equal(t, again);
+            // node parameters of the point with that EIC only
+            Call("POST", "/api/v1/saprequest", out t, Basic, "{\"type\":\"nodeparam\",\"dtstart\":\"20240101 00:00:00\",\"param\":{\"paramDenom\":\"CONTRACT\"},\"singlefilter\":{\"eiccode\":\"EIC-9701\"}}");
+            Assert.Equal(new[] { 9701 }, JObject.Parse(t)["response"]["data"].Select(r => (int)r["idnode"]));
             Call("POST", "/api/v1/saprequest", out t, Basic, "{\"type\":\"autoread\",\"singlefilter\":{\"eiccode\":\"EIC-9701\"}}");
             Assert.Contains("Start date is not defined", t);
         }

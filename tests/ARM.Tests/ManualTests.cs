@@ -172,13 +172,23 @@ namespace ARM.Tests
         /// <summary>
         /// A task over four meters on three DCUs: the relays of the meters the DCUs hold are switched
         /// off; the meter its DCU does not hold, and the meter of the DCU that refuses the connection,
-        /// end in error and are offered for a new task.
+        /// end in error and are offered for a new task. The dialog first refuses a list with an unknown
+        /// EIC, writing nothing, and saves the corrected list as a new task.
         /// </summary>
         [Fact]
         public void MassTaskSwitchesRelaysThroughTheDcus()
         {
             var dm = MassSetup("relay test");
-            var task = NewTask(dm, "relay test", "EIC9201, EIC9202, EIC9203, EIC9204").GetTask();
+            bool service = MainVar.isService;
+            var rows = Value("select count(*) from t_massfiders");
+            MainVar.isService = true; // no message box for the refusal
+            var f = NewTask(dm, "relay test", "EIC9201, EIC999");
+            MainVar.isService = service;
+            Assert.Null(f.GetTask());
+            Assert.Equal(rows, Value("select count(*) from t_massfiders"));
+            Field<TextBox>(f, "edEic").Text = "EIC9201, EIC9202, EIC9203, EIC9204";
+            Call(f, "btOk_Click", null, EventArgs.Empty);
+            var task = f.GetTask();
             Assert.NotNull(task);
 
             using (var mf = new MassOperationsF(dm))

@@ -191,7 +191,7 @@ namespace ARM.RestHandlers
             else
             {
                 param = string.Format(@"select p.idnode,p.paramdenom filterDenom, p.paramval filterVal,t.typedenom,d.paramdenom,d.paramval,d.dateval dt from t_nodeparam p 
-JOIN t_conftree t ON 1=1 {0} AND p.idnode=t.idnode
+JOIN (t_conftree t LEFT JOIN t_fiders f ON f.idfiders=t.objref AND t.typedenom in ('FIDER','CALCDATA')) ON 1=1 {0} AND p.idnode=t.idnode
 LEFT JOIN t_nodeparam d ON d.idnode=t.idnode {1} and d.dateval>={2} and d.dateval<{3}{4}
 where 1=1 {5} 
 order by p.idnode,d.paramdenom,d.dateval desc", paramsn, paramq, MainVar.DateToDateTimeFormat(dtstart), (dtincl ? "=" : ""), MainVar.DateToDateTimeFormat(dtend), paramw);
