@@ -20,10 +20,11 @@ namespace calriVex
             Logger = new ecLogger(Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "log", "calriVex.log", MsgT, IntPtr.Zero, null);
             MainVar.Logger = Logger;
             Logger.ToLog(ARM.Properties.CommonResource.logRunProgramVersion + " " + Application.ProductVersion, MsgType.MSG);
-            mainForm = new MainForm();
-            MainVar.mainForm = mainForm;
             if (Pwd.CheckPwd(ARM.Properties.CommonResource.cUserIdent, "", true, 5, true) != 0)
                 return;
+            // Built after the login: its title shows the database logged into.
+            mainForm = new MainForm();
+            MainVar.mainForm = mainForm;
             MainVar.localDM = new DM();
             Application.Run(mainForm);
         }

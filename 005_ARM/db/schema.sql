@@ -2,10 +2,9 @@
 -- that the programs' SQL reads and calls, in their plainest form, and the rows a first start needs.
 -- Loaded into an empty database by setup.sh.
 
--- What the given SQL presumes of the server: day-first date strings ('13.02.2024 10:00:00'),
--- varchar compared with integer, round(double precision, int).
-DO $$ BEGIN EXECUTE format('ALTER DATABASE %I SET datestyle = ''ISO, DMY''', current_database()); END $$;
-SET datestyle = 'ISO, DMY';
+-- What the given SQL presumes of the server: day-first date strings ('13.02.2024 10:00:00', the
+-- server's datestyle 'ISO, DMY' that setup.sh sets for the whole cluster), varchar compared with
+-- integer, round(double precision, int).
 CREATE CAST (varchar AS integer) WITH INOUT AS IMPLICIT;
 CREATE FUNCTION round(double precision, integer) RETURNS double precision
   LANGUAGE sql IMMUTABLE AS 'select round($1::numeric, $2)::double precision';
