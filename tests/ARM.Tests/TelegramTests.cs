@@ -27,8 +27,9 @@ namespace ARM.Tests
         public void SendsToAKnownChatAndReportsTheApiErrorOrABadToken()
         {
             Assert.Equal("OK", Send("123:abc", 42));
-            Assert.Contains("Bad Request: chat not found", Send("123:abc", 7));
-            Assert.StartsWith("Telegram Error Code: 400", Send("123:abc", 7));
+            string error = Send("123:abc", 7);
+            Assert.StartsWith("Telegram Error Code: 400", error);
+            Assert.Contains("Bad Request: chat not found", error);
             Assert.Equal("BAD BOT_ID", Send("no-colon", 42));
         }
     }
