@@ -129,10 +129,7 @@ namespace ARM
             using (IDbCommand cmd = sysDm.DBCon.CreateCommand())
             {
                 cmd.CommandText = "select pg_terminate_backend(pid) from pg_stat_activity where datname = @db and pid <> pg_backend_pid()";
-                IDbDataParameter p = cmd.CreateParameter();
-                p.ParameterName = "db";
-                p.Value = oldName;
-                cmd.Parameters.Add(p);
+                MainVar.AddParameter(cmd, "db", oldName);
                 cmd.ExecuteNonQuery();
             }
             sysDm.ExecCommandNE("ALTER DATABASE \"" + oldName.Replace("\"", "\"\"") + "\" RENAME TO \"" + newName.Replace("\"", "\"\"") + "\"");

@@ -155,15 +155,7 @@ namespace ARM
 
         private IDbCommand Cmd(string sql, params object[] vals)
         {
-            var c = DM.getNewDbCommand(sql, dm.DBCon);
-            for (int i = 0; i < vals.Length; i++)
-            {
-                var p = c.CreateParameter();
-                p.ParameterName = "@p" + i;
-                p.Value = vals[i] ?? DBNull.Value;
-                c.Parameters.Add(p);
-            }
-            return c;
+            return MainVar.AddParameters(DM.getNewDbCommand(sql, dm.DBCon), vals);
         }
 
         private int Number(string sql, params object[] vals)

@@ -43,12 +43,7 @@ namespace ARM
                     object[] v = { Asdu, ioa, DateTime.Now, val };
                     string[] n = { "@asdu", "@ioa", "@dt", "@val" };
                     for (int i = 0; i < n.Length; i++)
-                    {
-                        IDbDataParameter p = cmd.CreateParameter();
-                        p.ParameterName = n[i];
-                        p.Value = v[i];
-                        cmd.Parameters.Add(p);
-                    }
+                        MainVar.AddParameter(cmd, n[i], v[i]);
                     cmd.ExecuteNonQuery();
                 }
             }

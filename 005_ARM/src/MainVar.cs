@@ -174,6 +174,28 @@ namespace ARM
         }
 
         /// <summary>
+        /// Параметр name команды cmd со значением val (null записывается как DBNull)
+        /// </summary>
+        public static IDbDataParameter AddParameter(IDbCommand cmd, string name, object val)
+        {
+            IDbDataParameter p = cmd.CreateParameter();
+            p.ParameterName = name;
+            p.Value = val ?? DBNull.Value;
+            cmd.Parameters.Add(p);
+            return p;
+        }
+
+        /// <summary>
+        /// Значения как параметры @p0, @p1, ... команды cmd
+        /// </summary>
+        public static IDbCommand AddParameters(IDbCommand cmd, params object[] vals)
+        {
+            for (int i = 0; i < vals.Length; i++)
+                AddParameter(cmd, "@p" + i, vals[i]);
+            return cmd;
+        }
+
+        /// <summary>
         /// Вызов процедуры с готовым списком аргументов
         /// </summary>
         public static string MakeExecSQL(string proc, string args)
@@ -592,12 +614,7 @@ namespace ARM
                 SqlNow() + ", 0, 0, " + string.Join(", ", names.Select(n => p == null ? "?" : p + n)) + ")";
             cmd.Parameters.Clear();
             for (int i = 0; i < names.Length; i++)
-            {
-                IDbDataParameter par = cmd.CreateParameter();
-                par.ParameterName = (p ?? "@") + names[i];
-                par.Value = vals[i];
-                cmd.Parameters.Add(par);
-            }
+                AddParameter(cmd, (p ?? "@") + names[i], vals[i]);
             cmd.ExecuteNonQuery();
             cmd.Parameters.Clear();
         }

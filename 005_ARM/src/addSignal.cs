@@ -26,12 +26,9 @@ namespace ARM.Commands.Signals
             string useTuPassw, string tuPassw, string useArchive, string stateRef, string arcDepth, string alarmArchiveTSval,
             string alarmArchiveDepth, int formulaPeriod)
         {
-            object[] v = { sortNum, typeSignalRef, name, koef, baseVal, highVal, lowVal, intervalRef, integrationRef, quantityRef, unitRef, regNum,
+            Save(dm, id, nodeRef, sortNum, typeSignalRef, name, koef, baseVal, highVal, lowVal, intervalRef, integrationRef, quantityRef, unitRef, regNum,
                 dataTypeRef, status, ioa, alarmTimeout, linkSignalRef, useFormula, formula, useTuPassw, tuPassw, useArchive, stateRef, arcDepth,
-                alarmArchiveTSval, alarmArchiveDepth, formulaPeriod };
-            string names = "idsignal, noderef", pars = "@p_id, @p_node";
-            for (int i = 0; i < cols.Length; i++) { names += ", " + cols[i]; pars += ", @p" + i; }
-            Exec(dm, "insert into t_signal (" + names + ") values (" + pars + ")", id, nodeRef, v);
+                alarmArchiveTSval, alarmArchiveDepth, formulaPeriod);
         }
 
         public static void UpdateSignal(DM dm, int id, string sortNum, string typeSignalRef, string name, string koef, string baseVal,
@@ -40,17 +37,22 @@ namespace ARM.Commands.Signals
             string useTuPassw, string tuPassw, string useArchive, string stateRef, string arcDepth, string alarmArchiveTSval,
             string alarmArchiveDepth, int formulaPeriod)
         {
-            object[] v = { sortNum, typeSignalRef, name, koef, baseVal, highVal, lowVal, intervalRef, integrationRef, quantityRef, unitRef, regNum,
+            Save(dm, id, null, sortNum, typeSignalRef, name, koef, baseVal, highVal, lowVal, intervalRef, integrationRef, quantityRef, unitRef, regNum,
                 dataTypeRef, status, ioa, alarmTimeout, linkSignalRef, useFormula, formula, useTuPassw, tuPassw, useArchive, stateRef, arcDepth,
-                alarmArchiveTSval, alarmArchiveDepth, formulaPeriod };
-            string set = string.Empty;
-            for (int i = 0; i < cols.Length; i++) set += (i == 0 ? "" : ", ") + cols[i] + " = @p" + i;
-            Exec(dm, "update t_signal set " + set + " where idsignal = @p_id", id, null, v);
+                alarmArchiveTSval, alarmArchiveDepth, formulaPeriod);
         }
 
         public static void DeleteSignal(DM dm, int id, System.Windows.Forms.IWin32Window owner)
         {
             Exec(dm, "delete from t_signal where idsignal = @p_id", id, null, new object[0]);
+        }
+
+        // новая строка с узлом nodeRef, иначе (nodeRef == null) изменение строки id
+        private static void Save(DM dm, int id, object nodeRef, params object[] v)
+        {
+            string names = "idsignal, noderef", pars = "@p_id, @p_node", set = string.Empty;
+            for (int i = 0; i < cols.Length; i++) { names += ", " + cols[i]; pars += ", @p" + i; set += (i == 0 ? "" : ", ") + cols[i] + " = @p" + i; }
+            Exec(dm, nodeRef != null ? "insert into t_signal (" + names + ") values (" + pars + ")" : "update t_signal set " + set + " where idsignal = @p_id", id, nodeRef, v);
         }
 
         private static void Exec(DM dm, string sql, int id, object nodeRef, object[] v)
@@ -61,10 +63,10 @@ namespace ARM.Commands.Signals
                 using (IDbCommand cmd = con.CreateCommand())
                 {
                     cmd.CommandText = sql;
-                    Add(cmd, "@p_id", id);
-                    if (nodeRef != null) Add(cmd, "@p_node", nodeRef);
+                    MainVar.AddParameter(cmd, "@p_id", id);
+                    if (nodeRef != null) MainVar.AddParameter(cmd, "@p_node", nodeRef);
                     for (int i = 0; i < v.Length; i++)
-                        Add(cmd, "@p" + i, IsText(i) || !(v[i] is string) ? (v[i] ?? DBNull.Value) : Num((string)v[i]));
+                        MainVar.AddParameter(cmd, "@p" + i, IsText(i) || !(v[i] is string) ? v[i] : Num((string)v[i]));
                     cmd.ExecuteNonQuery();
                 }
             }
@@ -75,14 +77,6 @@ namespace ARM.Commands.Signals
             double d;
             if (string.IsNullOrEmpty(s) || !double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out d) || double.IsNaN(d)) return DBNull.Value;
             return d == Math.Floor(d) && Math.Abs(d) < int.MaxValue ? (object)(int)d : d;
-        }
-
-        private static void Add(IDbCommand cmd, string name, object val)
-        {
-            IDbDataParameter p = cmd.CreateParameter();
-            p.ParameterName = name;
-            p.Value = val;
-            cmd.Parameters.Add(p);
         }
     }
 }

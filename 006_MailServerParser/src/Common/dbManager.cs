@@ -64,15 +64,7 @@ namespace Common
         /// </summary>
         private IDbCommand Command(string sql, object[] values)
         {
-            IDbCommand cmd = DM.getNewDbCommand(sql, dm.DBCon);
-            for (int i = 0; i < values.Length; i++)
-            {
-                IDbDataParameter p = cmd.CreateParameter();
-                p.ParameterName = "p" + i;
-                p.Value = values[i] ?? DBNull.Value;
-                cmd.Parameters.Add(p);
-            }
-            return cmd;
+            return MainVar.AddParameters(DM.getNewDbCommand(sql, dm.DBCon), values);
         }
 
         private static string Str(DataRow r, string col, string def)

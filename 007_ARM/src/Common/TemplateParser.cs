@@ -312,12 +312,7 @@ namespace ARM.Common
                 using (var cmd = DM.getNewDbCommand(sql, dm.DBCon))
                 {
                     foreach (var p in pars.Where(p => sql.Contains(p.Key)))
-                    {
-                        var prm = cmd.CreateParameter();
-                        prm.ParameterName = p.Key;
-                        prm.Value = p.Value;
-                        cmd.Parameters.Add(prm);
-                    }
+                        MainVar.AddParameter(cmd, p.Key, p.Value);
                     using (var rdr = cmd.ExecuteReader())
                         table.Load(rdr);
                 }
