@@ -193,14 +193,16 @@ namespace ARM
             // Rules store the slave state as its enum name, so the filter compares against "ON",
             // "OFF" and so on, not the numeric value.
             string stateName = Enum.GetName(typeof(State), state);
+            // The aliases are quoted so that PostgreSQL keeps their case: DbStatesForm looks its
+            // grid columns up by these names, and Mono's grid compares names with their case.
             return dm.ExecQryNE(
                 "select " +
                 "*, " +
-                "(select paramdescr from t_sysparam where paramname = 'STATE_OBJECT' and val = masterDenom) as objectType, " +
-                "signalfullpath(masterref) objectPath, " +
-                "formatStateValue(masterRef, masterState) as objectState, " +
-                "getval(masterRef,null) = (select val from sp_tu_command where objref = (select stateRef from v_signal where idsignal = masterref) and denom = masterState) as stateCheck, " +
-                "formatvalue(masterRef, getval(masterRef,null)) as nowState, " +
+                "(select paramdescr from t_sysparam where paramname = 'STATE_OBJECT' and val = masterDenom) as \"objectType\", " +
+                "signalfullpath(masterref) \"objectPath\", " +
+                "formatStateValue(masterRef, masterState) as \"objectState\", " +
+                "getval(masterRef,null) = (select val from sp_tu_command where objref = (select stateRef from v_signal where idsignal = masterref) and denom = masterState) as \"stateCheck\", " +
+                "formatvalue(masterRef, getval(masterRef,null)) as \"nowState\", " +
                 "operation from sc_states " +
                 " where slaveRef = {0} and slaveState = '{1}' order by stateId ",
             signalRef, stateName
@@ -227,7 +229,16 @@ namespace ARM
 
         public static bool CheckBlocks(DM dm, int signalRef, State state)
         {
-            return true;
+            // No rule allows the state. Otherwise each rule after the first is joined to the
+            // result so far by its own operation, in stateId order; a master without a value
+            // (stateCheck null) does not satisfy its rule.
+            bool? result = null;
+            foreach (DataRow row in GetTable(dm, signalRef, state).Rows)
+            {
+                bool check = row["stateCheck"] as bool? == true;
+                result = result == null ? check : (Operation)(int)row["operation"] == Operation.And ? result & check : result | check;
+            }
+            return result ?? true;
         }
 
         private static string Operation2Sting(Operation operation)

@@ -8,7 +8,7 @@ namespace ARM.Tests
 {
     /// <summary>
     /// Telecontrol on a running scheme: what a double-click on an element does (TU command,
-    /// manual value, placard by the element's script).
+    /// manual value and its interlocks, placard by the element's script).
     /// </summary>
     public class TelecontrolTests : IDisposable
     {
@@ -84,6 +84,33 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void TsElement_ManualValueIsCheckedAgainstTheInterlockRules()
+        {
+            Add(rt => sc.s.addTSObject(20, 20, 120, 60, null, "TS", Color.Black, 1f), "502");
+            // breaker 502 may go ON only while switch 500 is OFF; 500 is ON
+            dm.ExecCommand("select set_ts(502, 0, now()::timestamp - interval '1 hour', 100, 1, 77); select set_ts(500, 1, now()::timestamp - interval '1 hour', 100, 1, 77); " +
+                "insert into sc_states (stateid, slaveref, masterref, slavestate, masterdenom, masterstate, operation) values (1, 502, 500, 'ON', 'SWITCH', 'OFF', 0)");
+            DbStatesForm rules = null;
+            Timer t = new Timer { Interval = 200 };
+            t.Tick += (s, e) => { rules = rules ?? Application.OpenForms.OfType<DbStatesForm>().FirstOrDefault(); if (rules != null && rules.Visible) rules.Close(); };
+            t.Start();
+            try
+            {
+                Assert.Equal("SetManualForm", DoubleClick(50, 40));
+                Assert.Equal(DbStates.State.ON, rules.CheckState);
+                Assert.Equal("0/100", dm.GetStringNE("select val || '/' || rcode from d_arcvalti where signalref = 502 order by dt desc limit 1", new object[0]));
+
+                // with 500 OFF the rule allows ON
+                dm.ExecCommand("select set_ts(500, 0, now()::timestamp - interval '1 minute', 100, 1, 77)");
+                rules = null;
+                Assert.Equal("SetManualForm", DoubleClick(50, 40));
+            }
+            finally { t.Stop(); }
+            Assert.Null(rules);
+            Assert.Equal("1/107", dm.GetStringNE("select val || '/' || rcode from d_arcvalti where signalref = 502 order by dt desc limit 1", new object[0]));
+        }
+
+        [Fact]
         public void ElementScript_SetsTheTsStateByItsName()
         {
             Ele ts = Add(rt => sc.s.addTSObject(20, 20, 120, 60, null, "TS", Color.Black, 1f), "502");
@@ -116,5 +143,6 @@ namespace ARM.Tests
             Assert.Equal("Repair works", dm.GetStringNE("select txt from t_transp_history where infotype = 1", new object[0]));
             Assert.Equal(1, sc.TranspList.Count(t => t.LinkedObject == "Q1" && t.Visible));
         }
+
     }
 }
