@@ -144,6 +144,13 @@ namespace ARM
 
         private void mnDelTransparant_Click(object sender, EventArgs e)
         {
+            // Closed as a script's CloseTransp closes it, the menu item's text for the reason,
+            // then taken off the scheme as LoadTransparants takes placards off.
+            SchemeControl sc = (SchemeControl)this.Parent;
+            if (!DelTransparant(sc.dm, Id, mnDelTransparant.Text)) return;
+            sc.Controls.Remove(this);
+            sc.TranspList.Remove(this);
+            Dispose();
         }
 
         /// <summary>

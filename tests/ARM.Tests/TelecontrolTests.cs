@@ -8,7 +8,7 @@ namespace ARM.Tests
 {
     /// <summary>
     /// Telecontrol on a running scheme: what a double-click on an element does (TU command,
-    /// manual value and its interlocks, placard by the element's script).
+    /// manual value and its interlocks, placard by the element's script and its menu).
     /// </summary>
     public class TelecontrolTests : IDisposable
     {
@@ -144,5 +144,20 @@ namespace ARM.Tests
             Assert.Equal(1, sc.TranspList.Count(t => t.LinkedObject == "Q1" && t.Visible));
         }
 
+        [Fact]
+        public void PlacardMenu_ClosesThePlacardAndTakesItOffTheScheme()
+        {
+            Ele q = sc.s.addRect(200, 20, 260, 60, Color.Black, Color.Yellow, 1f, true);
+            q.Caption = "Q1";
+            q.OnDblClick = "SetTransp(this, 3, 1, 'Repair works')";
+            DoubleClick(230, 40);
+            TransparantControl2 tr = sc.TranspList.Single();
+
+            TreeDb.Call(tr, "mnDelTransparant_Click", null, EventArgs.Empty);
+
+            Assert.Empty(sc.TranspList);
+            Assert.False(sc.Controls.Contains(tr));
+            Assert.Equal("1/Снять транспарант", dm.GetStringNE("select count(t.closetime) || '/' || max(h.txt) from t_transparant t join t_transp_history h on h.trref = t.idtr and h.infotype = 2", new object[0]));
+        }
     }
 }
