@@ -8,7 +8,7 @@ namespace ARM.Tests
 {
     /// <summary>
     /// Telecontrol on a running scheme: what a double-click on an element does (TU command,
-    /// manual value, placard by the element's script).
+    /// manual value and its interlocks, placard by the element's script and its menu).
     /// </summary>
     public class TelecontrolTests : IDisposable
     {
@@ -84,6 +84,33 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void TsElement_ManualValueIsCheckedAgainstTheInterlockRules()
+        {
+            Add(rt => sc.s.addTSObject(20, 20, 120, 60, null, "TS", Color.Black, 1f), "502");
+            // breaker 502 may go ON only while switch 500 is OFF; 500 is ON
+            dm.ExecCommand("select set_ts(502, 0, now()::timestamp - interval '1 hour', 100, 1, 77); select set_ts(500, 1, now()::timestamp - interval '1 hour', 100, 1, 77); " +
+                "insert into sc_states (stateid, slaveref, masterref, slavestate, masterdenom, masterstate, operation) values (1, 502, 500, 'ON', 'SWITCH', 'OFF', 0)");
+            DbStatesForm rules = null;
+            Timer t = new Timer { Interval = 200 };
+            t.Tick += (s, e) => { rules = rules ?? Application.OpenForms.OfType<DbStatesForm>().FirstOrDefault(); if (rules != null && rules.Visible) rules.Close(); };
+            t.Start();
+            try
+            {
+                Assert.Equal("SetManualForm", DoubleClick(50, 40));
+                Assert.Equal(DbStates.State.ON, rules.CheckState);
+                Assert.Equal("0/100", dm.GetStringNE("select val || '/' || rcode from d_arcvalti where signalref = 502 order by dt desc limit 1", new object[0]));
+
+                // with 500 OFF the rule allows ON
+                dm.ExecCommand("select set_ts(500, 0, now()::timestamp - interval '1 minute', 100, 1, 77)");
+                rules = null;
+                Assert.Equal("SetManualForm", DoubleClick(50, 40));
+            }
+            finally { t.Stop(); }
+            Assert.Null(rules);
+            Assert.Equal("1/107", dm.GetStringNE("select val || '/' || rcode from d_arcvalti where signalref = 502 order by dt desc limit 1", new object[0]));
+        }
+
+        [Fact]
         public void ElementScript_SetsTheTsStateByItsName()
         {
             Ele ts = Add(rt => sc.s.addTSObject(20, 20, 120, 60, null, "TS", Color.Black, 1f), "502");
@@ -115,6 +142,22 @@ namespace ARM.Tests
             Assert.Equal("Q1/3/77/1", dm.GetStringNE("select objname || '/' || tp || '/' || schemeref || '/' || trtype from t_transparant where closetime is null", new object[0]));
             Assert.Equal("Repair works", dm.GetStringNE("select txt from t_transp_history where infotype = 1", new object[0]));
             Assert.Equal(1, sc.TranspList.Count(t => t.LinkedObject == "Q1" && t.Visible));
+        }
+
+        [Fact]
+        public void PlacardMenu_ClosesThePlacardAndTakesItOffTheScheme()
+        {
+            Ele q = sc.s.addRect(200, 20, 260, 60, Color.Black, Color.Yellow, 1f, true);
+            q.Caption = "Q1";
+            q.OnDblClick = "SetTransp(this, 3, 1, 'Repair works')";
+            DoubleClick(230, 40);
+            TransparantControl2 tr = sc.TranspList.Single();
+
+            TreeDb.Call(tr, "mnDelTransparant_Click", null, EventArgs.Empty);
+
+            Assert.Empty(sc.TranspList);
+            Assert.False(sc.Controls.Contains(tr));
+            Assert.Equal("1/Снять транспарант", dm.GetStringNE("select count(t.closetime) || '/' || max(h.txt) from t_transparant t join t_transp_history h on h.trref = t.idtr and h.infotype = 2", new object[0]));
         }
     }
 }
