@@ -193,20 +193,23 @@ namespace ARM
             // Rules store the slave state as its enum name, so the filter compares against "ON",
             // "OFF" and so on, not the numeric value.
             string stateName = Enum.GetName(typeof(State), state);
-            // The aliases are quoted so that PostgreSQL keeps their case: DbStatesForm looks its
-            // grid columns up by these names, and Mono's grid compares names with their case.
-            return dm.ExecQryNE(
+            DataTable t = dm.ExecQryNE(
                 "select " +
                 "*, " +
-                "(select paramdescr from t_sysparam where paramname = 'STATE_OBJECT' and val = masterDenom) as \"objectType\", " +
-                "signalfullpath(masterref) \"objectPath\", " +
-                "formatStateValue(masterRef, masterState) as \"objectState\", " +
-                "getval(masterRef,null) = (select val from sp_tu_command where objref = (select stateRef from v_signal where idsignal = masterref) and denom = masterState) as \"stateCheck\", " +
-                "formatvalue(masterRef, getval(masterRef,null)) as \"nowState\", " +
+                "(select paramdescr from t_sysparam where paramname = 'STATE_OBJECT' and val = masterDenom) as objectType, " +
+                "signalfullpath(masterref) objectPath, " +
+                "formatStateValue(masterRef, masterState) as objectState, " +
+                "getval(masterRef,null) = (select val from sp_tu_command where objref = (select stateRef from v_signal where idsignal = masterref) and denom = masterState) as stateCheck, " +
+                "formatvalue(masterRef, getval(masterRef,null)) as nowState, " +
                 "operation from sc_states " +
                 " where slaveRef = {0} and slaveState = '{1}' order by stateId ",
             signalRef, stateName
             );
+            // PostgreSQL folds the aliases to lower case; DbStatesForm looks its grid columns up by
+            // these names, and Mono's grid compares names with their case.
+            foreach (string c in new[] { "objectType", "objectPath", "objectState", "stateCheck", "nowState" })
+                if (t != null && t.Columns.Contains(c)) t.Columns[c].ColumnName = c;
+            return t;
         }
 
         public static string GetStateString(DM dm, int signalRef, State state)
