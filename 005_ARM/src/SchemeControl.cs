@@ -663,11 +663,8 @@ namespace ARM
             c.CommandText = sql;
             for (int i = 0; i < vals.Length; i++)
             {
-                IDbDataParameter p = c.CreateParameter();
-                p.ParameterName = "@p" + i;
-                p.Value = vals[i] ?? DBNull.Value;
+                IDbDataParameter p = MainVar.AddParameter(c, "@p" + i, vals[i]);
                 if (vals[i] == null) p.DbType = DbType.DateTime;
-                c.Parameters.Add(p);
             }
             return c;
         }
