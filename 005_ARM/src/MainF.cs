@@ -1086,7 +1086,8 @@ namespace ARM
 
         /// <summary>
         /// The editor runs modally. eform is cleared afterwards, so each open builds a new EditorF.
-        /// Exceptions from the editor are swallowed.
+        /// Exceptions from the editor are swallowed. The editor makes itself MainVar.mainForm, so the
+        /// workstation takes it back once the editor is gone.
         /// </summary>
         private void mnEditor_Click(object sender, EventArgs e)
         {
@@ -1098,6 +1099,7 @@ namespace ARM
                 eform = null;
             }
             catch { }
+            MainVar.mainForm = this;
         }
         
         /// <summary>

@@ -136,6 +136,18 @@ namespace ARM
 
         private void btAddFromDB_Click(object sender, EventArgs e)
         {
+            using (TreeSchemesSelect tss = new TreeSchemesSelect(dm, SelectionMode.One, string.Empty, TreeSchemesSelect.EditMode.Disable, DbScheme.ElemType.Scheme, string.Empty, false))
+            {
+                if (tss.ShowDialog() == DialogResult.OK)
+                {
+                    SchemeDescr sd;
+                    sd.shName = tss.SelectedNode.Scheme.Name;
+                    sd.shType = 1;
+                    sd.shPath = tss.SelectedNode.Scheme.Id.ToString();
+                    edList.Items.Add(sd);
+                    refreshList();
+                }
+            }
         }
 
         private void btDelScheme_Click(object sender, EventArgs e)

@@ -93,6 +93,17 @@ namespace ARM.Tests
             };
         }
 
+        /// <summary>Picks the top node of that name in the scheme picker and presses its OK.</summary>
+        static Action<Form> Pick(string name)
+        {
+            return f =>
+            {
+                TreeView tv = Get<TreeSchemes>(f, "TreeControl").Tree;
+                tv.SelectedNode = tv.Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+                f.GetType().GetMethod("btOK_Click", All).Invoke(f, new object[] { null, EventArgs.Empty });
+            };
+        }
+
         static readonly Action<Form> Yes = f => f.DialogResult = DialogResult.Yes;
         static readonly Action<Form> Close = f => f.Close();
 
@@ -150,7 +161,7 @@ namespace ARM.Tests
                 Click(ed, "mnClosePage_Click");
                 Assert.Equal(0, Get<ComponentFactory.Krypton.Navigator.KryptonNavigator>(ed, "TCDoc").Pages.Count);
 
-                Then(f => { TreeView tv = Get<TreeSchemes>(f, "TreeControl").Tree; tv.SelectedNode = tv.Nodes.Cast<TreeNode>().Single(n => n.Text == "Substation 1"); f.GetType().GetMethod("btOK_Click", All).Invoke(f, new object[] { null, EventArgs.Empty }); });
+                Then(Pick("Substation 1"));
                 Click(ed, "mnOpenDB_Click");
                 sc = Get<SchemeControl>(ed, "curSchemeControl");
                 Assert.Equal(new[] { "Rect", "Circ", "Triangle" }, Types(sc));
@@ -284,6 +295,48 @@ namespace ARM.Tests
                     Assert.Equal(new[] { "Rect" }, Types(((fShowScheme)host.Controls[0]).sControl));
                 }
             }
+        }
+
+        /// <summary>
+        /// The editor makes itself the main form; once it is closed, a database scheme closed in the
+        /// workstation opens again.
+        /// </summary>
+        [Fact]
+        public void Workstation_AfterTheEditor_ReopensAClosedDatabaseScheme()
+        {
+            DbScheme ds = new DbScheme(MainVar.localDM) { Type = DbScheme.ElemType.Scheme, Name = "Substation 2" };
+            Assert.True(ds.CommitInsert() && new SchemeControl().SaverToBd(ds.File, ds.Name) && ds.CommitFile());
+            // The workstation keeps its scheme forms in a static list; forms other tests closed unshown stay in it.
+            ((System.Collections.IList)typeof(MainF).GetField("lFss", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            using (MainF m = new MainF())
+            {
+                Then(Close);
+                Click(m, "mnEditor_Click");
+                TreeNodeCollection schemes = Get<TreeView>(m, "menuTree").Nodes["rootScheme"].Nodes;
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.True(ds.DownloadFile());
+                    m.GetType().GetMethod("loadFromDBAndShow", All).Invoke(m, new object[] { ds });
+                    FormTreeNode node = (FormTreeNode)Assert.Single(schemes.Cast<TreeNode>());
+                    // The workstation is not shown here, so the scheme's window is made as showing it would.
+                    Assert.NotEqual(IntPtr.Zero, ((Form)node.treeObj).Handle);
+                    Click(m, "mnTreeClose_Click");
+                    Assert.Empty(schemes);
+                }
+            }
+        }
+
+        /// <summary>The project composer adds a scheme picked from the database as a database member.</summary>
+        [Fact]
+        public void Project_SchemeAddedFromTheDatabase_IsKeptByItsId()
+        {
+            DbScheme ds = new DbScheme(MainVar.localDM) { Type = DbScheme.ElemType.Scheme, Name = "Substation 3" };
+            Assert.True(ds.CommitInsert());
+            psProject p = new psProject(MainVar.localDM);
+            Then(Pick("Substation 3"));
+            Click(p, "btAddFromDB_Click");
+            SchemeDescr sd = Assert.Single(p.GetProjectData.listScheme);
+            Assert.Equal(new object[] { (byte)1, ds.Id.ToString(), "Substation 3" }, new object[] { sd.shType, sd.shPath, sd.shName });
         }
     }
 }
