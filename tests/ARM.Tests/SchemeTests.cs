@@ -53,18 +53,26 @@ namespace ARM.Tests
             return sc;
         }
 
+        /// <summary>
+        /// Read from the file, the scheme runs without the selection saved with it, and a TU object
+        /// shows the command text of its value.
+        /// </summary>
         [Fact]
-        public void SchemeSavedToFileOpensWithItsElements()
+        public void SchemeSavedToFileOpensWithItsElementsAndRuns()
         {
             string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
+            SchemeControl sc = NewScheme();
+            using (RichTextBox t = new RichTextBox { Text = "TU" })
+                sc.s.addTUObject(10, 150, 100, 180, t, Color.Black, Color.White, 1, false, null, "TU");
+            Assert.True(sc.s.addRect(10, 190, 100, 230, Color.Blue, Color.Yellow, 2, true).Selected);
             try
             {
-                Assert.True(NewScheme().SaverFast(fn, true));
+                Assert.True(sc.SaverFast(fn, true));
                 using (fShowScheme f = new fShowScheme(fn, MainVar.localDM))
                 {
                     Shapes s = f.sControl.s;
                     Assert.Equal(fn, f.SchemeName);
-                    Assert.Equal(new[] { "Rect", "Stext", "PointSet", "Group" }, s.ListEle.ConvertAll(e => e.GetType().Name).ToArray());
+                    Assert.Equal(new[] { "Rect", "Stext", "PointSet", "Group", "TUObject", "Rect" }, s.ListEle.ConvertAll(e => e.GetType().Name).ToArray());
                     Ele r = s.ListEle[0];
                     Assert.Equal(new[] { 10, 10, 100, 60 }, new[] { r.X, r.Y, r.X1, r.Y1 });
                     Assert.Equal(Color.Yellow.ToArgb(), r.fillColor.ToArgb());
@@ -74,31 +82,10 @@ namespace ARM.Tests
                     Assert.Equal(2, g.objs.Count);
                     Assert.Equal(new[] { 300, 10, 380, 100 }, new[] { g.X, g.Y, g.X1, g.Y1 });
                     Assert.True(f.sControl.Active);
-                }
-            }
-            finally
-            {
-                File.Delete(fn);
-            }
-        }
-
-        [Fact]
-        public void SchemeReadFromFileRunsWithoutItsSavedSelectionAndTuShowsOnForOne()
-        {
-            string fn = Path.Combine(Path.GetTempPath(), "scheme-test-" + Guid.NewGuid().ToString("N") + ".shape");
-            SchemeControl sc = new SchemeControl { EditorMode = true, Size = new Size(400, 300), dm = MainVar.localDM };
-            using (RichTextBox t = new RichTextBox { Text = "TU" })
-                sc.s.addTUObject(10, 10, 100, 40, t, Color.Black, Color.White, 1, false, null, "TU");
-            Assert.True(sc.s.addRect(10, 50, 100, 90, Color.Blue, Color.Yellow, 2, true).Selected);
-            try
-            {
-                Assert.True(sc.SaverFast(fn, true));
-                using (fShowScheme f = new fShowScheme(fn, MainVar.localDM))
-                {
-                    TUObject tu = (TUObject)f.sControl.s.ListEle[0];
+                    Assert.False(s.ListEle[5].Selected);
+                    TUObject tu = (TUObject)s.ListEle[4];
                     tu.SetData(1, DateTime.Now, 0);
                     Assert.Equal("On", tu.text);
-                    Assert.False(f.sControl.s.ListEle[1].Selected);
                 }
             }
             finally
