@@ -184,12 +184,18 @@ namespace ComponentFactory.Krypton.Toolkit
         ButtonCheckState isChecked;
         string toolTipBody;
         public event EventHandler Click;
+        internal KryptonHeaderGroup Owner;
         public string UniqueName;
         public LabelStyle ToolTipStyle;
         public ButtonSpecHeaderGroup()
         {
             View.FlatAppearance.BorderSize = 0;
-            View.Click += (s, e) => { if (Click != null) Click(this, e); };
+            // An arrow spec toggles its header group's Collapsed before the spec's own Click runs.
+            View.Click += (s, e) =>
+            {
+                if (Owner != null && (type == PaletteButtonSpecStyle.ArrowUp || type == PaletteButtonSpecStyle.ArrowDown)) Owner.Collapsed = !Owner.Collapsed;
+                if (Click != null) Click(this, e);
+            };
         }
         public PaletteButtonSpecStyle Type { get { return type; } set { type = value; Show(); } }
         public ButtonCheckState Checked { get { return isChecked; } set { isChecked = value; Show(); } }
@@ -212,7 +218,7 @@ namespace ComponentFactory.Krypton.Toolkit
         readonly KryptonHeaderGroup owner;
         internal ButtonSpecHeaderGroupCollection(KryptonHeaderGroup owner) { this.owner = owner; }
         public void AddRange(ButtonSpecHeaderGroup[] specs) { foreach (ButtonSpecHeaderGroup s in specs) Add(s); }
-        protected override void InsertItem(int index, ButtonSpecHeaderGroup item) { base.InsertItem(index, item); owner.Header.Controls.Add(item.View); }
+        protected override void InsertItem(int index, ButtonSpecHeaderGroup item) { base.InsertItem(index, item); item.Owner = owner; owner.Header.Controls.Add(item.View); }
         protected override void RemoveItem(int index) { owner.Header.Controls.Remove(this[index].View); base.RemoveItem(index); }
     }
 

@@ -156,9 +156,12 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
                 Assert.Equal(3, tree.Nodes.Count);
 
                 ParamFilter pf = tree.FilterControl;
-                pf.Collapsed = false;
+                // opened from the header's arrow, as a click on it
+                Button arrow = TreeDb.Get<Button>(TreeDb.Get<object>(pf, "btnCollapse"), "View");
+                arrow.PerformClick();
                 Application.DoEvents();
                 ParamElementFilter it = pf.Items[0];
+                Assert.True(it.Visible);
                 it.SelectedParam = it.ParamList.First(p => p.ParamDenom == "NODE" && p.ParamName == "NAME");
                 it.Operator = "LIKE";
                 TreeDb.Get<Control>(it, "txtValue").Text = "%b1%";
@@ -167,6 +170,10 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
                 Assert.True(tree.OnFilterMode);
                 Assert.Equal(new[] { "Substation South" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Assert.Equal("Feeder B1", tree.Nodes[0].Nodes[0].Text);
+                // and the arrow closes it again
+                arrow.PerformClick();
+                Assert.False(it.Visible);
+                Assert.Equal(24, pf.Height);
             }
         }
 
