@@ -283,6 +283,10 @@ namespace ComponentFactory.Krypton.Toolkit
         // Collapsed, a group stacked at the top or bottom is only as high as its primary header.
         void FitCollapsed() { if (collapsed && (Dock == DockStyle.Top || Dock == DockStyle.Bottom || Dock == DockStyle.None)) Height = Header.Height; }
         protected override void OnDockChanged(EventArgs e) { base.OnDockChanged(e); FitCollapsed(); }
+        // The panel takes the group's new size at once, even while a designer holds the group's layout: Mono recomputes
+        // anchored controls' distances at ResumeLayout(false), and a panel still at its default size would push those
+        // anchored right (ParamFilter's Filter button) out of sight.
+        protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); LayoutEngine.Layout(this, new LayoutEventArgs(this, "Bounds")); }
         public void BeginInit() { }
         public void EndInit() { }
     }
