@@ -195,6 +195,7 @@ namespace ARM
             // 
             this.Tree.Dock = System.Windows.Forms.DockStyle.Fill;
             this.Tree.Name = "Tree";
+            this.Tree.Visible = false;
             this.Tree.AfterSelect += new System.EventHandler(this.Data_Changed);
             // 
             // split

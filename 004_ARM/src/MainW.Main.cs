@@ -41,6 +41,8 @@ namespace ARM
                 return;
             }
             dm = MainVar.localDM = new DM();
+            // The tree is shown (and its controls load) only after login: its filter takes the database (MainVar.localDM) in its own Load, which runs before the window's.
+            Tree.Visible = true;
             Text += " (" + Properties.CommonResource.cUser + "-" + MainVar.UserInfo.userName + ")";
             MainVar.ilConfTree = new imListControl().ilConfTree;
             dm.LoadTreeImg(MainVar.ilConfTree);
