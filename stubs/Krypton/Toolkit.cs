@@ -184,12 +184,18 @@ namespace ComponentFactory.Krypton.Toolkit
         ButtonCheckState isChecked;
         string toolTipBody;
         public event EventHandler Click;
+        internal KryptonHeaderGroup Owner;
         public string UniqueName;
         public LabelStyle ToolTipStyle;
         public ButtonSpecHeaderGroup()
         {
             View.FlatAppearance.BorderSize = 0;
-            View.Click += (s, e) => { if (Click != null) Click(this, e); };
+            // An arrow spec toggles its header group's Collapsed before the spec's own Click runs.
+            View.Click += (s, e) =>
+            {
+                if (Owner != null && (type == PaletteButtonSpecStyle.ArrowUp || type == PaletteButtonSpecStyle.ArrowDown)) Owner.Collapsed = !Owner.Collapsed;
+                if (Click != null) Click(this, e);
+            };
         }
         public PaletteButtonSpecStyle Type { get { return type; } set { type = value; Show(); } }
         public ButtonCheckState Checked { get { return isChecked; } set { isChecked = value; Show(); } }
@@ -212,7 +218,7 @@ namespace ComponentFactory.Krypton.Toolkit
         readonly KryptonHeaderGroup owner;
         internal ButtonSpecHeaderGroupCollection(KryptonHeaderGroup owner) { this.owner = owner; }
         public void AddRange(ButtonSpecHeaderGroup[] specs) { foreach (ButtonSpecHeaderGroup s in specs) Add(s); }
-        protected override void InsertItem(int index, ButtonSpecHeaderGroup item) { base.InsertItem(index, item); owner.Header.Controls.Add(item.View); }
+        protected override void InsertItem(int index, ButtonSpecHeaderGroup item) { base.InsertItem(index, item); item.Owner = owner; owner.Header.Controls.Add(item.View); }
         protected override void RemoveItem(int index) { owner.Header.Controls.Remove(this[index].View); base.RemoveItem(index); }
     }
 
@@ -277,6 +283,10 @@ namespace ComponentFactory.Krypton.Toolkit
         // Collapsed, a group stacked at the top or bottom is only as high as its primary header.
         void FitCollapsed() { if (collapsed && (Dock == DockStyle.Top || Dock == DockStyle.Bottom || Dock == DockStyle.None)) Height = Header.Height; }
         protected override void OnDockChanged(EventArgs e) { base.OnDockChanged(e); FitCollapsed(); }
+        // The panel takes the group's new size at once, even while a designer holds the group's layout: Mono recomputes
+        // anchored controls' distances at ResumeLayout(false), and a panel still at its default size would push those
+        // anchored right (ParamFilter's Filter button) out of sight.
+        protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); LayoutEngine.Layout(this, new LayoutEventArgs(this, "Bounds")); }
         public void BeginInit() { }
         public void EndInit() { }
     }
