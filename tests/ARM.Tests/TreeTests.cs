@@ -162,6 +162,21 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
                 Application.DoEvents();
                 ParamElementFilter it = pf.Items[0];
                 Assert.True(it.Visible);
+                // the filter editor adds a node parameter of the feeders to the conditions
+                MainVar.localDM.ExecCommand("INSERT INTO sp_typenodeparam (paramdenom, nameparam) VALUES ('VOLTAGE', 'Voltage class')");
+                Timer answer = new Timer { Interval = 50 };
+                answer.Tick += (s, e) =>
+                {
+                    ParamFilterEdit ed = Application.OpenForms.OfType<ParamFilterEdit>().FirstOrDefault();
+                    if (ed == null) return;
+                    answer.Stop();
+                    TreeDb.Get<ComboBox>(ed, "cbType").SelectedItem = "FIDER";
+                    TreeDb.Get<CheckedListBox>(ed, "lbParams").SetItemChecked(0, true);
+                    ((Button)ed.AcceptButton).PerformClick();
+                };
+                answer.Start();
+                TreeDb.Call(pf, "btSet_Click", null, EventArgs.Empty);
+                Assert.Contains(it.ParamList, p => p.ParamDenom == "FIDER" && p.ParamName == "VOLTAGE");
                 it.SelectedParam = it.ParamList.First(p => p.ParamDenom == "NODE" && p.ParamName == "NAME");
                 it.Operator = "LIKE";
                 TreeDb.Get<Control>(it, "txtValue").Text = "%b1%";

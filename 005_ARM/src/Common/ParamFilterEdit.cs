@@ -83,10 +83,10 @@ namespace ARM
                     {
                         cmd.Transaction = tr;
                         cmd.CommandText = "delete from t_userfilterparam where userid = @uid";
-                        AddPar(cmd, "@uid", userId);
+                        MainVar.AddParameter(cmd, "@uid", userId);
                         cmd.ExecuteNonQuery();
                         cmd.CommandText = "insert into t_userfilterparam (userid, paramname, paramdenom) values (@uid, @pn, @pd)";
-                        IDbDataParameter pn = AddPar(cmd, "@pn", ""), pd = AddPar(cmd, "@pd", "");
+                        IDbDataParameter pn = MainVar.AddParameter(cmd, "@pn", ""), pd = MainVar.AddParameter(cmd, "@pd", "");
                         foreach (KeyValuePair<string, HashSet<string>> t in chosen)
                             foreach (string p in t.Value)
                             {
@@ -104,15 +104,6 @@ namespace ARM
                 Err.ShowError(Text, ex.Message, ex.ToString());
                 return false;
             }
-        }
-
-        private static IDbDataParameter AddPar(IDbCommand cmd, string name, object val)
-        {
-            IDbDataParameter p = cmd.CreateParameter();
-            p.ParameterName = name;
-            p.Value = val;
-            cmd.Parameters.Add(p);
-            return p;
         }
     }
 }
