@@ -59,6 +59,8 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
             string root = Path.GetDirectoryName(typeof(TreeDb).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "ARM.sln"))) root = Path.GetDirectoryName(root);
             Psql("postgres", "-c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\" -c \"CREATE DATABASE " + db + "\"");
+            // idle pooled connections to the dropped database are dead now
+            Npgsql.NpgsqlConnection.ClearAllPools();
             Psql(db, "-f \"" + Path.Combine(root, "005_ARM", "db", "schema.sql") + "\"");
         }
 
