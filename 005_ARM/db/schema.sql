@@ -407,7 +407,7 @@ CREATE FUNCTION formatvalue(p_id integer, p_val double precision) RETURNS text L
   'SELECT p_val::text';
 CREATE FUNCTION formatstatevalue(p_id integer, p_val text) RETURNS text LANGUAGE sql STABLE AS $$
   SELECT coalesce((SELECT c.txt FROM sp_tu_command c JOIN t_signal s ON s.stateref = c.objref
-    WHERE s.idsignal = p_id AND c.val::text = p_val LIMIT 1), p_val) $$;
+    WHERE s.idsignal = p_id AND c.denom = p_val LIMIT 1), p_val) $$;
 CREATE FUNCTION signalfullpath(p_id integer) RETURNS text LANGUAGE sql STABLE AS $$
   WITH RECURSIVE up AS (SELECT t.idnode, t.nodename, t.parentref, 0 AS lvl FROM t_signaltree t
       JOIN t_signal s ON s.noderef = t.idnode WHERE s.idsignal = p_id

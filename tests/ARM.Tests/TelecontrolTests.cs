@@ -98,6 +98,7 @@ namespace ARM.Tests
             {
                 Assert.Equal("SetManualForm", DoubleClick(50, 40));
                 Assert.Equal(DbStates.State.ON, rules.CheckState);
+                Assert.Equal("Off", DbStates.GetTable(dm, 502, DbStates.State.ON).Rows[0]["objectState"]); // the required state's command text
                 Assert.Equal("0/100", dm.GetStringNE("select val || '/' || rcode from d_arcvalti where signalref = 502 order by dt desc limit 1", new object[0]));
 
                 // with 500 OFF the rule allows ON
