@@ -690,13 +690,13 @@ namespace ARM
     {
       if (TCDoc.SelectedPage != null)
       {
-        if (TCDoc.SelectedPage.ToolTipTitle == PageType.ptPROJECT.ToString())
+        if (TCDoc.SelectedPage.ToolTipBody == PageType.ptPROJECT.ToString())
         {
-          psProject SP = (TCDoc.SelectedPage.Controls[0].Controls[0] as psProject);
+          psProject SP = (TCDoc.SelectedPage.Controls[0] as psProject);
           if (SP != null) return SP.isNew;
           else return true;
         }
-        if (TCDoc.SelectedPage.ToolTipTitle == PageType.ptTREND.ToString())
+        if (TCDoc.SelectedPage.ToolTipBody == PageType.ptTREND.ToString())
         {
           return true;
         }

@@ -326,15 +326,29 @@ namespace ARM.Tests
             }
         }
 
-        /// <summary>The project composer adds a scheme picked from the database as a database member.</summary>
+        /// <summary>
+        /// A project opened in the editor offers Save, which writes a scheme picked from the database
+        /// into the same file as a database member.
+        /// </summary>
         [Fact]
-        public void Project_SchemeAddedFromTheDatabase_IsKeptByItsId()
+        public void Project_OpenedInTheEditor_SavesTheSchemeAddedFromTheDatabase()
         {
             DbScheme ds = new DbScheme(MainVar.localDM) { Type = DbScheme.ElemType.Scheme, Name = "Substation 3" };
             Assert.True(ds.CommitInsert());
+            string proj = Temp(".scProj");
+            Assert.True(new psProject(MainVar.localDM) { ProjectPath = proj }.SaverFast());
+
+            using (EditorF ed = NewEditor())
+            {
+                Then(FileName(proj));
+                Click(ed, "mnOpenDisk_Click");
+                Assert.True(Get<ToolStripMenuItem>(ed, "mnSave").Enabled);
+                Then(Pick("Substation 3"));
+                Click(Get<ComponentFactory.Krypton.Navigator.KryptonNavigator>(ed, "TCDoc").SelectedPage.Controls[0], "btAddFromDB_Click");
+                Click(ed, "mnSave_Click");
+            }
             psProject p = new psProject(MainVar.localDM);
-            Then(Pick("Substation 3"));
-            Click(p, "btAddFromDB_Click");
+            Assert.True(p.Loader(proj));
             SchemeDescr sd = Assert.Single(p.GetProjectData.listScheme);
             Assert.Equal(new object[] { (byte)1, ds.Id.ToString(), "Substation 3" }, new object[] { sd.shType, sd.shPath, sd.shName });
         }
