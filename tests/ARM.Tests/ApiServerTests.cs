@@ -21,9 +21,6 @@ namespace ARM.Tests
     /// </summary>
     public class ApiServerFixture : IDisposable
     {
-        static string Env(string name, string def) => Environment.GetEnvironmentVariable(name) ?? def;
-        public static readonly string Host = Env("ARM_DB_HOST", "127.0.0.1"), Port = Env("ARM_DB_PORT", "5432"),
-            Db = Env("ARM_DB_NAME", "arm"), User = Env("ARM_DB_USER", "postgres"), Pwd = Env("ARM_DB_PASSWORD", "postgres");
         public const string ApiUser = "api-test", ApiPass = "api-pass";
         public readonly int HttpPort;
         public readonly ApiServer Server;
@@ -33,15 +30,15 @@ namespace ARM.Tests
             MainVar.isService = true;
             MainVar.cDB_TYPE = "PG";
             MainVar.CurrentAppName = AppList.APIServer;
-            MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), User, Pwd, Host, Db, Port);
+            MainVar.ConStr = TreeDb.ConStr(TreeDb.Db);
             HttpPort = FreePort();
             Apply();
             // the database account's first login creates ecrole, through which web users sign in
-            MainVar.DbPort = int.Parse(Port);
+            MainVar.DbPort = int.Parse(TreeDb.Port);
             MainVar.localDM = new DM();
             Assert.True(MainVar.localDM.Connect());
             MainVar.UserInfo = MainVar.UserInfo ?? new sUserInfo();
-            Assert.Equal(0, PasswF.CheckUser(User, Pwd, Host, Db, MainVar.UserInfo));
+            Assert.Equal(0, PasswF.CheckUser(TreeDb.User, TreeDb.Pwd, TreeDb.Host, TreeDb.Db, MainVar.UserInfo));
             Sql(Seed);
             Sql("DELETE FROM web_users WHERE un = @p0", ApiUser);
             Sql("INSERT INTO web_users (id, un, pwd, fio, grid, isblocked, dbun, dbpwd) SELECT coalesce(max(id), 0) + 1, @p0, @p1, 'API', 1, 0, '', '' FROM web_users",
@@ -64,8 +61,8 @@ namespace ARM.Tests
         public void Apply()
         {
             Config.Instance.DB_TYPE = "PG";
-            Config.Instance.Server = Host;
-            Config.Instance.DataBase = Db;
+            Config.Instance.Server = TreeDb.Host;
+            Config.Instance.DataBase = TreeDb.Db;
             Config.Instance.PortAPI = HttpPort;
             Config.Instance.MaxThreads = 3;
             Config.Instance.SaveLogToDB = false;
@@ -173,16 +170,29 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
 
         static JArray Rows(string reply, string table) => (JArray)JObject.Parse(reply)["data"][table];
 
+        /// <summary>Points the settings at a new temporary file; DropConfig deletes it and restores the fixture's settings.</summary>
+        static string TempConfig()
+        {
+            return MainVar.cConfFileName = Path.Combine(Path.GetTempPath(), "api-test-" + Guid.NewGuid().ToString("N") + ".cfg");
+        }
+
+        void DropConfig(string cfg)
+        {
+            MainVar.cConfFileName = null;
+            File.Delete(cfg);
+            Config.Reload();
+            f.Apply();
+        }
+
         [Fact]
         public void NormalStart_RefusesWithoutLicenceKey()
         {
-            string cfg = Path.Combine(Path.GetTempPath(), "api-test-" + Guid.NewGuid().ToString("N") + ".cfg");
-            MainVar.cConfFileName = cfg;
+            string cfg = TempConfig();
             var dm = MainVar.localDM;
             try
             {
-                Config.Instance.UserName = ApiServerFixture.User;
-                Config.Instance.Password = ApiServerFixture.Pwd;
+                Config.Instance.UserName = TreeDb.User;
+                Config.Instance.Password = TreeDb.Pwd;
                 Config.Instance.isStorePwd = true;
                 Config.Instance.AutoLoginTimeout = 1;
                 ApiProgram.Server = null;
@@ -198,18 +208,14 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
             {
                 ApiProgram.ProgRunning = false;
                 MainVar.localDM = dm;
-                MainVar.cConfFileName = null;
-                File.Delete(cfg);
-                Config.Reload();
-                f.Apply();
+                DropConfig(cfg);
             }
         }
 
         [Fact]
         public void Window_StartsAndStopsTheServerAndSavesItsSettings()
         {
-            string cfg = Path.Combine(Path.GetTempPath(), "api-test-" + Guid.NewGuid().ToString("N") + ".cfg");
-            MainVar.cConfFileName = cfg;
+            string cfg = TempConfig();
             Config.Reload(); // a first start: no settings file yet
             int port = ApiServerFixture.FreePort(), newPort = ApiServerFixture.FreePort();
             Config.Instance.PortAPI = port;
@@ -242,10 +248,7 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
                 form.Dispose();
                 server.Stop(true);
                 ApiProgram.Server = null;
-                MainVar.cConfFileName = null;
-                File.Delete(cfg);
-                Config.Reload();
-                f.Apply();
+                DropConfig(cfg);
             }
         }
 
@@ -350,7 +353,7 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Call("GET", "/api/v1/ping", out var t, "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("api-test:wrong"))));
             Call("GET", "/api/v1/ping", out t, Basic);
-            Assert.Equal(ApiServerFixture.Db, (string)JObject.Parse(t)["response"]["data"][0]["dbname"]);
+            Assert.Equal(TreeDb.Db, (string)JObject.Parse(t)["response"]["data"][0]["dbname"]);
 
             // the text maket: one line per point, its object's node parameter and the hourly sum
             Call("POST", "/api/v1/getsapmaket", out t, Basic, "{\"maket\":9701,\"pointofdelivery\":\"EIC-9701\",\"dr\":\"1\",\"datefrom\":\"10.03.2024\",\"days\":1}");

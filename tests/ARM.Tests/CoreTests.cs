@@ -11,16 +11,12 @@ namespace ARM.Tests
     /// </summary>
     public class CoreTests
     {
-        static string Env(string name, string def) => Environment.GetEnvironmentVariable(name) ?? def;
-        static readonly string Host = Env("ARM_DB_HOST", "127.0.0.1"), Port = Env("ARM_DB_PORT", "5432"), Db = Env("ARM_DB_NAME", "arm"),
-            User = Env("ARM_DB_USER", "postgres"), Pwd = Env("ARM_DB_PASSWORD", "postgres");
-
         static CoreTests()
         {
             MainVar.isService = true;
             MainVar.cDB_TYPE = "PG";
             MainVar.CurrentAppName = AppList.selteLix;
-            MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), User, Pwd, Host, Db, Port);
+            MainVar.ConStr = TreeDb.ConStr(TreeDb.Db);
             MainVar.localDM = new DM();
         }
 
@@ -107,10 +103,10 @@ namespace ARM.Tests
         [Fact]
         public void Login_AcceptsRightPassword_RefusesWrong()
         {
-            string srv = Host + ":" + Port;
+            string srv = TreeDb.Host + ":" + TreeDb.Port;
             // the database account (its first login also creates ecrole and stores RANDOM_STR)
-            Assert.Equal(0, PasswF.CheckUser(User, Pwd, srv, Db, new sUserInfo()));
-            Assert.NotEqual(0, PasswF.CheckUser(User, Pwd + "x", srv, Db, new sUserInfo()));
+            Assert.Equal(0, PasswF.CheckUser(TreeDb.User, TreeDb.Pwd, srv, TreeDb.Db, new sUserInfo()));
+            Assert.NotEqual(0, PasswF.CheckUser(TreeDb.User, TreeDb.Pwd + "x", srv, TreeDb.Db, new sUserInfo()));
 
             // an application user of web_users, checked through ecrole
             string un = "core-test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -119,10 +115,10 @@ namespace ARM.Tests
             try
             {
                 var ui = new sUserInfo();
-                Assert.Equal(0, PasswF.CheckUser(un, "op-pass", srv, Db, ui));
+                Assert.Equal(0, PasswF.CheckUser(un, "op-pass", srv, TreeDb.Db, ui));
                 Assert.True(ui.useEcRole);
                 Assert.Equal(id, ui.userId);
-                Assert.Equal(1, PasswF.CheckUser(un, "wrong", srv, Db, new sUserInfo()));
+                Assert.Equal(1, PasswF.CheckUser(un, "wrong", srv, TreeDb.Db, new sUserInfo()));
             }
             finally
             {

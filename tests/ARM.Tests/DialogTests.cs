@@ -14,10 +14,6 @@ namespace ARM.Tests
     /// </summary>
     public class DialogTests : IDisposable
     {
-        static string Env(string name, string def) { return Environment.GetEnvironmentVariable(name) ?? def; }
-        static readonly string Host = Env("ARM_DB_HOST", "127.0.0.1"), Port = Env("ARM_DB_PORT", "5432"),
-            User = Env("ARM_DB_USER", "postgres"), Pwd = Env("ARM_DB_PASSWORD", "postgres");
-
         // The core's globals as other tests left them; each test here points them at its own database.
         readonly string conStr = MainVar.ConStr, confFile = MainVar.cConfFileName, server = Config.Instance.Server,
             dataBase = Config.Instance.DataBase, userName = Config.Instance.UserName, password = Config.Instance.Password;
@@ -48,14 +44,14 @@ namespace ARM.Tests
             db = name + "_" + Process.GetCurrentProcess().Id;
             TreeDb.NewDb(db);
             MainVar.cConfFileName = Path.Combine(Path.GetTempPath(), "dialog-tests.cfg");
-            Config.Instance.Server = Host;
+            Config.Instance.Server = TreeDb.Host;
             Config.Instance.DataBase = db;
-            Config.Instance.UserName = User;
-            Config.Instance.Password = Pwd;
+            Config.Instance.UserName = TreeDb.User;
+            Config.Instance.Password = TreeDb.Pwd;
             Config.Instance.DB_TYPE = MainVar.cDB_TYPE = "PG";
             Config.Instance.arcServer = Config.Instance.arcDataBase = "";
-            MainVar.DbPort = int.Parse(Port);
-            MainVar.ConStr = string.Format(MainVar.GetConStr(null), MainVar.GetProviderName(null), User, Pwd, Host, db, MainVar.DbPort);
+            MainVar.DbPort = int.Parse(TreeDb.Port);
+            MainVar.ConStr = TreeDb.ConStr(db);
             MainVar.localDM = new DM();
             Assert.True(MainVar.localDM.Connect());
             return MainVar.localDM;
@@ -125,7 +121,7 @@ namespace ARM.Tests
             using (Timer yes = AnswerYes())
             {
                 f.Show();
-                Get<Control>(f, "edPwd").Text = Pwd;
+                Get<Control>(f, "edPwd").Text = TreeDb.Pwd;
                 Get<DateTimePicker>(f, "edArcDate").Value = new DateTime(2024, 1, 1);
                 Call(f, "btCheckConnect_Click", null, EventArgs.Empty);
                 Assert.True(Get<Control>(f, "panCreateUpdate").Enabled, Get<Control>(f, "txtLog").Text);

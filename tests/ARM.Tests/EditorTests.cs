@@ -16,9 +16,7 @@ namespace ARM.Tests
     /// </summary>
     public class EditorTests : IDisposable
     {
-        static string Env(string name, string def) { return Environment.GetEnvironmentVariable(name) ?? def; }
-        static readonly string Host = Env("ARM_DB_HOST", "127.0.0.1"), Port = Env("ARM_DB_PORT", "5432"),
-            User = Env("ARM_DB_USER", "postgres"), Pwd = Env("ARM_DB_PASSWORD", "postgres"), Db = "arm_editor_tests";
+        const string Db = "arm_editor_tests";
         const BindingFlags All = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
         readonly string conStr = MainVar.ConStr, cwd = Directory.GetCurrentDirectory();
@@ -33,7 +31,7 @@ namespace ARM.Tests
         {
             TreeDb.NewDb(Db);
             MainVar.cDB_TYPE = "PG";
-            MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), User, Pwd, Host, Db, Port);
+            MainVar.ConStr = TreeDb.ConStr(Db);
             MainVar.localDM = new DM();
             Assert.True(MainVar.localDM.Connect());
             Config.Instance.LastDir = Config.Instance.LastObjDir = Path.GetTempPath();

@@ -13,8 +13,7 @@ namespace ARM.Tests
     /// <summary>ecManual (004): consumption saved by MainW with its recalculation, and the mass operations engine run against the DCU stand-in.</summary>
     public class ManualTests
     {
-        static string Env(string name, string def) => Environment.GetEnvironmentVariable(name) ?? def;
-        static readonly string ConStr = $"Server={Env("ARM_DB_HOST", "127.0.0.1")};Port={Env("ARM_DB_PORT", "5432")};Database={Env("ARM_DB_NAME", "arm")};User Id={Env("ARM_DB_USER", "postgres")};Password={Env("ARM_DB_PASSWORD", "postgres")}";
+        static readonly string ConStr = TreeDb.ConStr(TreeDb.Db);
 
         static void Sql(params string[] sql)
         {

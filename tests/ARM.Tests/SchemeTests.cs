@@ -15,16 +15,13 @@ namespace ARM.Tests
     /// </summary>
     public class SchemeTests
     {
-        static string Env(string name, string def) => Environment.GetEnvironmentVariable(name) ?? def;
-
         static SchemeTests()
         {
             if (MainVar.localDM == null)
             {
                 MainVar.isService = true;
                 MainVar.cDB_TYPE = "PG";
-                MainVar.ConStr = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), Env("ARM_DB_USER", "postgres"), Env("ARM_DB_PASSWORD", "postgres"),
-                    Env("ARM_DB_HOST", "127.0.0.1"), Env("ARM_DB_NAME", "arm"), Env("ARM_DB_PORT", "5432"));
+                MainVar.ConStr = TreeDb.ConStr(TreeDb.Db);
                 MainVar.localDM = new DM();
             }
             MainVar.localDM.Connect();

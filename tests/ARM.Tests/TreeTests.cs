@@ -31,8 +31,15 @@ INSERT INTO t_signal (idsignal, typesignal, namesignal, stateref, lowval, highva
 INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 'PS-1');";
 
         static string Env(string name, string def) { return Environment.GetEnvironmentVariable(name) ?? def; }
-        static readonly string Host = Env("ARM_DB_HOST", "127.0.0.1"), Port = Env("ARM_DB_PORT", "5432"),
-            User = Env("ARM_DB_USER", "postgres"), Pwd = Env("ARM_DB_PASSWORD", "postgres");
+        /// <summary>The test server and its working database, as .ci/run's setup.sh makes them (ARM_DB_* to point elsewhere).</summary>
+        internal static readonly string Host = Env("ARM_DB_HOST", "127.0.0.1"), Port = Env("ARM_DB_PORT", "5432"),
+            User = Env("ARM_DB_USER", "postgres"), Pwd = Env("ARM_DB_PASSWORD", "postgres"), Db = Env("ARM_DB_NAME", "arm");
+
+        /// <summary>The core's connection string to database db of the test server.</summary>
+        internal static string ConStr(string db)
+        {
+            return string.Format(MainVar.GetConStr("PG"), MainVar.GetProviderName("PG"), User, Pwd, Host, db, Port);
+        }
 
         /// <summary>Creates the database anew and points the core at it, as a workstation after login.</summary>
         public static DM Use()
@@ -43,7 +50,7 @@ INSERT INTO sc_scheme (idscheme, schemedenom, schemename) VALUES (77, 'SCHEME', 
             Config.Instance.DataBase = db;
             Config.Instance.DB_TYPE = MainVar.cDB_TYPE = "PG";
             MainVar.DbPort = int.Parse(Port);
-            MainVar.ConStr = string.Format(MainVar.GetConStr(null), MainVar.GetProviderName(null), User, Pwd, Host, db, MainVar.DbPort);
+            MainVar.ConStr = ConStr(db);
             MainVar.localDM = new DM();
             Assert.True(MainVar.localDM.Connect());
             Assert.True(MainVar.localDM.ExecCommand(Rows));
