@@ -257,10 +257,8 @@ namespace ARM
                 Config.Instance.arcDataBase = edDbName.Text;
                 Config.Instance.arcUserName = edUser.Text;
                 Config.Instance.Save();
-                // Both flags are forced to false right here, so the branch below never runs in
-                // this method.
-                MainVar.ExistsArcBase = false;
-                MainVar.ConnectArcBase = false;
+                // The flags are left as they are, so an existing archive goes through the branch
+                // below and is never sent down the creation path.
 
                 if (MainVar.ExistsArcBase)
                 {
@@ -272,6 +270,7 @@ namespace ARM
                     else
                     {
                         AddInfo("Error. The archive database exists... But failed to connect");
+                        MainVar.ConStr = saveConStr;
                         return;
                     }
                 }
@@ -390,7 +389,7 @@ namespace ARM
                 string hostIpv4 = edDbServer.Text;
                 // Only the first resolved address is compared, so a host with several addresses
                 // may trigger the warning even when it is local.
-                IPHostEntry hostInfo1 = Dns.GetHostEntry(edDbServer.Text);
+                IPHostEntry hostInfo1 = Dns.GetHostEntry(edDbServer.Text.Split(':')[0]);
                 if (hostInfo1.AddressList.Length > 0)
                     hostIpv4 = hostInfo1.AddressList[0].ToString();
 
@@ -422,7 +421,7 @@ namespace ARM
                     string[] srvHost = Config.Instance.Server.Split(':');
                     currDBName = Config.Instance.DataBase;
                     arcBaseName = Config.Instance.arcDataBase;
-                    arcPort = MainVar.DbPort;
+                    arcPort = arcSrvHost.Length > 1 ? int.Parse(arcSrvHost[1]) : MainVar.DbPort;
                     arcHost = arcSrvHost[0];
                     arcUser = Config.Instance.arcUserName; ;
                     arcPwd = edPwd.Text;
@@ -804,7 +803,7 @@ namespace ARM
                             return;
                         if (!arcTabsInTheSameDB)
                         {
-                            string arcDBStrConn = String.Format(MainVar.GetConStr(null), MainVar.GetProviderName(null), arcUser, arcPwd, arcHost, arcBaseName, srvHost.Length > 1 ? int.Parse(srvHost[1]) : MainVar.DbPort);
+                            string arcDBStrConn = String.Format(MainVar.GetConStr(null), MainVar.GetProviderName(null), arcUser, arcPwd, arcHost, arcBaseName, arcSrvHost.Length > 1 ? int.Parse(arcSrvHost[1]) : MainVar.DbPort);
                             arcDm.Disconnect();
                             if (!arcDm.Connect(arcDBStrConn))
                             {
@@ -1205,7 +1204,7 @@ WHERE parent.relname = '{0}';";
                 foreach (string tabName in arcTabNames)
                 {
                     string op = (arcTabsInTheSameDB) ? (tabName + "_oper") : tabName;
-                    String ar = (arcTabsInTheSameDB) ? (tabName + "_arc") : ("arc." + tabName);
+                    String ar = (arcTabsInTheSameDB) ? (tabName + "_arc") : (MainVar.ExistsArcBase ? tabName : ("arc." + tabName));
                     if (arcTabsInTheSameDB && !MainVar.ExistsArcBase)
                     {
                         //create ARC database
@@ -1359,9 +1358,9 @@ WHERE parent.relname = '{0}';";
                 "CREATE EXTENSION IF NOT EXISTS postgres_fdw;",
 
                 "DROP SERVER IF EXISTS operBase CASCADE;",
-                "CREATE SERVER IF NOT EXISTS operBase FOREIGN DATA WRAPPER postgres_fdw OPTIONS(host '" + sqlStr(Config.Instance.Server) + "', port '" + MainVar.DbPort + "', dbname '" + sqlStr(operDbName) + "');",
+                "CREATE SERVER IF NOT EXISTS operBase FOREIGN DATA WRAPPER postgres_fdw OPTIONS(host '" + sqlStr(srvHost[0]) + "', port '" + (srvHost.Length > 1 ? srvHost[1] : MainVar.DbPort.ToString()) + "', dbname '" + sqlStr(operDbName) + "');",
                 "DROP USER MAPPING IF EXISTS FOR postgres SERVER operBase;",
-                "CREATE USER MAPPING IF NOT EXISTS FOR postgres SERVER operBase OPTIONS(user '" + sqlStr(arcUser) + "', password '" + sqlStr(arcPwd) + "');",
+                "CREATE USER MAPPING IF NOT EXISTS FOR postgres SERVER operBase OPTIONS(user '" + sqlStr(Config.Instance.UserName) + "', password '" + sqlStr(Config.Instance.Password) + "');",
                 "CREATE SCHEMA IF NOT EXISTS oper;",
                 "IMPORT FOREIGN SCHEMA public FROM SERVER operBase INTO oper;"};
 
