@@ -115,7 +115,7 @@ inner join t_conftree as c on f.id = c.objref and  idnode in ({3}) ";
             grdND.Rows[j].DefaultCellStyle.Font = new Font(grdND.Font, FontStyle.Bold);
             grdND.Rows[j].DefaultCellStyle.BackColor = Color.GreenYellow;
             grdND.Rows[j].Cells["colND1"].Value = "Всього:";
-            int prc1 = (int)System.Math.Round((allpointND * 100.00) / allpointWithoutND);
+            int prc1 = allpointWithoutND == 0 ? 0 : (int)System.Math.Round((allpointND * 100.00) / allpointWithoutND);
             grdND.Rows[j].Cells["colND2"].Value = allpointWithoutND;
             grdND.Rows[j].Cells["colND3"].Value = allpointND;
             grdND.Rows[j].Cells["colND4"].Value = prc1.ToString() + "%";
@@ -372,6 +372,8 @@ ORDER BY parREM, parOBJ, parKTP, idfiders ", MainVar.FuncPrefix, dataTimeStr, st
             int idNode = int.Parse(cutNode.Name);
             int parent_id = int.Parse(paste_node.Name);
             if(idNode == parent_id) return;
+            for(ConfTreeNode p = paste_node; p != null; p = (ConfTreeNode)p.Parent)
+                if(p == cutNode) return;
             cutNode.Remove();
             TreeDM.ExecCommand("update t_ConfTree set ParentRef={0} where idNode={1}", parent_id, idNode);
             paste_node.Nodes.Add(cutNode);
@@ -466,6 +468,7 @@ ORDER BY parREM, parOBJ, parKTP, idfiders ", MainVar.FuncPrefix, dataTimeStr, st
                 object[,] values = new object[grd3.RowCount, cnt3];
                 for(int i = 0; i < grd3.RowCount; i++)
                     {
+                    int col = 0;
                     for(int k = 0; k < grd3.Columns.Count; k++)
                         {
 
@@ -475,12 +478,13 @@ ORDER BY parREM, parOBJ, parKTP, idfiders ", MainVar.FuncPrefix, dataTimeStr, st
                                 {
                                 string str = grd3.Rows[i].Cells[k].Value.ToString();
                                 if(k > 2) str = str.Replace('.', ',');
-                                values[i, k] = str;
+                                values[i, col] = str;
                                 }
                             catch
                                 {
-                                values[i, k] = grd3.Rows[i].Cells[k].Value;
+                                values[i, col] = grd3.Rows[i].Cells[k].Value;
                                 }
+                            col++;
                             }
                         }
                     }
