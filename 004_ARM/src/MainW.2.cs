@@ -57,8 +57,8 @@ namespace ARM
                 // stays at 30 minutes. TryParse writes 0 on failure, and a step of 0 would make
                 // the loop below never end.
                 int periodByIntervalMeta = 30; // Стандартное значение 30 минут
-                if (metaIntervalIdObj != null)
-                    Int32.TryParse(metaIntervalIdObj.ToString(), out periodByIntervalMeta);
+                if (metaIntervalIdObj != null && !Int32.TryParse(metaIntervalIdObj.ToString(), out periodByIntervalMeta))
+                    periodByIntervalMeta = 30;
                 // This covers 365 days from the start date, so a leap year leaves its last day
                 // without records.
                 while (tempDT < dtB.AddDays(365))
@@ -273,7 +273,7 @@ namespace ARM
 
         /// <summary>
         /// This is the same saldo and 30-minute rebuild that SaveConsumption does with
-        /// useFinalCalc. Import runs it once per point after all of its values are saved.
+        /// useFinalCalc. Import runs it once per point and imported period after all values are saved.
         /// </summary>
         private void FinalCalcAfterSavePotr(DM calcDM, int fiderId, DateTime dtBegin, DateTime dtEnd, int baseSource, bool showLog)
         {
@@ -302,7 +302,10 @@ namespace ARM
             }
             if (showLog)
                 Program.Logger.ToLog(string.Format("Start formation of a 30-minute profile for point {0}", fiderId), MsgType.TRACE);
-            calcDM.CopyGrToGr30(fiderId, dtBegin, dtEnd, showLog);
+            DateTime dtFixData;
+            if (!DateTime.TryParse(calcDM.GetStringNE("SELECT val FROM t_fidersparam WHERE idfiders = {0} AND paramname = 'FIXED_DAY'", fiderId), out dtFixData))
+                dtFixData = new DateTime(2000, 1, 1);
+            calcDM.CopyGrToGr30(fiderId, dtFixData > dtBegin ? dtFixData : dtBegin, dtEnd, showLog);
         }
 
         private void btPostPotr_Click(object sender, EventArgs e)
@@ -451,14 +454,14 @@ namespace ARM
                         Program.Logger.ToLog("Processing point " + impVal.FindValue + "(" + impVal.Dr.ToString() + ")", MsgType.MSG);
                         int resDr = baseDr + impVal.Dr; 
                         // Saldo and profile are skipped for each value here, and run once per
-                        // point in the second pass.
+                        // point and period in the second pass.
                         string ret = SaveConsumption(calcDM, impVal.DtBegin, impVal.DtEnd.AddDays(1), fider.FiderId, resDr, FillType, fillParam, impVal.Val, false, false);
                         if (!string.IsNullOrEmpty(ret))
                             errors.Add(string.Format("{0}: {1}", impVal, ret));
                     }
                 }
                 // проводим финальный пересчет
-                List<int> fiders = new List<int>();
+                List<Tuple<int, DateTime, DateTime>> fiders = new List<Tuple<int, DateTime, DateTime>>();
                 for (int i = startPos; i < endPos && i < vals.Count; i++)
                 {
                     Application.DoEvents();
@@ -469,14 +472,13 @@ namespace ARM
                         // Если расчетное точка - ищем ее по идентификатору, найденному из значения внешнего кода
                         fider = lstFiders.FirstOrDefault(f => f.FindValue == impVal.FindValue && f.FiderDr == impVal.Dr);
                     }
-                    // Each point is recalculated once, using the period of its first value in the
-                    // range. Later values for the same point with other dates are not covered by
-                    // that recalculation.
-                    if ((fider != null) && (!fiders.Contains(fider.FiderId)))
+                    // Each point is recalculated once for each distinct period among its values
+                    // in the range.
+                    if ((fider != null) && (!fiders.Contains(Tuple.Create(fider.FiderId, impVal.DtBegin, impVal.DtEnd))))
                     {
                         Program.Logger.ToLog("Postprocessing point " + impVal.FindValue, MsgType.MSG);
                         FinalCalcAfterSavePotr(calcDM, fider.FiderId, impVal.DtBegin, impVal.DtEnd.AddDays(1), baseDr, false);
-                        fiders.Add(fider.FiderId);
+                        fiders.Add(Tuple.Create(fider.FiderId, impVal.DtBegin, impVal.DtEnd));
                     }
                 }
 
