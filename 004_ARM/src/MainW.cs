@@ -131,7 +131,7 @@ namespace ARM
 
                                 // The source type shifts the dr window. With no source type shown
                                 // the window is -4..10; with a value of 100 it becomes 96..110,
-                                // and the modulo below folds those back to -4..10.
+                                // and the subtraction below folds those back to -4..10.
                                 int v1 = -4 + (grbSourceTypePokaz.Visible ? Convert.ToInt32(cbbSourceTypePokaz.SelectedValue) : 0);
                                 int v2 = 10 + (grbSourceTypePokaz.Visible ? Convert.ToInt32(cbbSourceTypePokaz.SelectedValue) : 0);
                                 sql = string.Format(
@@ -150,8 +150,8 @@ namespace ARM
                                         // example, with a source value of 100, dr 102 becomes 2.
                                         // Without the visibility check, SelectedValue would be
                                         // used even when it is hidden.
-                                        if (cbbSourceTypePokaz.SelectedIndex > 0)
-                                            dr %= grbSourceTypePokaz.Visible ? Convert.ToInt32(cbbSourceTypePokaz.SelectedValue) : 1;
+                                        if (cbbSourceTypePokaz.SelectedIndex > 0 && grbSourceTypePokaz.Visible)
+                                            dr -= Convert.ToInt32(cbbSourceTypePokaz.SelectedValue);
                                         // Directions 0 and below (the -1..-4 extras) are never
                                         // padded with placeholder rows; they get only their own
                                         // data row.
@@ -372,12 +372,12 @@ namespace ARM
                                 // ind 1 and 2 into hour 1. The direction both as itself and as
                                 // 11120+dr, so the forecast channel is returned too.
                                 sql = " " +
-                                    " SELECT d.idfiders, min(dt) as dt,  (cast((max(ind - 1) / 2) as integer)) + 1 as ind, d.dr, round(sum(pr_val),2) as val, d.rcode, max(h25) as h25" +
+                                    " SELECT d.idfiders, min(dt) as dt,  (cast((max(ind - 1) / 2) as integer)) + 1 as ind, d.dr, round(sum(pr_val),2) as val, max(d.rcode) as rcode, max(h25) as h25" +
                                     "   FROM d_gr30 d, t_schet s, sp_grcom g " +
                                     "   WHERE d.idfiders ={0} and d.dt >= {1} and dt < {2} " +
                                     "   and (dr = {3} or dr = {5}) and d.idfiders = s.idfiders AND s.idschet = {4}fgetidschet(d.idfiders, d.dt) " +
                                     "AND s.idgrcom = g.idgrcom " +
-                                    "   GROUP BY d.idfiders, rcode, dr, h25, g.value, ((ind - 1) / 2) order by dr, ind " +
+                                    "   GROUP BY d.idfiders, dr, h25, g.value, ((ind - 1) / 2) order by dr, ind " +
                                     "";
                                 sql = string.Format(sql, r[0], MainVar.DateToDateFormat(dtGr.Value), MainVar.DateToDateFormat(dtGr.Value.AddDays(1)), GrDr, MainVar.FuncPrefix, 11120 + GrDr);
                             }
@@ -717,8 +717,8 @@ namespace ARM
                             // Assumed step between intervals when the interval length cannot be
                             // read.
                             int PeriodLen = 30;
-                            if (o != null)
-                                int.TryParse(o.ToString(), out PeriodLen);
+                            if (o != null && !int.TryParse(o.ToString(), out PeriodLen))
+                                PeriodLen = 30;
 
                             btTnPost.Enabled = false;
                             // GetChannelsStr goes into "dr=" and not "in", so this works only with
@@ -812,7 +812,7 @@ namespace ARM
                                 if (firstTime)
                                 {
                                     if (dtE1 > DateTime.Now)
-                                        return;
+                                        continue;
                                     endDT = dtB.Value.Date;
                                 }
                                 eDT = dtE.Value.Date.AddDays(1);
