@@ -137,7 +137,7 @@ namespace ARM
 				// list is frozen.
 				btEditTask.Enabled = currRow != null && isNullorDBNull(currRow.Cells["fdtDone"]?.Value)
 					&& isNullorDBNull(currRow.Cells["fdtConfirm"]?.Value) && grTaskOnDCU.Rows != null
-					&& grTaskOnDCU.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["fdcuidOnDCU"]?.Value == null).Count() == 0;
+					&& grTaskOnDCU.Rows.Cast<DataGridViewRow>().Where(r => !isNullorDBNull(r.Cells["fdcuidOnDCU"]?.Value)).Count() == 0;
 
 				btDelTask.Enabled = (haveConfirmGrant || isTaskOwner) && currRow != null;
 				// When editing is blocked but deletion is allowed, the edit button becomes a
@@ -218,8 +218,8 @@ namespace ARM
 					btConfirm.Tag = 1;
 				}
 
-				btAddMeter.Enabled = btEditTask.Enabled;
-				btDelMeter.Enabled = btEditTask.Enabled && grMeters.CurrentRow != null;
+				btAddMeter.Enabled = btEditTask.Enabled && btEditTask.Tag == null;
+				btDelMeter.Enabled = btEditTask.Enabled && btEditTask.Tag == null && grMeters.CurrentRow != null;
 				btExcel.Enabled = grTasks.CurrentRow != null;
 			}
 		}
