@@ -130,7 +130,7 @@ namespace ARM
                             // A task is finished only when its thread has exited. Its thread
                             // reference is then cleared so it is not started again in the same
                             // pass.
-                            if (!t.done && (t.thread != null))
+                            if (t.thread != null)
                             {
                                 if (!t.thread.IsAlive)
                                 {
@@ -180,7 +180,7 @@ namespace ARM
 
                         // Finished tasks leave tasksList here. Failed auto tasks stay alive only
                         // through autoTasksList.
-                        tasksList.RemoveAll(x => x.done);
+                        tasksList.RemoveAll(x => x.done && x.thread == null);
                     }
                 }
 
@@ -226,6 +226,7 @@ namespace ARM
             var task = t as cMassTask;
             try
             {
+                task.dcuError = null;
                 task.dm.ExecCommandNE($"Update t_MassTasks set state={(int)eTaskState.InProcess} where idTask={task.id}");
                 UpdateDataInTaskGrid(task, eTaskState.InProcess);
 
@@ -344,7 +345,7 @@ namespace ARM
                 UpdateDataInTaskGrid(task, eTaskState.DoneWithError, Properties.CommonResource.cError1 + " " + msg, true);
 
                 // set state InProcess --> Done for all DCUs
-                task.dm.ExecCommandNE($"UPDATE t_MassDCU set state={(int)eTaskState.DoneWithError} where idTask={task.id} and procdone<100");
+                task.dm.ExecCommandNE($"UPDATE t_MassDCU set state={(int)eTaskState.DoneWithError} where idTask={task.id} and coalesce(procdone,0)<100");
                 // After a failure, DCUs that had reached 100 are still shown as Done. Only
                 // unfinished ones become DoneWithError.
                 task.dm.ExecCommandNE($"UPDATE t_MassDCU set state={(int)eTaskState.Done} where idTask={task.id} and procdone>=100");
