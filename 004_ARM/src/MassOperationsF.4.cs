@@ -152,11 +152,11 @@ namespace ARM
                                     else
                                         task.dm.ExecCommandNE($"Update t_MassDCU set procDone={MainVar.ToDot(progres.ToString("F2"))} where idTask={task.id} and idDCU={dcuId} and idOnDCU={idOnDCU}");
                                 }
-                                int dcucnt = findTasks.Count;
+                                int dcucnt = findTasks.Sum(x => x.dcuList.Count);
                                 // The average is the sum of the progress of every concentrator in
-                                // the matching entries, divided by the number of entries and not
-                                // the number of concentrators. For example, one entry with two
-                                // concentrators at 100 and 50 shows 150.00.
+                                // the matching entries, divided by the number of concentrators in
+                                // those entries. For example, one entry with two concentrators at
+                                // 100 and 50 shows 75.00.
                                 int total = findTasks.Sum(x => x.dcuList.Sum(d => d.progress));
                                 DataRowView row = (DataRowView)r.DataBoundItem;
                                 row["proc_done"] = ((double)total / (double)dcucnt).ToString("F2");
@@ -540,9 +540,8 @@ namespace ARM
                     r.Cells["fState2"].Value?.ToString().ToLower() == "finished with error"  ||
                     r.Cells["fState2"].Value?.ToString().ToLower() == "excluded"))
                     continue;
-                // grTasks.CurrentRow is used here before its null check on the line that sets
-                // Enabled, so that check does not guard this call.
-                enb = !string.IsNullOrEmpty(TaskF.getNotProcessedEicList(dm, (int)grTasks.CurrentRow.Cells[0].Value, true));
+                // grTasks.CurrentRow is checked for null here before it is used in this call.
+                enb = grTasks.CurrentRow != null && !string.IsNullOrEmpty(TaskF.getNotProcessedEicList(dm, (int)grTasks.CurrentRow.Cells[0].Value, true));
                 break;
             }
             mnCreateTaskByPart.Enabled = (grTasks.CurrentRow != null && enb);
