@@ -78,7 +78,7 @@ namespace ARM.Common
                         + " " + (UseRegistr ? val : val.ToLower());
                 }
 
-                if ((sp.ParamType == 'B' && cbOperator.Text == "IN") || cbOperator.Text == "NOT IN") return cbOperator.Text + " (" + val + ")";
+                if (((sp.ParamType == 'B' && cbOperator.Text == "IN") || cbOperator.Text == "NOT IN") && !val.StartsWith("(")) return cbOperator.Text + " (" + val + ")";
                 return cbOperator.Text + " " + (UseRegistr ? val : val.ToLower());
             }
         }
@@ -474,7 +474,7 @@ where u.UserId={1} and p.ParamDenom=u.ParamName
                             vocabCheck.Left = 0;
                             vocabCheck.Top = 0;
                             foreach (DataRowView item in vocabValue.Items)
-                                vocabCheck.Items.Add(new vocabRow(item.Row[0].ToString(), item.Row[1].ToString()));                            
+                                vocabCheck.Items.Add(new vocabRow(item.Row[0].ToString(), item.Row[item.Row.Table.Columns.Count > 1 ? 1 : 0].ToString()));                            
                         }
                         if (m_popup == null) m_popup = new PopupHelper(vocabCheck);
                         m_popup.Show(txtValue);
