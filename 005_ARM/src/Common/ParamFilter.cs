@@ -853,7 +853,7 @@ select idfilter as Key, filtername as Value from t_userfilter order by Value ";
                         idF, filterName, Filter, typeTree, MainVar.UserInfo.userId);
                     dm.ExecCommandNE(Qry);
                 }
-                else
+                else if (Filter != string.Empty && dm != null)
                 {
                     Qry = string.Format(@"delete  from t_userfilter where idfilter = {0}", idF);
                     dm.ExecCommandNE(Qry);
@@ -892,7 +892,7 @@ select idfilter as Key, filtername as Value from t_userfilter order by Value ";
                         {
                             ParamDenom = it.SelectedParam?.ParamDenom,
                             ParamName = it.SelectedParam?.ParamName,
-                            ParamType = it.SelectedParam.ParamType,
+                            ParamType = it.SelectedParam?.ParamType ?? default(char),
                             ParamDescr = it.SelectedParam?.ParamDescr,
                             VocabSql = it.SelectedParam?.VocabSql
                         },
@@ -1000,6 +1000,19 @@ select idfilter as Key, filtername as Value from t_userfilter order by Value ";
             UpdateButtons();
         }
 
+        private static string EscapeLikeValue(string value)
+        {
+            var sb = new System.Text.StringBuilder();
+            foreach (char c in value)
+            {
+                if (c == '*' || c == '%' || c == '[' || c == ']')
+                    sb.Append('[').Append(c).Append(']');
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         private void cbFilter_TextChanged(object sender, EventArgs e)
         {
             cbFilter.TextChanged -= new System.EventHandler(this.cbFilter_TextChanged);
@@ -1013,7 +1026,7 @@ select idfilter as Key, filtername as Value from t_userfilter order by Value ";
             }
             else
             {
-                filterStr = string.Format("Value LIKE '%{0}%' or Key = -1", filterText);
+                filterStr = string.Format("Value LIKE '%{0}%' or Key = -1", EscapeLikeValue(filterText));
             }
 
             if (tblInit.Select(filterStr).Length != 0)
