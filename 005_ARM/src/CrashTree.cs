@@ -157,14 +157,15 @@ namespace ARM
         private static void GetCrashList(CrashTreeNode Node, List<CrashTreeNode> list)
         {
             // Any node other than ROOT or GROUP resolves to its nearest CRASH ancestor, itself
-            // included. The loop relies on such an ancestor existing.
+            // included. If no such ancestor exists, nothing is added.
             if (Node.TypeNode != "ROOT" && Node.TypeNode != "GROUP")
             {
                 CrashTreeNode tn = Node;
-                while (tn.TypeNode != "CRASH")
+                while (tn != null && tn.TypeNode != "CRASH")
                     tn = (CrashTreeNode)tn.Parent;
 
-                list.Add(tn);
+                if (tn != null)
+                    list.Add(tn);
             }
             else
             {
