@@ -64,10 +64,13 @@ namespace ARM
 
 		public DM(IDbConnection _DBCon)
 		{
-			DBCon = _DBCon;
-
 			MainVar.CommandTimeout = (int)MainVar.GetConfigValue("CommandTimeout", MainVar.CommandTimeout);
 			Init(MainVar.CommandTimeout);
+
+			DBCon = _DBCon;
+			DBAdap.SelectCommand.Connection = DBCon;
+			NonQryComm.Connection = DBCon;
+			StoredProc.Connection = DBCon;
 		}
 
 		private void Init(int defaultTimeout)
@@ -269,7 +272,11 @@ namespace ARM
 				{
 					Tran.Commit();
 				}
-				catch { }
+				catch
+				{
+					Tran.Dispose();
+					throw;
+				}
 				Tran.Dispose();
 			}
 		}
@@ -476,6 +483,7 @@ namespace ARM
 
 			StringComparer comparator = StringComparer.OrdinalIgnoreCase;
 			Dictionary<string, object> res = new Dictionary<string, object>(comparator);
+			if (R == null) return res;
 			if (R.Read())
 			{
 				for (int i = 0; i < R.FieldCount; i++)
@@ -706,7 +714,7 @@ namespace ARM
 			{
 				return Result;
 			}
-			if (Result == -1)
+			if (Result == int.MinValue)
 			{
 				throw new Exception(Properties.CommonResource.dmNoDBConnecting);
 			}
@@ -737,7 +745,7 @@ namespace ARM
 					return -1;
 				}
 			}
-			if (res.ToString() == "") return 0;
+			if (res == null || res.ToString() == "") return 0;
 			else return float.Parse(res.ToString());
 		}
 		/// <summary>
@@ -769,11 +777,19 @@ namespace ARM
 			if (res == null || res.ToString() == "") return 0;
 			else
 			{
+				CultureInfo lOldCulture = Thread.CurrentThread.CurrentCulture;
 				CultureInfo lNewCulture = (CultureInfo)Thread.CurrentThread.CurrentCulture.Clone();
 				lNewCulture.NumberFormat.NumberDecimalSeparator = ".";
 				Thread.CurrentThread.CurrentCulture = lNewCulture;
 
-				return double.Parse(res.ToString().Replace(',', '.'));
+				try
+				{
+					return double.Parse(res.ToString().Replace(',', '.'));
+				}
+				finally
+				{
+					Thread.CurrentThread.CurrentCulture = lOldCulture;
+				}
 			}
 		}
 		/// <summary>
@@ -1932,6 +1948,7 @@ namespace ARM
 						res = GetNumberNE("SELECT NEXT VALUE FOR {0}{1}", MainVar.FuncPrefix, seqName);
 					else if (MainVar.cDB_TYPE == "ORA")
 						res = GetNumberNE("SELECT {0}.nextval FROM dual", seqName);
+					if (res == int.MinValue) break;
 				}
 				if (res <= 0) throw new System.Exception("Sequence Exception: Get next ID error!");
 
