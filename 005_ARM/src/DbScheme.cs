@@ -130,14 +130,13 @@ namespace ARM
         public static DbScheme GetByName(DM dm, string name)
         {
             // Matches SCHEME entries only. Only the first matching row is used.
-            var table = dm.ExecQry("select {2} idscheme, schemename, schemedescr, parentref, userid, lastupdatedt from sc_scheme where schemedenom='{0}' and schemename='{1}' {3}",
+            var table = dm.ExecQry("select {2} idscheme, schemename, schemedenom, schemedescr, parentref, userid, lastupdatedt from sc_scheme where schemedenom='{0}' and schemename='{1}' {3}",
                 ElemType2Denom(ElemType.Scheme), EscapeSql(name), MainVar.PrefixTop(1), MainVar.SuffixLimit(1));
             // A failed query and a missing name both yield null.
             if (table == null || table.Rows.Count == 0)
                 return null;
             var result = new DbScheme();
-            result.InitFields(table.Rows[0]);
-            return result;
+            return result.InitFields(table.Rows[0]) ? result : null;
         }
 
         /// <summary>Прочитать схему по Id</summary>
