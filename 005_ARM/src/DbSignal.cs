@@ -541,6 +541,7 @@ namespace ARM
       AlarmArchiveDepth = info.GetInt32("DbSignal.AlarmArchiveDepth");
       AlarmArchiveTSval = info.GetDouble("DbSignal.AlarmArchiveTSval");
       SchemeRef = info.GetInt32("DbSignal.SchemeRef");
+      foreach (SerializationEntry entry in info) if (entry.Name == "DbSignal.ArcDepth") ArcDepth = Convert.ToInt32(entry.Value);
       UoTypeRef = info.GetInt32("DbSignal.UoTypeRef");
       FormulaPeriod = info.GetInt32("DbSignal.FormulaPeriod");
     }
@@ -576,6 +577,7 @@ namespace ARM
     info.AddValue("DbSignal.AlarmArchiveDepth", AlarmArchiveDepth, AlarmArchiveDepth.GetType());
     info.AddValue("DbSignal.AlarmArchiveTSval", AlarmArchiveTSval, AlarmArchiveTSval.GetType());
     info.AddValue("DbSignal.SchemeRef", SchemeRef, SchemeRef.GetType());
+    info.AddValue("DbSignal.ArcDepth", ArcDepth, ArcDepth.GetType());
     info.AddValue("DbSignal.UoTypeRef", UoTypeRef, UoTypeRef.GetType());
     info.AddValue("DbSignal.FormulaPeriod", FormulaPeriod, FormulaPeriod.GetType());
     }
