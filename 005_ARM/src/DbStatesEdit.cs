@@ -79,13 +79,14 @@ namespace ARM
 
         private void LoadDbStateData()
         {
+            var storedOperation = DbState.LogicalOperation;
             // This is the default for a new condition; index 0 is AND.
             cbLogicalOperation.SelectedIndex = 0;
             if (!DbState.ExistsInBase) return;
             cbObjectType.SelectedValue = DbState.MasterDenom;
             cbObjectState.SelectedValue = DbState.MasterState;
             tbObject.Text = DbState.MasterName;
-            cbLogicalOperation.SelectedIndex = (int) DbState.LogicalOperation;
+            cbLogicalOperation.SelectedIndex = (int) storedOperation;
         }
 
         private void btSelectObject_Click(object sender, EventArgs e)
