@@ -73,7 +73,7 @@ namespace ARM
             cbState.DisplayMember = "txt";
             cbState.DataSource = Dm.ExecQryNE(qry);
             // With no rows nothing is selected, so the grid is never bound and its Tag stays null;
-            // the toolbar handlers cast that Tag.
+            // the toolbar handlers then do nothing.
             if (cbState.Items.Count>0) cbState.SelectedIndex = 0;
         }
  
@@ -100,11 +100,14 @@ namespace ARM
             
             if (_checkingMode)
             {
-                DataGridViewImageColumn col = new DataGridViewImageColumn() { Name = "image" };
-                // A new image column is inserted on every refresh in check mode, while the grid's
-                // other columns come from the rebound table.
-                grid.Columns.Insert(0, col);
-                col.Width = 60;
+                // The image column is inserted once in check mode, while the grid's other columns
+                // come from the rebound table.
+                if (!grid.Columns.Contains("image"))
+                {
+                    DataGridViewImageColumn col = new DataGridViewImageColumn() { Name = "image" };
+                    grid.Columns.Insert(0, col);
+                    col.Width = 60;
+                }
                 grid.Columns["image"].HeaderText = Properties.Resources.fState;
 
                 grid.Columns["nowState"].Visible = true;
@@ -115,6 +118,7 @@ namespace ARM
         private void btAdd_Click(object sender, EventArgs e)
         {
             DataGridView grid = gridState;
+            if (grid.Tag == null) return;
             DbStates.State state = (DbStates.State)grid.Tag;
             // The new condition is bound to this signal and to the state shown, stored by its enum
             // name.
@@ -128,6 +132,7 @@ namespace ARM
         private void btEdit_Click(object sender, EventArgs e)
         {
             DataGridView grid = gridState;
+            if (grid.Tag == null) return;
             DbStates.State state = (DbStates.State)grid.Tag;
             if (grid.SelectedRows.Count == 0) return;
             DataRowView row = grid.SelectedRows[0].DataBoundItem as DataRowView;
@@ -145,6 +150,7 @@ namespace ARM
         private void btDelete_Click(object sender, EventArgs e)
         {
             DataGridView grid = gridState;
+            if (grid.Tag == null) return;
             DbStates.State state = (DbStates.State)grid.Tag;
             if (grid.SelectedRows.Count == 0) return;
             if (!Msg.ShowQuestion(this, Properties.Resources.cwDeleteRec,
