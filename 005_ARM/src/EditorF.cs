@@ -382,6 +382,7 @@ namespace ARM
 	          	{
 	          		g.DrawImage(ms.metafile, (int)(imListObj.ImageSize.Width-width)/2, (int)(imListObj.ImageSize.Height-height)/2, width, height);
 	          	}
+	          	if (imListObj.Images.ContainsKey(ms.denom)) imListObj.Images.RemoveByKey(ms.denom);
 	          	imListObj.Images.Add(ms.denom, bm);
 	          }
 					}
@@ -454,7 +455,8 @@ namespace ARM
               // A reload after the menu editor replaces an icon under the same key instead of
               // adding a second one.
               if (imListObj.Images.ContainsKey(denom)) imListObj.Images.RemoveByKey(denom);
-              Image img = Image.FromFile(pathpng);
+              Image img;
+              using (Image fileImg = Image.FromFile(pathpng)) img = new Bitmap(fileImg);
               imListObj.Images.Add(denom, img);
             }
           }
