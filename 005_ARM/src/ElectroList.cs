@@ -297,6 +297,7 @@ namespace ARM
             ret.alpha = this.alpha;
             ret.dashStyle = this.dashStyle;
             ret.showBorder = this.showBorder;
+            ret.rot = this.rot;
             ret.Rotation = this.Rotation;
             ret.canResize = this.canResize;
             ret.OnGrpXRes = OnGrpXRes;
