@@ -9,10 +9,10 @@ namespace ARM
     public class GroupTreeNode : TreeNode
     {
         /// <summary>
-        /// Name holds the group id, optionally followed by "-" and a fider id; int.Parse throws
-        /// when Name is not a plain number.
+        /// Name holds the group id, optionally followed by "-" and a fider id; idGroup parses
+        /// the part before "-".
         /// </summary>
-        public int idGroup { get => int.Parse(this.Name); }
+        public int idGroup { get => int.Parse(this.Name.Split('-')[0]); }
         public int idFider { get {
                 // For example, Name "12-345" gives idFider 345, and a Name without "-" gives -1.
                 if (this.Name.Contains("-"))
