@@ -179,7 +179,9 @@ namespace ARM
                 {
                     if (Config.Instance.DB_TYPE != "PG" || param.fullRefresh)
                     {
-                        sql = getViewTreeFullSQL(param) + userWhere;
+                        // The full view query has no meter alias, so the active filter uses the view's own column when it has one.
+                        string fullWhere = param.onlyActive ? userWhere.Replace("coalesce(m.isactive, 1)", param.dm != null && param.dm.IsFieldExists("v_view_tree", "isactive") ? "coalesce(t.isactive, 1)" : "1") : userWhere;
+                        sql = getViewTreeFullSQL(param) + fullWhere;
                         // грузим тупо все дерево объектов, соблюдая права доступа
                     }
                     else // грузим только первые уровни, чтобы все не висло
