@@ -424,12 +424,12 @@ namespace ARM
                 int backlightNum = ilConfTree.Images.IndexOfKey(TypeDenom + "_CHK");
                 string _key = $"{TypeDenom}_CHK_{NameTypeSchet}_{isDel}";
                 // Under the backlight key, only the "_CHK" image is stored, and only when it was
-                // found at an index above zero. On the first call, though, this method still
-                // returns the plain image. Only later rows with the same key get the highlighted
-                // index from the cache.
+                // found at an index above zero. The first call returns the same highlighted
+                // index that later rows with the same key get from the cache.
                 if (backlightNum > 0 && !GetNumImage_cache.ContainsKey(_key))
                 {
                     GetNumImage_cache.Add(_key, backlightNum);
+                    numImage = backlightNum;
                 }
             }
             // Guards against adding the same key twice, since the backlight branch above may
