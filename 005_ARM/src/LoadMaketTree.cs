@@ -67,8 +67,9 @@ namespace ARM
 
             treeView.Nodes.Clear();
             treeView.ImageList = imageList;
-            // The handler is added on every load and never removed here, so repeated loads of one
-            // TreeView attach it again each time.
+            // The handler is removed before it is added, so repeated loads of one TreeView keep a
+            // single subscription.
+            treeView.AfterCheck -= new TreeViewEventHandler(StateChecker.ConfTree_AfterCheck);
             treeView.AfterCheck += new TreeViewEventHandler(StateChecker.ConfTree_AfterCheck);
 
             //основная группа в дереве
