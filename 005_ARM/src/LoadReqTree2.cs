@@ -495,7 +495,8 @@ WITH RECURSIVE tree AS(SELECT v.*, 1 as level FROM t_ReqTree v WHERE {0}
 		                    // miss ports.
 		                    tree.LoadTree(node.Name, node.Name == "0");
 		                    tree.Param.readAllSubNodes = false;
-		                    tmpList = GetPortsListStr(node);
+		                    var fresh = tree.Param.treeView.Nodes.Find(node.Name, true);
+		                    tmpList = GetPortsListStr(fresh.Length > 0 ? fresh[0] as ReqTreeNode : node);
 	                    }
 	                    else
 	                        tmpList = getNodeAllowedPorts(node.Name, tree.TreeDM);
@@ -518,7 +519,8 @@ WITH RECURSIVE tree AS(SELECT v.*, 1 as level FROM t_ReqTree v WHERE {0}
 		                tree.Param.readAllSubNodes = true;
 		                tree.LoadTree(node.Name, node.Name == "0");
 		                tree.Param.readAllSubNodes = false;
-		                tmpList = GetPortsListStr(node);
+		                var fresh = tree.Param.treeView.Nodes.Find(node.Name, true);
+		                tmpList = GetPortsListStr(fresh.Length > 0 ? fresh[0] as ReqTreeNode : node);
 	                }
 	                else
 	                {
