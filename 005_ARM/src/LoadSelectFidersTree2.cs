@@ -23,7 +23,10 @@ namespace ARM
                 tree.Nodes.Clear();
                 tree.ImageList = param.ilTree;
                 if (param.multiSelect)
+                {
+                    tree.AfterCheck -= StateChecker.ConfTree_AfterCheck;
                     tree.AfterCheck += StateChecker.ConfTree_AfterCheck;
+                }
             }
             if (MainVar.UseSpeedTree)
             {
@@ -626,7 +629,7 @@ namespace ARM
                     }
                     else
                     {
-                        string result = GetFiderList(CNode);
+                        string result = GetFiderList(CNode, dm);
                         if (result != "")
                         {
                             FiderList += comma + result;
@@ -796,7 +799,7 @@ namespace ARM
         {
             if (curNode.TypeDenom == "FIDER" || curNode.TypeDenom == "LINK" & useLink || curNode.TypeDenom == "CALCDATA" & useCalc)
                 return curNode.Name;
-            else if (curNode.TypeDenom == "LINK" & useLink || curNode.TypeDenom == "CALCDATA")
+            else if (curNode.TypeDenom == "LINK" & !useLink || curNode.TypeDenom == "CALCDATA")
                 return "";
             else if (curNode.TypeDenom == "METER")
                 return getFiderNodes(curNode.Parent as ViewTreeNode, useLink, useCalc);
@@ -805,7 +808,9 @@ namespace ARM
                 string fiderList = "";
                 foreach (ViewTreeNode node in curNode.Nodes)
                 {
-                    fiderList += (!string.IsNullOrEmpty(fiderList) ? "," : "") + getFiderNodes(node, useLink, useCalc);
+                    string childList = getFiderNodes(node, useLink, useCalc);
+                    if (!string.IsNullOrEmpty(childList))
+                        fiderList += (!string.IsNullOrEmpty(fiderList) ? "," : "") + childList;
                 }
                 return fiderList;
             }
