@@ -74,8 +74,8 @@ namespace ARM
             RootNode.ImageIndex = GetNumImage("ROOT", "0", ilTree);
             RootNode.SelectedImageIndex = RootNode.ImageIndex;
             ConfTree.Nodes.Add(RootNode);
-            // Only the direct children of the root are added, because loadTreeFromPoint does not
-            // recurse.
+            // The whole hierarchy below the root is added, because loadTreeFromPoint recurses into
+            // group nodes.
             loadTreeFromPoint(ConfTree, ds, ilTree, RootNode, useSignals);
             // Pruning runs only when useSignals is true; with false, non-signal nodes without
             // children are kept.
@@ -94,8 +94,10 @@ namespace ARM
             {
                 for (int i = 0; i < rows.Length; i++)
                 {
-                    // The returned node is not used, and no call is made for its children.
+                    // Group nodes are loaded further down; signals are leaves.
                     ConfTreeNode addedNode = addTreeNode(ConfTree, ilConfTree, rows[i], parentNode);
+                    if (addedNode.TypeDenom != "SIGNAL")
+                        loadTreeFromPoint(ConfTree, ds, ilConfTree, addedNode, useSignals);
                 }
             }
         }
