@@ -503,14 +503,15 @@ namespace ARM
                     {
                         if (curNode.NodeParam.Contains(cond.param))
                         {
-                            isDel = true;
+                            bool condDel = true;
                             foreach (string strVal in cond.val)
                                 if ((curNode.NodeParam[cond.param].ToString() == strVal) ||
                                     ((curNode.NodeParam[cond.param].ToString() == "") && (strVal == CommonResource.cNoValue)))
                                 {
-                                    isDel = false;
+                                    condDel = false;
                                     break;
                                 }
+                            if (condDel) isDel = true;
                         }
                         else
                             isDel = true;
@@ -548,14 +549,15 @@ namespace ARM
                     {
                         if (curNode.NodeParam.Contains(cond.param))
                         {
-                            isDel = true;
+                            bool condDel = true;
                             foreach (string strVal in cond.val)
                                 if ((curNode.NodeParam[cond.param].ToString() == strVal) ||
                                     ((curNode.NodeParam[cond.param].ToString() == "") && (strVal == CommonResource.cNoValue)))
                                 {
-                                    isDel = false;
+                                    condDel = false;
                                     break;
                                 }
+                            if (condDel) isDel = true;
                         }
                         else
                             if (!cond.val.Contains(CommonResource.cNoValue)) isDel = true;
