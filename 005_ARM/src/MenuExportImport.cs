@@ -31,6 +31,12 @@
         return value == null ? null : value.ToString().Replace("'", "''");
       }
 
+      private static string SqlValue(object value)
+      {
+        if (value == null || value == DBNull.Value) return "null";
+        return "'" + SqlText(value) + "'";
+      }
+
       public bool DoExport()
       {
         dsExpImp=new DataSet();
@@ -132,12 +138,12 @@
                       DialogResult res=msg.ShowDialog();
                       if(res==DialogResult.Yes){continue;}
                       else if(res==DialogResult.OK){ignoreAll=true; continue;}
-                      else return false;
+                      else { MainVar.localDM.RollbackTransaction(); return false; }
                     }
                   }
 
                   if(MainVar.localDM.ExecCommand("insert into sc_elementmenu (idelement,elementdenom,elementname,elementdescr,parentref,elementmode,imgtype,tuobjref) values({0},'{1}','{2}','{3}',{4},{5},'{6}',{7})",
-                      newElId,SqlText(dr["elementdenom"]),SqlText(dr["elementname"]),SqlText(dr["elementdescr"]),parentRef,dr["elementmode"],SqlText(dr["imgtype"]),dr["tuobjref"]))
+                      newElId,SqlText(dr["elementdenom"]),SqlText(dr["elementname"]),SqlText(dr["elementdescr"]),parentRef,SqlValue(dr["elementmode"]),SqlText(dr["imgtype"]),SqlValue(dr["tuobjref"])))
                   {
                     foreach (DataRow drImg in dsExpImp.Tables["tImg"].Select("elementref="+dr["idelement"].ToString()))
                     {
