@@ -523,7 +523,10 @@ namespace ARM
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Msg.ShowMessage(this, ex.Message, "Помилка збереження", MessageBoxIcon.Error);
+            }
 
             return false;
         }
@@ -576,8 +579,10 @@ namespace ARM
                 {
                     // On a failed load the canvas is left as it was, but the folder is still
                     // remembered.
-                    if (schemeControl.UserObjectLoader(dlg.FileName, out usrObject, true, true, true))
+                    UserObject loadedObject;
+                    if (schemeControl.UserObjectLoader(dlg.FileName, out loadedObject, true, true, true))
                     {                        
+                        usrObject = loadedObject;
                         /// select
                         schemeControl.Option = "select";
                         schemeControl.s.multiSelect(0, 0, schemeControl.Width, schemeControl.Height, null);
