@@ -616,6 +616,7 @@ namespace ARM
                 }
                 else
                 {
+                    dr.Close();
                     //Создание пользователя
                     try
                     {
@@ -687,9 +688,10 @@ namespace ARM
                     }
                 }
             }
-            catch
+            catch (Exception e)
             {
-                return res;
+                ErrStr = e.ToString();
+                return -1;
             }
             finally
             {
