@@ -50,7 +50,7 @@ namespace ARM
             if(SchemaPath != "")
             {
                 if (SchemaPath.StartsWith("."))
-                    SchemaPath = System.IO.Path.GetFullPath(System.IO.Path.GetDirectoryName(Application.ExecutablePath)+ SchemaPath);
+                    SchemaPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.ExecutablePath), SchemaPath));
             } else
             {
                 if (GlobalConfig.Instance.MultiUser)
