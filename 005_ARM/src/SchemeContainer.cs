@@ -230,12 +230,12 @@ namespace ARM
             SchemeControl controll = schemeControl.Parent as SchemeControl;
             if (controll != null)
             {
-                // Child elements are shifted by -PosX/-PosY, then moved into the parent list. A
-                // child at (5,5) in a container at (100,40) lands at (-95,-35). Clearing
+                // Child elements are shifted by PosX/PosY, then moved into the parent list. A
+                // child at (5,5) in a container at (100,40) lands at (105,45). Clearing
                 // afterwards keeps each element in one list only.
                 foreach(Ele el in schemeControl.s.List)
                 {
-                    el.move(-PosX,-PosY);
+                    el.move(PosX,PosY);
                     controll.s.List.Add(el);
                 }
                 schemeControl.s.Clear();
@@ -276,13 +276,13 @@ namespace ARM
                 schemeControl.dy = 0;
                 int w = ((int)((X1 - X) * zoom));
                 int h = ((int)((Y1 - Y) * zoom));
-                // Location is set only when it differs. Size is checked only inside that branch.
+                // Location is set only when it differs. Size is likewise set only when it differs.
                 if (schemeControl.Location.X != (int)((X + dx) * zoom) || schemeControl.Location.Y != (int)((Y + dy) * zoom))
                 {
                     schemeControl.Location = new Point((int)((X + dx) * zoom), (int)((Y + dy) * zoom));
-                    if (schemeControl.Width != w || schemeControl.Height != h)
-                        schemeControl.Size = new Size(w, h);
                 }
+                if (schemeControl.Width != w || schemeControl.Height != h)
+                    schemeControl.Size = new Size(w, h);
                 if (schemeControl.Zoom != zoom)
                     schemeControl.Zoom = zoom;
                 schemeControl.redraw(g, true);
