@@ -110,8 +110,7 @@ namespace ARM
             // 
             btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btnCancel.ButtonStyle = ButtonStyle.Standalone;
-            // Closes with Cancel without copying the description. The name has already been
-            // written to the scheme while typing.
+            // Closes with Cancel without copying the name or the description.
             btnCancel.DialogResult = DialogResult.Cancel;
             btnCancel.Location = new System.Drawing.Point(279, 138);
             btnCancel.Name = "btnCancel";
@@ -166,10 +165,12 @@ namespace ARM
         /// <summary>При редактировании имени - менять заголовок окна</summary>
         private void TbNameOnTextChanged(object sender, EventArgs eventArgs)
         {
-            // The name is pushed into the scheme on every keystroke so that Caption, and with it
-            // the window title, follows the typed text.
+            // The typed name is set on the scheme only while the title is built from Caption, so
+            // the window title follows the typed text; the previous name is then put back.
+            var oldName = scheme.Name;
             scheme.Name = tbName.Text;
             SetSelfName();
+            scheme.Name = oldName;
         }
 
         /// <summary>при нажатии окей</summary>
