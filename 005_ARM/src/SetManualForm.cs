@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace ARM
@@ -177,7 +178,7 @@ namespace ARM
                 double temp;
                 // A comma is accepted as the decimal separator. Text that still does not parse is
                 // skipped without any message.
-                if (double.TryParse(tiVal.Replace(',', '.'), out temp))
+                if (double.TryParse(tiVal.Replace(',', '.'), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out temp))
                 {
                     temp /= ele.UnitKoef;
                     ele.SetValueManual(temp);
@@ -463,17 +464,17 @@ namespace ARM
                     // Range limits are read from the database on every press. A parse failure or a
                     // failed query falls through to the "not a number" message, and the dialog
                     // stays open.
-                    double val = double.Parse(tbValue.Text.Trim().Replace(",", "."));
-                    double max = el.getDM().GetDoubleV2("select highval from v_signal where idsignal={0}", el.Id);
+                    double val = double.Parse(tbValue.Text.Trim().Replace(",", "."), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+                    double max = el.getDM().GetDoubleV2("select highval from v_signal where idsignal={0}", el.Id) * el.UnitKoef;
                     // The check compares the displayed value, already multiplied by UnitKoef, with
-                    // highval and lowval as stored.
+                    // highval and lowval multiplied by UnitKoef as well.
                     if (val > max)
                     {
                         Msg.ShowError(this, "msgGreatMax " + val.ToString() + ' ' + max.ToString(), Properties.CommonResource.cError);
                         return;
                     }
 
-                    double min = el.getDM().GetDoubleV2("select lowval from v_signal where idsignal={0}", el.Id);
+                    double min = el.getDM().GetDoubleV2("select lowval from v_signal where idsignal={0}", el.Id) * el.UnitKoef;
                     if (val < min)
                     {
                         Msg.ShowError(this, "msgLessMin " + val.ToString() + ' ' + min.ToString(), Properties.CommonResource.cError);
