@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 
 using System.Windows.Forms;
 using ComponentFactory.Krypton.Toolkit;
@@ -142,7 +143,7 @@ namespace ARM
                 else
                 {
                     // A comma is turned into a dot, so "12,5" is parsed as "12.5".
-                    tp = Double.Parse(tbValue.Text.Trim().Replace(",", "."));
+                    tp = Double.Parse(tbValue.Text.Trim().Replace(",", "."), CultureInfo.InvariantCulture);
                     return true;
                 }
             }
@@ -158,7 +159,7 @@ namespace ARM
                 {
                     // The limits are checked before the dialog closes. A parse error or a failed
                     // limit query ends in the catch and shows the not-a-number message.
-                    Double td = Double.Parse(tbValue.Text.Trim().Replace(",", "."));
+                    Double td = Double.Parse(tbValue.Text.Trim().Replace(",", "."), CultureInfo.InvariantCulture);
                     Double tm = el.getDM().GetDoubleV2("select highval from v_signal where idsignal={0} and channel=0", el.IdTI);
                     if (td > tm)
                     {
