@@ -233,7 +233,7 @@ namespace ARM
         /// <returns></returns>
         public bool IsEmpty()
         {
-            return List.Count > 0;
+            return List.Count == 0;
         }
 
         /// <summary>
@@ -791,11 +791,11 @@ namespace ARM
                         {
                             PointWr orgpoint = ar.start;
                             PointWr endpoint = ar.end;
-                            ((Graph)selEle).arcs.Remove(ar);
                             PointWr dummy = new PointWr(p.X, p.Y + 10);
                             int idx = ((SelGraph)sRec).getIndex();
                             if (idx > 0)
                             {
+                                ((Graph)selEle).arcs.Remove(ar);
                                 ((Graph)selEle).points.Insert(idx - 1, dummy);
                                 ((Graph)selEle).points.Insert(idx - 1, p);
                                 ((Graph)selEle).arcs.Add(new GrArc(p, dummy));
@@ -1784,7 +1784,7 @@ namespace ARM
                 if (i == el)
                 {
                     selEle = i;
-                    break;
+                    continue;
                 }
             }
             if (selEle != null)
