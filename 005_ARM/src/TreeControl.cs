@@ -310,6 +310,7 @@ namespace ARM
             {
                 if (_filterNodes == value) return;
                 _filterNodes = value;
+                OnFilterMode = false;
                 // Null or empty reloads from "-1" without full refresh. A list reloads from "0"
                 // with full refresh and enters filter mode. Assigning the same value does not
                 // reload.
@@ -816,6 +817,8 @@ namespace ARM
         {
             // The drop stays refused unless a valid target below sets Move.
             e.Effect = DragDropEffects.None;
+            if (sourceNode == null)
+                return;
             Point pt = SchemeTree.PointToClient(new Point(e.X, e.Y));
 
             // While the pointer is within 20 px of the bottom edge the tree is sent the message
@@ -946,6 +949,7 @@ namespace ARM
                         DoDragDrop(SchemeTree.SelectedNode.ToString(), DragDropEffects.Move);
                     }
                     catch { }
+                    sourceNode = null;
                 }//if
             }//if
         }//tree_ItemDrag
