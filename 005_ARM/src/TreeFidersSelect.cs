@@ -460,7 +460,7 @@ namespace ARM
                         IDataReader rdr;
                         if (tp == -1 && MainVar.IdNodeLastMeterAdded > 0)
                             rdr = dm.Select(string.Format("Select nodetree({0},2) order by 1", s));
-                        else if (tp == 0)
+                        else if (tp == 0 || tp == 5)
                             rdr = dm.Select(string.Format("Select nodetree2('{0}',2) order by 1", s));
                         else
                             rdr = dm.Select(
