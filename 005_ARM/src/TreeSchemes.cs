@@ -245,6 +245,7 @@ namespace ARM
         private void tree_DragOver(object sender, DragEventArgs e)
         {
             e.Effect = DragDropEffects.None;
+            if (sourceNode == null) return;
             Point targetPoint = tree.PointToClient(new Point(e.X, e.Y));
             SchemeTreeNode targetNode = (SchemeTreeNode)tree.GetNodeAt(targetPoint);
             if (targetNode != null)
@@ -272,6 +273,7 @@ namespace ARM
             sourceNode = node;
             sourceNode.Collapse();
             DoDragDrop(tree.SelectedNode.ToString(), DragDropEffects.Move);
+            sourceNode = null;
         }
 
         /// <summary>
