@@ -41,6 +41,8 @@ namespace ARM
 
         static bool isDoUp = false;
 
+        static bool unzipFailed;            // признак ошибки последней распаковки
+
         // статический конструктор
         static Updater()
         {
@@ -303,6 +305,11 @@ namespace ARM
                         {
                             logger.ToLog("Розпаковка файла: "+ tPath);
                             UnzipArchive(tPath, String.Empty);
+                            if (unzipFailed)
+                            {
+                                try { File.Delete(tempPath + path); } catch { }
+                                continue;
+                            }
                         }
 
                         updateFiles.Add(tempPath + path, ecPath + path);
@@ -384,6 +391,7 @@ namespace ARM
         public static void UnzipArchive(string zipFile, string fileName)
         {
             string outDir = Path.GetDirectoryName(zipFile);
+            unzipFailed = false;
             try
             {
                 FastZip fastZip = new FastZip();
@@ -392,6 +400,7 @@ namespace ARM
             catch (Exception e)
             {
                 logger.ToLog($"Помилка розпаковки файла {zipFile}", e);
+                unzipFailed = true;
                 if (!String.IsNullOrEmpty(fileName) && File.Exists(Path.Combine(outDir, fileName)))
                 {
                     try { File.Delete(Path.Combine(outDir, fileName)); } catch { }
