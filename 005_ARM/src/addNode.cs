@@ -181,7 +181,7 @@ namespace ARM
                 foreach (DataRow dr in ds.Tables["signal"].Rows)
                 {
                 }
-                dm.ExecCommand("delete from t_SignalTree where idNode={0}", id);
+                if (!dm.ExecCommand("delete from t_SignalTree where idNode={0}", id)) throw new Exception("Can't delete node");
                 return true;
             }
             catch (Exception e1)
