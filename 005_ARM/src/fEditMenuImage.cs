@@ -173,7 +173,7 @@ namespace ARM {
                     if (isObjMenu)
                     {
                         UserObject uoTmp;
-                        if (sControl.UserObjectLoader(fName, out uoTmp, true, true, true))
+                        if (sControl.UserObjectLoader(fName, out uoTmp, true, false, true))
                         {
                             if (uoTmp.Width > uoTmp.Height)
                                 sControl.Zoom = (float)sControl.Width / (float)uoTmp.Width;
@@ -182,6 +182,8 @@ namespace ARM {
                             sControl.Width = picInFile.Width;
                             sControl.Height = picInFile.Height;
                         }
+                        else
+                            fName = "";
                     }
                     else
                         picInFile.Load(fName);
@@ -191,8 +193,11 @@ namespace ARM {
                     Config.Instance.LastObjDir = Path.GetDirectoryName(dlg.FileName);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                fName = "";
+                edValue_TextChanged(null, null);
+                Err.ShowError("Помилка при завантаженні", ex.Message);
             }
         }
 
