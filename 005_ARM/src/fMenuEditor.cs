@@ -205,8 +205,13 @@ namespace ARM
           btEditImg.Enabled = true;
           if (NeedId > 0)
           {
-            // NeedId is used as a row index here, while callers pass an image id.
-            grImg.CurrentCell = grImg.Rows[NeedId].Cells[0];
+            // NeedId is an image id; the row holding it in column 0 is made current.
+            foreach (DataGridViewRow row in grImg.Rows)
+              if (row.Cells[0].Value != null && row.Cells[0].Value.ToString() == NeedId.ToString())
+              {
+                grImg.CurrentCell = row.Cells[grImg.Columns.GetFirstColumn(DataGridViewElementStates.Visible).Index];
+                break;
+              }
           }
         }
       }
