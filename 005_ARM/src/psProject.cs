@@ -329,6 +329,7 @@ namespace ARM
                     }
                     edList.Items.Add(sdd);
                 }
+                refreshList();
                 isnew = false;
                 p.isDB = true;
                 return true;
