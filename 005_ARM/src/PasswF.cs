@@ -423,10 +423,11 @@ namespace ARM
                             object obj1 = cmd.ExecuteScalar();
                             if (obj1 != null && obj1.ToString() != "0")
                                 userInfo.UseGroupAccess = false;
-                            if (userInfo.UseGroupAccess)
-                                userInfo.LoadUserAccess(conn, userInfo.userGroup);
-                            else
-                                userInfo.LoadUserAccess(conn, userInfo.userId);
+                            if (!userInfo.LoadUserAccess(conn, userInfo.UseGroupAccess ? userInfo.userGroup : userInfo.userId))
+                            {
+                                ErrStr = "User functions are not loaded";
+                                return -1;//Ошибка при открытии
+                            }
                             if(accessApp!=null)
                             {
                                 if (MainVar.UseApiClientAccess)
@@ -674,10 +675,11 @@ namespace ARM
                 object obj1 = roleCmd.ExecuteScalar();
                 MainVar.UserInfo.UseGroupAccess = obj1 == null || obj1.ToString() == "0";
 
-                if (MainVar.UserInfo.UseGroupAccess)
-                    MainVar.UserInfo.LoadUserAccess(roleConn, MainVar.UserInfo.userGroup);
-                else
-                    MainVar.UserInfo.LoadUserAccess(roleConn, MainVar.UserInfo.userId);
+                if (!MainVar.UserInfo.LoadUserAccess(roleConn, MainVar.UserInfo.UseGroupAccess ? MainVar.UserInfo.userGroup : MainVar.UserInfo.userId))
+                {
+                    ErrStr = "User functions are not loaded";
+                    return -1;
+                }
 
                 if (MainVar.CurrentAppName != AppList.NONE)
                 {

@@ -370,9 +370,8 @@ select idnode from t_conftree
             // Если только фидеры, то добавляем право на Все узлы
             if ((FidList == "0") && (UzelList == "")) UzelList = "0";
 
-            // Its result is not checked, so this method returns true even if loading functions
-            // failed.
-            getAllowedFunctions(con, Id);
+            // Its result is kept, so this method returns false if loading functions failed.
+            bool funcsLoaded = getAllowedFunctions(con, Id);
             
             IDbCommand com = con.CreateCommand();
             UserAccess.Clear();
@@ -398,7 +397,7 @@ select idnode from t_conftree
                 catch{}
             }
             rd.Close();
-            return true;
+            return funcsLoaded;
         }
         /// <summary>
         /// An entry for the given app comes first, then an ALL entry; with roles on and neither
