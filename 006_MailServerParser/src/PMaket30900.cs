@@ -184,12 +184,12 @@ namespace MailServer.Parser
                                         {
                                             if (valueframe[i1+1] == "")
                                             {
-                                                if (i1 >= maxint)
+                                                if ((i1 - pos) >= maxint)
                                                 {
                                                     WWErrors.ToConsole(WMessageLevel.ErrorConvertingData, inTransport, CommonResource.errProcessEDRPOU, slocal);
                                                     throw new Exception(CommonResource.errProcessEDRPOU1);
                                                 }
-                                                md.mParam[i1].IsDataPresent = false;
+                                                md.mParam[i1 - pos].IsDataPresent = false;
                                                 continue;
                                             }
                                             if (valueframe[i1+1][0] == '=')
@@ -212,10 +212,10 @@ namespace MailServer.Parser
                                         {
                                             md.mParam[j].IsDataPresent = false;
                                         }
-                                        // Every line's hourly values must add up exactly to its
+                                        // Every line's hourly values must add up to its
                                         // first field; a line failing this is logged and dropped,
                                         // not stored.
-                                        if (stmp != summary)
+                                        if ((decimal)stmp != (decimal)summary)
                                         {
                                             WWErrors.ToConsole(WMessageLevel.ErrorConvertingData, inTransport, CommonResource.errProcessControlSum1, md.mCodeFider, md.mParam[IntPeriod - 1].Val);
                                             continue;
@@ -227,7 +227,7 @@ namespace MailServer.Parser
                                         continue;
                                 }
 
-                                if (stmp != summary)
+                                if ((decimal)stmp != (decimal)summary)
                                 {
                                     WWErrors.ToConsole(WMessageLevel.ErrorConvertingData, inTransport, CommonResource.errProcessControlSum, slocal);
                                     continue;
