@@ -44,7 +44,8 @@ namespace MailServer.Parser
             }
 
             tableEditor.Create(file.Name, (int)Office.eVisible.visHidden);
-
+            try
+            {
             ParamList = new ArrayList();
 
             // Reads rows 1 to 11 and columns 1 to 900 in one call; the array is 1-based, so [1,1]
@@ -146,8 +147,12 @@ namespace MailServer.Parser
 
             }
 
-            tableEditor.Close();
-            tableEditor.Release();
+            }
+            finally
+            {
+                tableEditor.Close();
+                tableEditor.Release();
+            }
 
 
 
@@ -210,7 +215,7 @@ namespace MailServer.Parser
                                 par1 = par1_1;
                                 t--;
                             }
-                            TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata", $"{serial}, '{par1.ToString(MainVar.cDTime)}', {tmp}, 1, 1, {grafType}, {tmpDataType}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
+                            TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata", $"{serial}, '{par1.ToString(MainVar.cDTime)}', {tmp.ToString(CultureInfo.InvariantCulture)}, 1, 1, {grafType}, {tmpDataType}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
                         }
                         else
                         {
@@ -225,10 +230,10 @@ namespace MailServer.Parser
                                 par1 = par1_1;
                                 t-=2;
                             }
-                            TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata", $"{serial}, '{par1.ToString(MainVar.cDTime)}', {tmp}, 1, 1, {grafType}, {tmpDataType}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
+                            TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata", $"{serial}, '{par1.ToString(MainVar.cDTime)}', {tmp.ToString(CultureInfo.InvariantCulture)}, 1, 1, {grafType}, {tmpDataType}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
                             t++;
                             par1 = par1_1.AddMinutes(30);
-                            TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata", $"{serial}, '{par1.ToString(MainVar.cDTime)}', {tmp}, 1, 1, {grafType}, {tmpDataType}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
+                            TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata", $"{serial}, '{par1.ToString(MainVar.cDTime)}', {tmp.ToString(CultureInfo.InvariantCulture)}, 1, 1, {grafType}, {tmpDataType}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
                         }
                     }
                     ii++;
