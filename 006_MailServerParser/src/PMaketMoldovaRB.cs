@@ -49,19 +49,19 @@ namespace MailServer.Parser
 
             int serialCount = 0;
             ParamList = new ArrayList();
-            try
-            {
-                // Any exception inside the loop, for example a short line or a non-numeric serial,
-                // ends the parsing silently and keeps the rows read so far.
                 while ((str = sr.ReadLine()) != null)
                 {
                     serialCount++;
                     if (str.Length == 0) continue;
+                    // A line that throws, for example a short line or a non-numeric serial, is
+                    // logged and skipped; the other lines are kept.
+                    try
+                    {
 
                     string[] substr = str.Split('|');
                     
-                    int serial = Convert.ToInt32(substr[0]);
-                    // Convert.ToInt32 throws on bad input rather than returning MinValue, so this
+                    long serial = Convert.ToInt64(substr[0]);
+                    // Convert.ToInt64 throws on bad input rather than returning MinValue, so this
                     // check only catches a literal MinValue.
                     if (serial == Convert.ToInt32(Int32.MinValue))
                     {
@@ -134,13 +134,12 @@ namespace MailServer.Parser
                     stData.mParam[0].Val = param;
                     stData.mParam[0].IsDataPresent = true;
                     ParamList.Add(stData);
-
+                    }
+                    catch (Exception ex)
+                    {
+                        Common.WWErrors.ToConsole(1, transportId, "Ошибка разбора строки: " + ex.Message, serialCount, "");
+                    }
                 }
-
-            }
-            catch
-            {
-            }
 
 
 
@@ -171,9 +170,7 @@ namespace MailServer.Parser
 
             int dstChsum = 0;
 
-            // fider tracks the previous row's feeder. The collected SQL is flushed when the feeder
-            // changes, and at the last row.
-            long fider = ((IPMaket.MaketData)myIMaket.Maket.ParamList[0]).mSerial;
+            // The collected SQL is flushed after a feeder's last row, and at the last row.
             int itemCount=0;
             foreach (IPMaket.MaketData temp in myIMaket.Maket.ParamList)
             {
@@ -234,28 +231,27 @@ namespace MailServer.Parser
 
 
                         TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata",
-                                  $"{serial}, '{myIMaket.Maket.mDate.ToString(MainVar.cDTime)}', {tmp}, 1, 1, {energytype}, {datatype}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
+                                  $"{serial}, '{myIMaket.Maket.mDate.ToString(MainVar.cDTime)}', {tmp.ToString(CultureInfo.InvariantCulture)}, 1, 1, {energytype}, {datatype}, {dstChsum}, 255, {tmpSource}, {t}") + ";");
 
                         // At midnight the value is also stored as a type 8 record with interval 0.
                         if (myIMaket.Maket.mDate.Minute == 0 && myIMaket.Maket.mDate.Hour == 0)
                         {
                             TmpSQLCollector.Append(MainVar.MakeExecSQL("addtodata",
-                                    $"{serial}, '{myIMaket.Maket.mDate.ToString(MainVar.cDTime)}', {tmp.ToString("F5")}, 1, 1, {energytype},8,0, 255, {tmpSource}, 0") + ";");
+                                    $"{serial}, '{myIMaket.Maket.mDate.ToString(MainVar.cDTime)}', {tmp.ToString("F5", CultureInfo.InvariantCulture)}, 1, 1, {energytype},8,0, 255, {tmpSource}, 0") + ";");
                         }
                     }
                     else
                     {
                         TmpSQLCollector.Append(MainVar.MakeExecSQL("AddToQuality",
-                            $"{serial}, '{myIMaket.Maket.mDate.ToString(MainVar.cDTime)}', {energytype}, {tmp}") + ";");
+                            $"{serial}, '{myIMaket.Maket.mDate.ToString(MainVar.cDTime)}', {energytype}, {tmp.ToString(CultureInfo.InvariantCulture)}") + ";");
 
                     }
 
 
 
-                    // The SQL is flushed when the feeder differs from the previous row's. The
-                    // check runs after this row is added, so a feeder's first row goes out
-                    // together with the previous feeder's rows.
-                    if ((fider != serial) || (itemCount == myIMaket.Maket.ParamList.Count))
+                    // The SQL is flushed when the next row belongs to another feeder. The
+                    // check runs after this row is added, so each flush holds one feeder's rows.
+                    if ((itemCount == myIMaket.Maket.ParamList.Count) || (((IPMaket.MaketData)myIMaket.Maket.ParamList[itemCount]).mSerial != serial))
                     {
                         Common.WWErrors.ToConsole(3, inTaskIDetData, "AddToDataBaseCommon() - ReactiveList done");
                         if (TmpSQLCollector.Length > 0)
@@ -294,7 +290,6 @@ namespace MailServer.Parser
 
                         TmpSQLCollector.Clear();
                     }
-                    fider = serial;
                 }
             }
 
