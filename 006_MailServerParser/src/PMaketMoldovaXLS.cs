@@ -35,6 +35,8 @@ namespace MailServer.Parser
             }
             
             excel.Create(file.Name, 1);
+            try
+            {
 
             // Column 1 of this block holds the header: row 1 is the start date and row 4 the meter
             // serial; any other layout yields null.
@@ -63,9 +65,9 @@ namespace MailServer.Parser
             _mDate = lDtTemp;
 
             int lFiderId = 0;
-            // Convert.ToInt32 throws on text that is not a number or on a value beyond Int32, so
+            // Convert.ToInt64 throws on text that is not a number or on a value beyond Int64, so
             // such a serial ends parsing with an exception rather than the log branch below.
-            long lSerial = Convert.ToInt32(lDateRange[4, 1]);
+            long lSerial = Convert.ToInt64(lDateRange[4, 1]);
             if (lSerial > 0)
             {
                 // Only a meter whose feeder link is still open (dt_end is null) is accepted; its
@@ -197,6 +199,14 @@ namespace MailServer.Parser
             }
 
 
+            }
+            catch
+            {
+                excel.Close();
+                excel.Release();
+                throw;
+            }
+
             excel.Close();
             excel.Release();
 
@@ -325,7 +335,7 @@ namespace MailServer.Parser
                         // after both.
                         if (lProcessType < DBProcessTypeEnum.InstantlyValues)
                         {
-                            updateQuery.Append(MainVar.MakeExecSQL("addtodata", String.Format("{0}, '{1}', {2}, 1, 1, {3}, {7}, {4}, 255, {5}, {6}", 
+                            updateQuery.Append(MainVar.MakeExecSQL("addtodata", String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}, '{1}', {2}, 1, 1, {3}, {7}, {4}, 255, {5}, {6}", 
                                 lContract, lInDT.ToString(MainVar.cDTime), dVal, lCodeParam, lCodeDataSrc, lCodeEnerg, lSubst, (int)lProcessType)) + ";");
 
                         }
@@ -335,7 +345,7 @@ namespace MailServer.Parser
                                MainVar.MakeExecSQL(
                                    "AddToQuality",
                                    String.Format
-                                       ("{0}, '{1}', {2}, {3}",
+                                       (System.Globalization.CultureInfo.InvariantCulture, "{0}, '{1}', {2}, {3}",
                                        lContract, lInDT.ToString(MainVar.cDTime), lCodeParam, dVal)) +";");
                         }
                     }
