@@ -1014,9 +1014,11 @@ namespace MailServer.Parser
             }
             catch (Exception e)
             {
+                WWErrors.ToConsole((int) Errors.eMSG.Error, Task.TransportId, CommonResource.errProcessCreateMaket + " " + e);
                 MessageBox.Show(e.Message);
+                return new SMaketProcessingResult(0) { ReturnCode = eMaketReturnCode.DataError };
             }
-            // A default result is returned even when saving failed.
+            // A default result is returned once the workbook is saved.
             return new SMaketProcessingResult();
         }
 
