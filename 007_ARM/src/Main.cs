@@ -192,8 +192,15 @@ namespace ARM
                           MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
 
-        // After an error the restart is tried once more; a second failure is not caught here.
-        this.RestartServer();
+        // After an error the restart is tried once more; a second failure is only logged.
+        try
+        {
+          this.RestartServer();
+        }
+        catch (Exception retryEx)
+        {
+          Program.Logger.ToLog(CommonResource.cSavingError + Environment.NewLine + retryEx.Message);
+        }
       }
     }
 
