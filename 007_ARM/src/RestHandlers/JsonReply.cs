@@ -1,4 +1,5 @@
 using System.Net;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace ARM.RestHandlers
@@ -116,12 +117,18 @@ namespace ARM.RestHandlers
         {
             // Single quotes in the template are turned into double quotes after the doubled braces
             // have already been written out, which avoids escaped quotes in the literal.
-            return string.Format(@"{{'response': {{'type':'error','transactionID':'{0}','code':{1},'description':'{2}'}}}}".Replace('\'', '"'), trId, errCode, descr);
+            return string.Format(@"{{'response': {{'type':'error','transactionID':'{0}','code':{1},'description':'{2}'}}}}".Replace('\'', '"'), EscapeJson(trId), errCode, EscapeJson(descr));
         }
 
         public static string GetSAPError(int errCode, string errDescr)
         {
-            return string.Format(@"{{'response': {{'type':'error','code':{0},'description':'{1}'}}}}".Replace('\'', '"'), errCode, errDescr);
+            return string.Format(@"{{'response': {{'type':'error','code':{0},'description':'{1}'}}}}".Replace('\'', '"'), errCode, EscapeJson(errDescr));
+        }
+
+        private static string EscapeJson(string s)
+        {
+            var quoted = JsonConvert.ToString(s ?? string.Empty);
+            return quoted.Substring(1, quoted.Length - 2);
         }
 
         public static string GetSetFidersParamReply(int resultCode, string details = null)
