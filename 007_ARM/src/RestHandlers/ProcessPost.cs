@@ -235,7 +235,7 @@ namespace ARM.RestHandlers
                 var idfidersArray = new List<string>();
                 // The idfiders and dr values are integers, and status is one of the fixed digits,
                 // so those are inserted without quotes; dt and error are inserted between quotes,
-                // but no escaping is applied.
+                // and only error is escaped.
                 string retResultItemTpl = "\r\n{{\r\n    \"idfiders\": {0},\r\n    \"dt\": \"{1}\",\r\n    \"dr\": {2},\r\n    \"status\" : {3},\r\n    \"error\" : \"{4}\"\r\n}}";
                 foreach (dynamic item in dataObj)
                 {
@@ -372,7 +372,7 @@ namespace ARM.RestHandlers
                             }
                         }
                         // При useCalc = 1 пересчитываем профиль
-                        if (item["useCalc"] != null && int.Parse(item["useCalc"].ToString()) == 1)
+                        if (status == "0" && item["useCalc"] != null && int.Parse(item["useCalc"].ToString()) == 1)
                         {
                             RecalcProfile(Dm, idFid, drN, dtTmp, a, rCodeVal);
                         }
@@ -380,7 +380,8 @@ namespace ARM.RestHandlers
                     catch (Exception exi)
                     {
                         status = "5";
-                        error = exi.Message;
+                        string escapedMessage = Newtonsoft.Json.JsonConvert.ToString(exi.Message ?? "");
+                        error = escapedMessage.Substring(1, escapedMessage.Length - 2);
                     }
                     idfidersArray.Add(string.Format(retResultItemTpl, idFid, dtS, drN, status, error));
                 }                
