@@ -13,7 +13,7 @@ namespace ARM.RestHandlers
         private static string MainFieldName(bool tTech, bool withLoss, bool withoutLoss)
         {
             if (tTech)
-                return $"val * {MainVar.FuncPrefix}fgetfiderkoef(gr.idfiders, gr.dt)";
+                return $"gr.val * {MainVar.FuncPrefix}fgetfiderkoef(gr.idfiders, gr.dt)";
             if (withLoss)
                 return "real_val";
             if (withoutLoss)
@@ -325,10 +325,10 @@ ORDER BY {(useDt || periodPotr == 1 || periodPotr == 6 ? "dts," : string.Empty)}
 SELECT g.idfiders, {MainVar.FuncPrefix}fGetDirectionName(g.dr) drs, z.idzone, z.namezone, z.color, sum({(MainVar.cDB_TYPE == "MS" ? "cast(str(real_val, 15, 6) as float)" : MainVar.cDB_TYPE == "PG" ? "cast(round(cast(real_val as numeric), 6) as float)" : "cast(round(real_val, 6) as float)")})/{m_k} as real_val{(useDt || periodPotr == 1 ? $", {columnDt} as dts" : string.Empty)}, max(rcode) as rcode
 FROM
 (
-	SELECT idfiders, dr, {mainFieldName} as real_val, ind, dt, rcode
+	SELECT gr.idfiders, dr, {mainFieldName} as real_val, ind, dt, rcode
 	FROM {TableName(tTech)} gr
 	{(useCalcDate ? " left join t_fidersparam pr on paramname ='CALC_DAY' and pr.idfiders=gr.idFiders" : string.Empty)}
-	WHERE idfiders in ({selFiders}) AND dt >= {beginDate} AND dt < {endDate} AND dr in ({drPotr})
+	WHERE gr.idfiders in ({selFiders}) AND dt >= {beginDate} AND dt < {endDate} AND dr in ({drPotr})
 ) g
 {(useCalcDate ? " left join t_fidersparam pr on paramname ='CALC_DAY' and pr.idfiders=g.idFiders" : string.Empty)},
 (
