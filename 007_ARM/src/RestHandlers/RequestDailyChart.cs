@@ -241,30 +241,32 @@ ORDER BY tms
             string grQry = tech ?
                            string.Format(@"
 SELECT dts, {0}fIntervalToStr((max(ind - 1) / (cast({1} as integer) / grinterval) + 1), cast({1} as integer)) as tms, namefider, tg.idfiders, koef,
-	sum(val * koef) as real_val2, max(rcode) as rcode, min(dt) as dt, max(ind - 1) / ({1} / grinterval) + 1 as ind, dr,
+	sum(val * koef) as real_val2, max(rcode) as rcode, min(dt) as dt, {5}(max(ind - 1) / ({1} / grinterval) + 1) as ind, dr,
 	({1} / grinterval) / count(*) as cnt_koef, grinterval, cast(round(min(val_pokaz) , 6) as float) as val_pokaz, max(tf.etype) as etype
 FROM v_tech_gr tg
 LEFT JOIN (SELECT etype, idfiders FROM t_fiders) tf ON (tf.idfiders = tg.idfiders)
 WHERE grinterval <= {1} AND {2} AND h25 <> 0 {4}
-GROUP BY tg.idfiders, namefider, dts, dr, koef, grinterval, ((ind - 1) / ({1} / grinterval))",
+GROUP BY tg.idfiders, namefider, dts, dr, koef, grinterval, {5}((ind - 1) / ({1} / grinterval))",
                            MainVar.FuncPrefix,
                            grInt,
             	           dtStrQry,
             	           "",
-                           !IsGroupSelected() ? String.Format(" AND tg.idfiders IN ({0}) AND dr IN ({1})", selFiders, dr) : String.Format(" AND tg.idfiders IN (select idFiders from gr_sostav where idgr IN ({0}))", idgr))
+                           !IsGroupSelected() ? String.Format(" AND tg.idfiders IN ({0}) AND dr IN ({1})", selFiders, dr) : String.Format(" AND tg.idfiders IN (select idFiders from gr_sostav where idgr IN ({0}))", idgr),
+                           MainVar.cDB_TYPE == "ORA" ? "trunc" : String.Empty)
                         : string.Format(@"
 SELECT {5} dts, {0}fIntervalToStr((max(ind - 1) / (cast({1} as integer) / 30) + 1), cast({1} as integer)) as tms, tf.namefider, 1.0 as koef,
 	sum(real_val) as real_val, sum(real_val2) as real_val2, sum(real_val - real_val2) as loss, max(rcode) as rcode, tg.idfiders, min(dt) as dt,
-	max(ind - 1) / ({1} / 30) + 1 as ind, dr, ({1:G} / 30) / count(*) as cnt_koef, min(val_pokaz) as val_pokaz, max(tf.etype) as etype
+	{6}(max(ind - 1) / ({1} / 30) + 1) as ind, dr, ({1:G} / 30) / count(*) as cnt_koef, min(val_pokaz) as val_pokaz, max(tf.etype) as etype
 FROM d_gr30 tg, t_fiders tf
 WHERE tg.idfiders = tf.idfiders AND {2} AND h25 <> 0 {4}
-GROUP BY tg.idfiders, namefider, {5}, dr, ((ind - 1) / ({1} / 30))",
+GROUP BY tg.idfiders, namefider, {5}, dr, {6}((ind - 1) / ({1} / 30))",
                            MainVar.FuncPrefix,
 						   grInt,
 						   dtStrQry,
 						   "",
 						   !IsGroupSelected() ? String.Format(" AND tg.idfiders IN ({0}) AND dr IN ({1})", selFiders, dr) : String.Format(" and tg.idfiders IN (select idFiders from gr_sostav where idgr IN ({0}))", idgr),
-                           MainVar.DbDateToDbDateStr("dt"));
+                           MainVar.DbDateToDbDateStr("dt"),
+                           MainVar.cDB_TYPE == "ORA" ? "trunc" : String.Empty);
 
             string energyQry = "";
             if (!IsGroupSelected())
