@@ -66,7 +66,7 @@ namespace ARM.RestHandlers
 SELECT dt, {MainVar.FuncPrefix}fgetfiderpath(m.idfiders, 0) as fiderpath,
 	CASE WHEN {(Config.Instance.ShowSerial ? "1 <> 1" : "1 = 1")} THEN namefider ELSE namefider {MainVar.DbPlus} ' (' {MainVar.DbPlus} (SELECT cast(serial as {(MainVar.cDB_TYPE == "ORA" ? "varchar2(20)" : "varchar")}) FROM t_schet WHERE idschet = {MainVar.FuncPrefix}fgetidschet(m.idfiders,null)) {MainVar.DbPlus} ')' END as namefider,
 	{MainVar.FuncPrefix}fgetdirectionname(dr) as drs, zn1{IsTechStr(regular)} / {koef}, zn2{IsTechStr(regular)} / {koef}, zn3{IsTechStr(regular)} / {koef}, zn4{IsTechStr(regular)} / {koef}, rcode{IsTechStr(regular)} as rcode, m.idfiders
-FROM d_autoread a, (SELECT idfiders, MAX(dt) as dt_m FROM d_autoread WHERE idfiders in ({selFiders}) GROUP BY idfiders) as m, t_fiders f
+FROM d_autoread a, (SELECT idfiders, MAX(dt) as dt_m FROM d_autoread WHERE idfiders in ({selFiders}) GROUP BY idfiders) m, t_fiders f
 WHERE a.idfiders = m.idfiders AND dt = dt_m AND a.idfiders = f.idfiders AND dr in ({dr})
 ORDER BY m.idfiders, dt, dr";
             var alias = useMultiBilling ? "tblAutoread" : "tblAutoreadA";
