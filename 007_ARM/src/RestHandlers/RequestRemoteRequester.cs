@@ -85,7 +85,11 @@ ORDER BY sortnum", MainVar.FuncPrefix, filterPorts);
 							{"isactive", reader["isactive"].ToString()}
 						};
 
-				((List<object>)portMetter[reader["idports"].ToString()]["uspd"]).Add(data);
+				Dictionary<string, object> port;
+				if (portMetter.TryGetValue(reader["idports"].ToString(), out port))
+				{
+					((List<object>)port["uspd"]).Add(data);
+				}
 			}
 			portCondition += "\r\nORDER BY idschet";
 
@@ -116,7 +120,11 @@ ORDER BY sortnum", MainVar.FuncPrefix, filterPorts);
 							{"isactive", reader["isactive"].ToString()}
 						};
 
-				((List<object>)portMetter[reader["idports"].ToString()]["matters"]).Add(data);
+				Dictionary<string, object> port;
+				if (portMetter.TryGetValue(reader["idports"].ToString(), out port))
+				{
+					((List<object>)port["matters"]).Add(data);
+				}
 			}
 
 			reader.Close();
