@@ -47,6 +47,16 @@ namespace ARM.RestHandlers
 		}
 
 		/// <summary>
+		/// Число из значения поля; пустое значение даёт 0
+		/// </summary>
+		/// <param name="value">Значение поля</param>
+		private static double ParseOrZero(object value)
+		{
+			string s = value.ToString();
+			return s == string.Empty ? 0 : double.Parse(s);
+		}
+
+		/// <summary>
 		/// Создание секции для одной фазы
 		/// </summary>
 		/// <param name="pane">Поле на котором рисуется схема</param>
@@ -578,15 +588,15 @@ from t_fiders f, t_Schet s, sp_usertypeschet ty where f.idFiders={1} and s.idSch
 						double vTotal;
 						if (phaseCnt > 2)
 						{
-							// Three phases sum all of a, b and c. Otherwise only a and c are
-							// added.
+							// Three phases sum all of a, b and c. Otherwise a and c are added,
+							// and b too for a single-phase meter on phase B.
 							wTotal = double.Parse(rMultim["wa"].ToString()) + double.Parse(rMultim["wb"].ToString()) + double.Parse(rMultim["wc"].ToString());
 							vTotal = double.Parse(rMultim["vaa"].ToString()) + double.Parse(rMultim["vab"].ToString()) + double.Parse(rMultim["vac"].ToString());
 						}
 						else
 						{
-							wTotal = double.Parse(rMultim["wa"].ToString()) + double.Parse(rMultim["wc"].ToString());
-							vTotal = double.Parse(rMultim["vaa"].ToString()) + double.Parse(rMultim["vac"].ToString());
+							wTotal = ParseOrZero(rMultim["wa"]) + (typeCount == "B" ? ParseOrZero(rMultim["wb"]) : 0) + ParseOrZero(rMultim["wc"]);
+							vTotal = ParseOrZero(rMultim["vaa"]) + (typeCount == "B" ? ParseOrZero(rMultim["vab"]) : 0) + ParseOrZero(rMultim["vac"]);
 						}
 						text = new TextObj(wTotal.ToString().PadLeft(8, ' '), start, down -= 13, CoordType.AxisXYScale, AlignH.Left, AlignV.Center)
 						{
@@ -609,9 +619,9 @@ from t_fiders f, t_Schet s, sp_usertypeschet ty where f.idFiders={1} and s.idSch
 
 						double fx = 0;
 						double fy = 0;
-						double ua = Convert.ToDouble(rMultim["ua"]);
-						double ub = Convert.ToDouble(rMultim["ub"]);
-						double uc = Convert.ToDouble(rMultim["uc"]);
+						double ua = ParseOrZero(rMultim["ua"]);
+						double ub = ParseOrZero(rMultim["ub"]);
+						double uc = ParseOrZero(rMultim["uc"]);
 						// The maximum is taken before the two-phase rescaling below. All voltage
 						// arrows are scaled so that this largest reading is 90 units long.
 						double voltMax = FindMax(new double[] { ua, ub, uc });
@@ -624,7 +634,7 @@ from t_fiders f, t_Schet s, sp_usertypeschet ty where f.idFiders={1} and s.idSch
 							ub = ua;
 							uc = uc / Math.Sqrt(3);
 						}
-						double iMax = FindMax(new double[] { Convert.ToDouble(rMultim[@"ia"]), Convert.ToDouble(rMultim[@"ib"]), Convert.ToDouble(rMultim[@"ic"]) });
+						double iMax = FindMax(new double[] { ParseOrZero(rMultim[@"ia"]), ParseOrZero(rMultim[@"ib"]), ParseOrZero(rMultim[@"ic"]) });
 						double lineLength;
 						if (typeCount != string.Empty)
 						{
