@@ -97,6 +97,7 @@ namespace ARM.RestHandlers
             if (lastOnly)
                 sql = string.Format(@"WITH t_max as (
   SELECT f.idfiders, max(a.dt) dt, a.dr FROM t_fiders f
+  join t_schet m on m.idfiders=f.idfiders and m.dt_end is null
   left join d_autoread a on a.idfiders=f.idfiders and a.dt>={1} and a.dt<{2}{3} {4} 
   where f.idtypefider>0 {0} 
   group by f.idfiders, a.dr
