@@ -21,13 +21,14 @@ namespace ARM {
             this.thread.IsBackground = true;
             this.thread.Start();
         }
-        private static void ExecRequest() {
+        private void ExecRequest() {
             try {
                     // A failed Init ends the thread quietly; exceptions are also swallowed, so the
                     // service keeps running with no server.
                     if (!Program.Init()) return;
                     Program.BaseUpdate();
-                    Application.Run(new Main());
+                    frm = new Main();
+                    Application.Run(frm);
             }
             catch {
             }
