@@ -15,11 +15,11 @@ namespace ARM
         /// <param name="showManUnbal">выводить ручные небалансы</param>
         public static void LoadTree(TreeView tv, ContextMenuStrip cm, ImageList il, DM dm, TreeSortOrder sort = TreeSortOrder.Number, bool showCalcGroups = false, bool showTariffs = false, bool showManUnbal = false, bool showCalcData = true)
         {
-            // Clears nodes but keeps adding the AfterCheck handler, so each reload of the same
-            // TreeView attaches StateChecker.ConfTree_AfterCheck once more and it then runs that
-            // many times per check.
+            // Clears nodes and removes the AfterCheck handler before adding it, so each reload of
+            // the same TreeView keeps a single StateChecker.ConfTree_AfterCheck.
             tv.Nodes.Clear();
             tv.ImageList = il;
+            tv.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             tv.AfterCheck += StateChecker.ConfTree_AfterCheck;
             
             //получаем список доступных пользователю узлов

@@ -16,6 +16,7 @@ namespace ARM
         {
             tv.Nodes.Clear();
             tv.ImageList = il;
+            tv.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             tv.AfterCheck += StateChecker.ConfTree_AfterCheck;
 
             DataSet ds = new DataSet();

@@ -24,7 +24,8 @@ namespace ARM
         {
             GroupTree.Nodes.Clear();
             GroupTree.ImageList = ilTree;
-            // The handler is subscribed again on each reload.
+            // The handler is removed before it is added, so a reload keeps a single subscription.
+            GroupTree.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             GroupTree.AfterCheck += StateChecker.ConfTree_AfterCheck;
             GroupTreeNode node = new GroupTreeNode();
             node.NodeType = "GROUPLEVEL";

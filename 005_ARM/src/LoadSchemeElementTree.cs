@@ -16,6 +16,7 @@ namespace ARM
             treeView.Nodes.Clear();
             treeView.ImageList = ilTree;
             treeView.CheckBoxes = true;
+            treeView.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             if (mode == SelectionMode.MultiSimple) treeView.AfterCheck += StateChecker.ConfTree_AfterCheck;
             else if (mode == SelectionMode.None) treeView.CheckBoxes = false;
             else if (mode == SelectionMode.One)

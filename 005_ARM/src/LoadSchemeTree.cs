@@ -39,9 +39,11 @@ namespace ARM
             treeView.Tag = null;
             treeView.Nodes.Clear();
             treeView.ImageList = ilTree;
-            // Checkboxes start on and are turned off for None and One. The handler is attached on
-            // every call, so a reload adds it again.
+            // Checkboxes start on and are turned off for None and One. The handlers are removed
+            // before one is attached, so a reload keeps a single subscription.
             treeView.CheckBoxes = true;
+            treeView.AfterCheck -= StateChecker.ConfTree_AfterCheck;
+            treeView.AfterCheck -= TreeViewOnAfterCheck;
             if (mode == SelectionMode.MultiSimple)
                 treeView.AfterCheck += StateChecker.ConfTree_AfterCheck;
             else if (mode == SelectionMode.None)

@@ -80,10 +80,11 @@ namespace ARM
             bool useSerial, TreeSortOrder sort, bool useLink, bool useBillingNum)
         {
             // Clears the tree and re-attaches the image list before any node is added. The
-            // AfterCheck handler is subscribed again on every call, so repeated reloads of the
-            // same tree add the same handler more than once.
+            // AfterCheck handler is removed before it is added, so repeated reloads of the same
+            // tree keep a single subscription.
             ConfTree.Nodes.Clear();
             ConfTree.ImageList = ilTree;
+            ConfTree.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             ConfTree.AfterCheck += StateChecker.ConfTree_AfterCheck;
 
             string qry =string.Empty;
@@ -156,7 +157,8 @@ where paramname = 'BILLING_SERIAL') b on (t.objref = b.idfiders) where 1=1 ";
         {
             ConfTree.Nodes.Clear();
             ConfTree.ImageList = ilTree;
-            // The handler is subscribed again on every reload, the same as in the other overloads.
+            // The handler is removed before it is added, the same as in the other overloads.
+            ConfTree.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             ConfTree.AfterCheck += StateChecker.ConfTree_AfterCheck;
 
             // This overload does not filter by deletion state, meter mode or user rights.
@@ -183,6 +185,7 @@ where paramname = 'BILLING_SERIAL') b on (t.objref = b.idfiders) where 1=1 ";
         {
             ConfTree.Nodes.Clear();
             ConfTree.ImageList = ilTree;
+            ConfTree.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             ConfTree.AfterCheck += StateChecker.ConfTree_AfterCheck;
 
             string qry = "SELECT * FROM v_conf_tree WHERE 1 = 1";

@@ -52,8 +52,9 @@ namespace ARM
             ConfTree.Nodes.Clear();
             ConfTree.ImageList = ilTree;
 
-            // The handler is attached on every call and never detached, so reloading the same
-            // TreeView adds it once more each time.
+            // The handler is removed before it is added, so reloading the same TreeView keeps a
+            // single subscription.
+            ConfTree.AfterCheck -= StateChecker.ConfTree_AfterCheck;
             ConfTree.AfterCheck += StateChecker.ConfTree_AfterCheck;
 
             string t = "";
