@@ -242,6 +242,11 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
                 Config.Reload();
                 Assert.Equal(newPort, Config.Instance.PortAPI);
                 Assert.True(Config.Instance.AutoStart);
+                // a port that is not a number is reported and leaves the saved one
+                Field<Control>("txtPort").Text = "abc";
+                Field<Button>("btnSave").PerformClick();
+                Config.Reload();
+                Assert.Equal(newPort, Config.Instance.PortAPI);
             }
             finally
             {
@@ -278,6 +283,9 @@ INSERT INTO t_reqtree (idnode, typenode, namenode, objref, parentref) VALUES (97
             Assert.Equal(1176.0, (double)Rows(t, "tblResult").Single(r => ((DateTime)r["dts"]).Day == 10)["real_val"]);
             Call("GET", "/api/v1/zones", out t, Token());
             Assert.Contains(Rows(t, "tblSeasonW"), r => (int)r["idstree"] == -1);
+            // zones with the calculation day: the profile and the parameter table both hold idfiders
+            Assert.Equal(HttpStatusCode.OK, Call("GET", "/api/v1/zonesconsumption?isdt=true&pcons=0&istech=false&iscalcdate=true&iswithloss=true&iswithoutloss=false" +
+                "&time=00:00&fiders=9701&dtbeg=10.03.2024&dtend=11.03.2024&dr=1&zcons=-1&ismw=false", out t, Token()));
         }
 
         [Fact]
