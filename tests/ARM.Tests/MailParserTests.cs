@@ -159,10 +159,12 @@ insert into t_schet (idschet, idfiders, serial, idtypeschet, idgrcom, dt_start) 
         public void MoldovaRB_ReadingsGiveTheDailyReadingAndTheProfile()
         {
             MailTaskRecord task = Task(9601, 6, "I", null);
-            Assert.True(MailProgram.ReadFile(task, File1251("RB2024-03-01-00-00.txt", "96010001|A|B|1|8|x|y|100.5", "96010001|A|B|31|0|x|y|5")));
-            Assert.True(MailProgram.ReadFile(task, File1251("RB2024-03-01-00-15.txt", "96010001|A|B|1|8|x|y|102.75")));
+            // two meters, and a line that cannot be read between them
+            Assert.True(MailProgram.ReadFile(task, File1251("RB2024-03-01-00-00.txt", "96010001|A|B|1|8|x|y|100.5", "96010001|A|B|31|0|x|y|5", "junk", "96020002|A|B|1|8|x|y|200")));
+            Assert.True(MailProgram.ReadFile(task, File1251("RB2024-03-01-00-15.txt", "96010001|A|B|1|8|x|y|102.75", "96020002|A|B|1|8|x|y|202")));
             Assert.Equal(100.5, Convert.ToDouble(Scalar("select zn1 from d_autoread where idfiders = 9601 and dr = 1 and dt = '2024-03-01'")));
             Assert.Equal(2.25, Convert.ToDouble(Scalar("select val from d_gr30 where idfiders = 9601 and dr = 1 and dt = '2024-03-01'")));
+            Assert.Equal(2.0, Convert.ToDouble(Scalar("select val from d_gr30 where idfiders = 9602 and dr = 1 and dt = '2024-03-01'")));
             Assert.Equal(5.0, Convert.ToDouble(Scalar("select val from d_quality where idfiders = 9601 and idparam = 8")));
         }
 
