@@ -136,7 +136,8 @@ insert into t_schet (idschet, idfiders, serial, idtypeschet, idgrcom, dt_start) 
         [Fact]
         public void Maket30900_IsStoredBySupplierCodeAndWrittenBackEqual()
         {
-            Func<int, double> a = h => 2 + h * 0.5, b = h => 3;
+            // b's hours add up to their sum only with rounding
+            Func<int, double> a = h => 2 + h * 0.5, b = h => 0.1;
             string h25 = "0,000000";
             string[] maket =
             {
@@ -149,7 +150,7 @@ insert into t_schet (idschet, idfiders, serial, idtypeschet, idgrcom, dt_start) 
             };
             MailTaskRecord import = Task(9601, 2, "I", null, 9601, 1, "SUPA", 9602, 1, "SUPB");
             Assert.True(MailProgram.ReadFile(import, File1251("in.900", maket)));
-            Assert.Equal(3.0 / 2, Convert.ToDouble(Scalar("select val from d_gr30 where idfiders = 9602 and dt = '2024-03-01 23:30'")));
+            Assert.Equal(0.1 / 2, Convert.ToDouble(Scalar("select val from d_gr30 where idfiders = 9602 and dt = '2024-03-01 23:30'")));
 
             MailTaskRecord export = Task(9602, 2, "O", null, 9601, 1, "SUPA", 9602, 1, "SUPB");
             Assert.Equal(maket, File.ReadAllLines(MailProgram.WriteMaket(export, Day, dir), Encoding.GetEncoding(1251)));
