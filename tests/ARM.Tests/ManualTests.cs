@@ -107,14 +107,17 @@ namespace ARM.Tests
             typeof(MainW).Assembly.GetType("ARM.Program").GetField("Logger").SetValue(null, new ecLogger(Path.GetTempPath(), "manual-test.log", MsgType.MSG));
             var fiders = new List<FiderInfo> { new FiderInfo { FiderId = 9401, FindValue = "CALC", FiderDr = 1, IsCalcData = true },
                 new FiderInfo { FiderId = 9402, FindValue = "CALC", FiderDr = 2, IsCalcData = true } };
-            var vals = new List<ImportVal> { new ImportVal { FindValue = "CALC", Dr = 2, DtBegin = day, DtEnd = day, Val = 12 } };
+            // two days for the same point: each day's profile is rebuilt
+            var vals = new List<ImportVal> { new ImportVal { FindValue = "CALC", Dr = 2, DtBegin = day, DtEnd = day, Val = 12 },
+                new ImportVal { FindValue = "CALC", Dr = 2, DtBegin = day.AddDays(1), DtEnd = day.AddDays(1), Val = 7 } };
             using (var w = new MainW())
             {
                 typeof(MainW).GetField("dm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(w, dm);
-                Assert.Empty((List<string>)Call(w, "ImportConsumption", vals, 0, 1, fiders, 0, "-1", 0));
+                Assert.Empty((List<string>)Call(w, "ImportConsumption", vals, 0, 2, fiders, 0, "-1", 0));
             }
             Assert.Equal(0L, Value("select count(*) from d_gr where idfiders=9401"));
-            Assert.Equal(12.0, Convert.ToDouble(Value("select sum(val) from d_gr30 where idfiders=9402 and dr=2")), 6);
+            Assert.Equal(12.0, Convert.ToDouble(Value($"select sum(val) from d_gr30 where idfiders=9402 and dr=2 and dt<'{day.AddDays(1):yyyy-MM-dd}'")), 6);
+            Assert.Equal(7.0, Convert.ToDouble(Value($"select sum(val) from d_gr30 where idfiders=9402 and dr=2 and dt>='{day.AddDays(1):yyyy-MM-dd}'")), 6);
         }
 
         [Fact]
