@@ -133,6 +133,12 @@ namespace ARM.Tests
                 Assert.Equal(2, dm.GetNumber("select count(*) from d_gr"));
                 Assert.Equal(2, dm.GetNumber("select count(*) from pg_inherits where inhparent = 'd_gr'::regclass"));
                 Assert.Equal(new DateTime(2024, 1, 1).ToString(MainVar.cDT), MainVar.GetLastArcDate(dm));
+                // a second check finds the archive: it is not offered for creation again
+                string conStr = MainVar.ConStr;
+                Call(f, "btCheckConnect_Click", null, EventArgs.Empty);
+                Assert.True(MainVar.ExistsArcBase);
+                Assert.False(Get<Control>(f, "panCreateUpdate").Enabled);
+                Assert.Equal(conStr, MainVar.ConStr);
             }
         }
 
