@@ -188,7 +188,12 @@ insert into t_schet (idschet, idfiders, serial, idtypeschet, idgrcom, dt_start) 
                 ws.Cells[9, 3].Value = "Віддача";
                 p.SaveAs(new FileInfo(path));
             }
-            Assert.True(MailProgram.ReadFile(Task(9601, 5, "I", null), path));
+            // on a machine whose numbers are written with a decimal comma
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            Thread.CurrentThread.CurrentCulture = comma;
+            try { Assert.True(MailProgram.ReadFile(Task(9601, 5, "I", null), path)); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
             Assert.Equal(48L, Scalar("select count(*) from d_gr30 where idfiders = 9603"));
             Assert.Equal((4.0 + 5) / 2, Convert.ToDouble(Scalar("select val from d_gr30 where idfiders = 9603 and dr = 1 and dt = '2024-03-01 05:30'")));
         }
