@@ -311,9 +311,9 @@ namespace ARM
             // Under a calculated-data folder, subfolders come before the other children. At the
             // root it is the other way round: calculated-data folders go after everything else.
             if (typeDenom == "CDDIR" || typeDenom == "CDDIRGROUP")
-                rowsCur = rowsCur.Where(r => cp(r)).Concat(rowsCur.Where(r => !cp(r)));
+                rowsCur = rowsCur.Where(r => IsCalcDataDir(r)).Concat(rowsCur.Where(r => !IsCalcDataDir(r)));
             else if (parentRef == 0) // для корня нужна сортировка
-                rowsCur = rowsCur.Where(r => !cp(r)).Concat(rowsCur.Where(r => cp(r)));
+                rowsCur = rowsCur.Where(r => !IsCalcDataDir(r)).Concat(rowsCur.Where(r => IsCalcDataDir(r)));
 
             foreach (DataRow rowCur in rowsCur)
             {
@@ -585,7 +585,7 @@ namespace ARM
         /// <summary>
         /// True for calculated-data folder rows, which the ordering above moves as a group.
         /// </summary>
-        internal static bool cp(DataRow r)
+        internal static bool IsCalcDataDir(DataRow r)
         {
             return new[] {"CDDIR", "CDDIRGROUP"}.Contains(r["typedenom"].ToString());
         }

@@ -252,12 +252,12 @@ where paramname = 'BILLING_SERIAL') b on (t.objref = b.idfiders) where 1=1 ";
 	        if (parentType == "CDDIR" || parentType == "CDDIRGROUP")
 	        {
 				//ставим вычисляемые объекты учета вначале
-		        query = query.Where(r => ck(r)).Concat(query.Where(r => !ck(r)));
+		        query = query.Where(r => IsCalcDataDir(r)).Concat(query.Where(r => !IsCalcDataDir(r)));
 	        }
 	        else if (parentId == 0)
 	        {
 				//ставим вычисляемые объекты учета в конце
-		        query = query.Where(r => !ck(r)).Concat(query.Where(r => ck(r)));
+		        query = query.Where(r => !IsCalcDataDir(r)).Concat(query.Where(r => IsCalcDataDir(r)));
 	        }
 	        
 
@@ -681,7 +681,7 @@ where paramname = 'BILLING_SERIAL') b on (t.objref = b.idfiders) where 1=1 ";
        /// Matches the typedenom column name case-insensitively, because DataRow column lookup
        /// ignores case.
        /// </summary>
-       internal static bool ck(DataRow r) => new[] { "CDDIR", "CDDIRGROUP" }.Contains(r["typedenom"].ToString());
+       internal static bool IsCalcDataDir(DataRow r) => new[] { "CDDIR", "CDDIRGROUP" }.Contains(r["typedenom"].ToString());
         #endregion
     }
 }

@@ -205,11 +205,11 @@ namespace ARM
             IEnumerable<DataRow> rows = ds.Tables["v_Conf_Tree"].Select("parentref = " + parentCode, sortStr);
             if (typeDenom =="CDDIR" || typeDenom == "CDDIRGROUP")
             {
-                rows = rows.Where(r => cr(r)).Concat(rows.Where(r => !cr(r)));
+                rows = rows.Where(r => IsCalcDataDir(r)).Concat(rows.Where(r => !IsCalcDataDir(r)));
             }
             else if (parentCode==0)
             {
-                rows = rows.Where(r => !cr(r)).Concat(rows.Where(r => cr(r)));
+                rows = rows.Where(r => !IsCalcDataDir(r)).Concat(rows.Where(r => IsCalcDataDir(r)));
             }
             foreach (DataRow row in rows)
             {
@@ -930,6 +930,6 @@ namespace ARM
             }
         }
 
-        internal static bool cr(DataRow r) => new[] { "CDDIR", "CDDIRGROUP" }.Contains(r["typedenom"].ToString());
+        internal static bool IsCalcDataDir(DataRow r) => new[] { "CDDIR", "CDDIRGROUP" }.Contains(r["typedenom"].ToString());
     }
 }
