@@ -359,12 +359,12 @@ namespace ARM
             if (stype == "MUDIR")
                 return null;
 
-            string ssogl = row["NodeName"].ToString();
+            string stext = row["NodeName"].ToString();
 
             string sserial = row["Serial"].ToString();
             string sserial2 = param.useBillingNum ? row["serial2"].ToString() : row["Serial"].ToString();
             string seiccode = row["eiccode"].ToString();
-            string sserviply = "";
+            string ssuffix = "";
 
             sserial = (string.IsNullOrEmpty(sserial)) ? "-" : sserial;
             seiccode = (string.IsNullOrEmpty(seiccode)) ? "-" : seiccode;
@@ -376,7 +376,7 @@ namespace ARM
                 {
                     // Serial and EIC can be shown together, alone, or not at all. For example,
                     // serial 123 and EIC X give "(123, X)".
-                    sserviply = (param.useSerial && param.useEIC) ? string.Format("({0}, {1})", sserial, seiccode) : //возможны 4 вместе
+                    ssuffix = (param.useSerial && param.useEIC) ? string.Format("({0}, {1})", sserial, seiccode) : //возможны 4 вместе
                         param.useSerial ? string.Format("({0})", sserial) :
                         param.useEIC ? string.Format("({0})", seiccode) : "";
                 }
@@ -385,17 +385,17 @@ namespace ARM
                     // With billing numbers on, the serial column shows the billing serial, or the
                     // meter serial when there is none. The first two branches are taken whenever
                     // billing is on, so the EIC-only branch cannot be reached here.
-                    sserviply = !(!param.useSerial && !param.useBillingNum) && param.useEIC ? string.Format("({0}, {1})", sserial2, seiccode) : //возможны 3 вместе
+                    ssuffix = !(!param.useSerial && !param.useBillingNum) && param.useEIC ? string.Format("({0}, {1})", sserial2, seiccode) : //возможны 3 вместе
                         !(!param.useSerial && !param.useBillingNum) ? string.Format("({0})", sserial2) :
                         param.useEIC ? string.Format("({0})", seiccode) : "";
                 }
             }
             if (stype == "CALCDATA")
             {
-                sserviply = (param.useEIC) ? " (" + seiccode + ")" : ""; //возможны 2 вместе
+                ssuffix = (param.useEIC) ? " (" + seiccode + ")" : ""; //возможны 2 вместе
             }
 
-            ssogl = ssogl + sserviply;
+            stext = stext + ssuffix;
 
             string sname = row["NameTypeSchet"].ToString();
 
@@ -415,7 +415,7 @@ namespace ARM
             ViewTreeNode node = new ViewTreeNode()
             {
                 Name = snode,
-                Text = ssogl,
+                Text = stext,
                 IdReal = iref,
                 TypeDenom = stype,
                 EType = ietype,
