@@ -517,7 +517,7 @@ namespace ARM
             DbConnection roleConn = null;
             try
             {
-                if (MainVar.Logger!=null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                if (MainVar.Logger!=null && (bool)MainVar.GetConfigValue("UseDebug", false))
                     MainVar.Logger.ToLog("Спроба авторизації через LDAP", MsgType.TRACE);
                 roleConn = GetDBConnect(cEcrole, cEcPwd, srv, dbn);
                 try
@@ -544,7 +544,7 @@ namespace ARM
                 if (!useWindowsAuth)
                 {
                     //авторизация в AD
-                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                         MainVar.Logger.ToLog("Авторизація через сервер LDAP", MsgType.TRACE);
 
                     res = ConnectAD(ldapGroupByEC);
@@ -557,7 +557,7 @@ namespace ARM
                     string winUser = WindowsIdentity.GetCurrent().Name;
                     int a = winUser.LastIndexOf('\\');
                     if (a > 0) MainVar.UserInfo.userName = winUser.Substring(a + 1); else MainVar.UserInfo.userName = winUser;
-                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                         MainVar.Logger.ToLog("Використовується вхід від імені користувача Windows(" + MainVar.UserInfo.userName + ")", MsgType.TRACE);
 
                     if (!int.TryParse(ldapGroupByEC, out int grDef))
@@ -594,7 +594,7 @@ namespace ARM
                 int grp = MainVar.UserInfo.userGroup;
                 if (dr.Read())
                 {
-                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                         MainVar.Logger.ToLog("Користувача знайдено в системі", MsgType.TRACE);
                     MainVar.UserInfo.userId = int.Parse(dr["id"].ToString());
                     fio = dr["fio"].ToString();
@@ -621,7 +621,7 @@ namespace ARM
                     //Создание пользователя
                     try
                     {
-                        if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                        if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                             MainVar.Logger.ToLog("Створення нового користувача '" + MainVar.UserInfo.userName + "'", MsgType.TRACE);
 
                         localConn = GetDBConnect(MainVar.UserInfo.userDbUn, Cryptor_AES.Dec(MainVar.UserInfo.userDbPwd, false).Trim(), srv, dbn);
@@ -911,7 +911,7 @@ namespace ARM
             }
             catch (Exception ex)
             {
-                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                     MainVar.Logger.ToLog("Помилка збереження файлу Schemas", MsgType.TRACE);
                 string errSt;
                 if (ex.Message.Contains("Access"))
@@ -944,7 +944,7 @@ namespace ARM
 
         private void Init()
         {
-            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                 MainVar.Logger.ToLog("Ініціалізація форми пароля", MsgType.TRACE);
 
             if (edUser.Text == "")
@@ -971,7 +971,7 @@ namespace ARM
 
             if (!isAutoLogin)
             {
-                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                     MainVar.Logger.ToLog("Робота з файлами Schemas", MsgType.TRACE);
                 dsSchemas = new DataSet();
                 dsSchemas.Tables.Add("Schemas");
@@ -988,7 +988,7 @@ namespace ARM
                     string SchemaFile = SchemaPath + "Schemas.xml";
                     if (!File.Exists(SchemaFile))
                     {
-                        if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                        if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                             MainVar.Logger.ToLog("Файл Schemas не знайдено, створення нового", MsgType.TRACE);
                         dsSchemas.Tables["Schemas"].WriteXml(SchemaFile);
                     }
@@ -996,13 +996,13 @@ namespace ARM
                     {
                         try
                         {
-                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                                 MainVar.Logger.ToLog("Вичитка файлу Schemas", MsgType.TRACE);
                             dsSchemas.ReadXml(SchemaFile);
                         }
                         catch
                         {
-                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                                 MainVar.Logger.ToLog("Створення файлу Schemas після помилки вичитки", MsgType.TRACE);
                             dsSchemas.Tables["Schemas"].WriteXml(SchemaFile);
                         }
@@ -1010,7 +1010,7 @@ namespace ARM
                 }
                 catch (Exception ex)
                 {
-                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                    if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                         MainVar.Logger.ToLog("Помилка читання/створення файлу Schemas", MsgType.TRACE);
                     string errSt;
                     if (ex.Message.Contains("Access"))
@@ -1019,7 +1019,7 @@ namespace ARM
 
                     Err.ShowError(ARM.Properties.CommonResource.cError, errSt, ex.Message);
                 }
-                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                     MainVar.Logger.ToLog("Додаємо в Schemas схему з конфігу", MsgType.TRACE);
 
                 cbSchema.TextChanged -= new System.EventHandler(cbSchema_TextChanged);
@@ -1037,7 +1037,7 @@ namespace ARM
                         this.Text = ARM.Properties.CommonResource.cUserIdent + " - " + firm;
                 }
                 cbSchema.TextChanged += new System.EventHandler(cbSchema_TextChanged);
-                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                     MainVar.Logger.ToLog("Кінець обробки файлів Schemas", MsgType.TRACE);
             }
 
@@ -1050,7 +1050,7 @@ namespace ARM
                     {
                         try
                         {
-                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                                 MainVar.Logger.ToLog("Початкове підключення до бази для вичитки параметрів: " + edServ.Text + " - " + edDBName.Text, MsgType.TRACE);
                             conn.Open();
                             DbCommand cmd = conn.CreateCommand();
@@ -1060,7 +1060,7 @@ namespace ARM
                             useLDAP = ((sLdap == "1" || sLdap == "2") && !Config.Instance.dntUseLDAP);
                             useWindowsAuthentification = useLDAP && (sLdap == "2");
                             cbUseLDAP.Checked = cbUseLDAP.Visible = useLDAP && !Config.Instance.dntUseLDAP;
-                            if (useLDAP && MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                            if (useLDAP && MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                                 MainVar.Logger.ToLog("Виявлено ознаку підключення по LDAP: " + sLdap, MsgType.TRACE);
 
                             cmd.CommandText = "select val from t_sysparam where paramname='DNT_SAVE_PASSW'";
@@ -1083,7 +1083,7 @@ namespace ARM
                         }
                         catch (Exception e)
                         {
-                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", (object)false))
+                            if (MainVar.Logger != null && (bool)MainVar.GetConfigValue("UseDebug", false))
                                 MainVar.Logger.ToLog("Невдале підключення до БД: " + e, MsgType.TRACE);
                         }
                         finally
