@@ -68,7 +68,7 @@ namespace ARM.RestHandlers
                                     new[] { Common.ElemType.AutoreadZn1, Common.ElemType.AutoreadZn2, Common.ElemType.AutoreadZn3, Common.ElemType.AutoreadZn4 }.Contains(d.Type) && (!d.Val.DataPresent || d.Val.Val < 0));
             }
 
-            // [ #6872 ] Добавить в техрежиме возможность исключить пустые каналы по определенному параметру
+            // Добавить в техрежиме возможность исключить пустые каналы по определенному параметру
             // suppressemptyrows="1". В тегах Node_Param, если для такой строки в d_calcvalues нет записи с значением, отличным от NULL для дат начала и дат конца, то эти теги удаляются из запроса
             wp.SelectMany(w => w.ArgList)
               .Where(t => t.Key == "Node_Param" && t.Options?.Get("suppressemptyrows", false) == true)
