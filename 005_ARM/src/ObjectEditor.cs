@@ -64,9 +64,9 @@ namespace ARM
             {
                 // An existing object is read from the database into a temporary .scObj file. It is
                 // then opened through the same loader used for files.
-                string selectqq = "select img from sc_ElementImage where idImage=" + idIm.ToString();
+                string selectSql = "select img from sc_ElementImage where idImage=" + idIm.ToString();
                 string dloc = string.Format("{0}\\{1}.{2}", Config.Instance.TmpDir, "tmpobj", "scObj");
-                int ret = MainVar.localDM.Blob2Image(dloc, selectqq, false);
+                int ret = MainVar.localDM.Blob2Image(dloc, selectSql, false);
 
                 // Only a zero return from Blob2Image is treated as success. Any other value leaves
                 // the editor with the empty object created above.
@@ -542,8 +542,8 @@ namespace ARM
                 if (saveObj(dloc))
                 {
                     // The {0} placeholder is left in the query for Img2Blob to fill.
-                    string insertqqq = "update sc_ElementImage set img={0} where idImage=" + idIm.ToString();
-                    MainVar.localDM.Img2Blob(dloc, insertqqq);
+                    string updateSql = "update sc_ElementImage set img={0} where idImage=" + idIm.ToString();
+                    MainVar.localDM.Img2Blob(dloc, updateSql);
                 }
             }
             else
