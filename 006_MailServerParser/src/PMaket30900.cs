@@ -303,7 +303,7 @@ namespace MailServer.Parser
             {
                 DoDeParsingCommon(fidersList, date, newFile, true, true, Task.ObjectId, Task.TransportId);
             }
-            outDataResult.DataArchiveRequest = Program.dbManager.setArchivDataGPRequest(fidersList, Task, 25);
+            outDataResult.DataArchiveRequest = Program.dbManager.setArchivDataGPRequest(fidersList, Task, UPPD_ARC_STAGE.DATA_SENDING);
             return outDataResult;
         }
 
