@@ -16,7 +16,7 @@ namespace ARM.RestHandlers
         if (userInfo.Token.Equals(token))
           return userInfo;
       }
-      return (UserInfo) null;
+      return null;
     }
 
     public static UserInfo GetUser(string user, string pass)
@@ -58,8 +58,8 @@ namespace ARM.RestHandlers
       out UserInfo uinfo,
       out string err)
     {
-      uinfo = (UserInfo) null;
-      err = (string) null;
+      uinfo = null;
+      err = null;
       if (server.ToLower() == "localhost" && System.Net.Sockets.Socket.OSSupportsIPv6)
         server = "127.0.0.1";
       UserInfo userInfo = RequestLogin.GetUser(user, password);
@@ -77,7 +77,7 @@ namespace ARM.RestHandlers
       string Text = "Authorization attempt, user: {0}; {2} Result: {1} {3}";
       RequestLogin.CheckResult = RequestLogin.CheckUser(user, password, server, Config.Instance.DataBase, userInfo, dm);
       bool Ok = RequestLogin.CheckResult == 0 || RequestLogin.CheckResult > 5;
-      ApiLog.ToLog(userInfo, (MainVar.DbLogMessageType) (Ok ? 1100004 : 1100005), Text, (object) user, (object) RequestLogin.CheckResult, Ok ? (object) "OK" : (object) "Failed", (object) RequestLogin.getCheckResultDescr(RequestLogin.CheckResult));
+      ApiLog.ToLog(userInfo, (MainVar.DbLogMessageType) (Ok ? 1100004 : 1100005), Text, user, RequestLogin.CheckResult, Ok ? "OK" : "Failed", RequestLogin.getCheckResultDescr(RequestLogin.CheckResult));
       if (Ok)
         uinfo = userInfo;
       else
@@ -93,7 +93,7 @@ namespace ARM.RestHandlers
         server = "127.0.0.1";
       RequestLogin.CheckResult = RequestLogin.CheckUser(user, pass, server, dbName, user1, dm);
       string checkResultDescr = RequestLogin.getCheckResultDescr(RequestLogin.CheckResult);
-      Program.Logger.ToLog(true, "Authorization attempt, user: {0}; result: {1}; {2}", (object) user, (object) RequestLogin.CheckResult, (object) (checkResultDescr ?? "OK"));
+      Program.Logger.ToLog(true, "Authorization attempt, user: {0}; result: {1}; {2}", user, RequestLogin.CheckResult, checkResultDescr ?? "OK");
       return string.IsNullOrEmpty(checkResultDescr) ? JsonReply.GetSuccessReplyToken(user1.Token) : JsonReply.GetUnauthorizedError("/api/login", checkResultDescr);
     }
 
@@ -114,7 +114,7 @@ namespace ARM.RestHandlers
         case 5:
           return "User is denied access to API client";
         default:
-          return (string) null;
+          return null;
       }
     }
 
@@ -124,7 +124,7 @@ namespace ARM.RestHandlers
       try
       {
         string safeUn = (un ?? string.Empty).Replace("'", "''");
-        DataTable dataTable = dm.ExecQryNE("select * from web_Users where un='{0}'", (object) safeUn);
+        DataTable dataTable = dm.ExecQryNE("select * from web_Users where un='{0}'", safeUn);
         if (dataTable.Rows.Count != 1)
         {
           RequestLogin.SUserInfoDict.Remove(user);

@@ -32,7 +32,7 @@ namespace ARM.RestHandlers
         if (length > 0)
           pathAndQuery = pathAndQuery.Substring(0, length);
       }
-      ApiLog.ToLog(userInfo, string.Format("Starting query: [{0}] {1}", (object) httpMethod, (object) pathAndQuery), MsgType.MSG);
+      ApiLog.ToLog(userInfo, string.Format("Starting query: [{0}] {1}", httpMethod, pathAndQuery), MsgType.MSG);
       try
       {
         switch (httpMethod)
@@ -52,7 +52,7 @@ namespace ARM.RestHandlers
       }
       finally
       {
-        JsonReply.Response = (HttpListenerResponse) null;
+        JsonReply.Response = null;
       }
     }
   }

@@ -13,7 +13,7 @@ namespace ARM.RestHandlers
     {
       IntPtr winPtr = RestHelper.Logger.WinPtr;
       RestHelper.Logger.WinPtr = IntPtr.Zero;
-      RestHelper.Logger.ToLog(string.Format("Error {0} in{1} {2}{1} Data: {3}{1} Messege: {4}{1}", (object) ex.InnerException, (object) Environment.NewLine, (object) ex.StackTrace, ex.Data, (object) ex.Message));
+      RestHelper.Logger.ToLog(string.Format("Error {0} in{1} {2}{1} Data: {3}{1} Messege: {4}{1}", ex.InnerException, Environment.NewLine, ex.StackTrace, ex.Data, ex.Message));
       RestHelper.Logger.WinPtr = winPtr;
     }
 
