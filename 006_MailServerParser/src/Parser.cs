@@ -478,9 +478,9 @@ namespace MailServer.Parser
 
                         len++;
                         // At most 24 hourly values are written. When the daylight-saving check
-                        // returns 0, the limit is 25.
+                        // gives SummerToWinter, the limit is 25.
                         int Hour = 23;
-                        if (((int)ARM.UI.DayLightSavingTime.GetDayLightSavingTime(date, Config.Instance.IsUseDaylightSavingTime) == 0))
+                        if ((ARM.UI.DayLightSavingTime.GetDayLightSavingTime(date, Config.Instance.IsUseDaylightSavingTime) == ARM.UI.EDayLightSavingType.SummerToWinter))
                         {
                             Hour++;
                         }
