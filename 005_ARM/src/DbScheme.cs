@@ -111,7 +111,7 @@ namespace ARM
 
         /// <summary>Прочитать таблицу схем</summary>
         /// <param name="dm">Класс доступа к базе (провайдер)</param>
-        /// <param name="allowed">Список идентификаторов разрешённых схем через ';'</param>
+        /// <param name="allowed">Список идентификаторов разрешённых схем через ','</param>
         /// <returns>Таблицу с результатом запроса</returns>
         public static DataTable GetTable(DM dm, string allowed)
         {
