@@ -272,12 +272,10 @@ namespace ARM
 				{
 					Tran.Commit();
 				}
-				catch
+				finally
 				{
 					Tran.Dispose();
-					throw;
 				}
-				Tran.Dispose();
 			}
 		}
 		/// <summary>
