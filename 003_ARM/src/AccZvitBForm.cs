@@ -290,9 +290,8 @@ order by cn.sortnum  ",
                             // A meter installed before the period is clipped to the period start.
                             DT_Start = DT_Start < dtBeg.Value.Date ? dtBeg.Value.Date : DT_Start;
                             // A meter with no end date is treated as running to the end of the
-                            // period. For a one-day period the end moves to the next day so that
-                            // the interval is not empty.
-                            DT_End = DT_End == DateTime.MinValue ? (dtEnd.Value.Date == dtBeg.Value.Date ? dtEnd.Value.Date.AddDays(1) : dtEnd.Value.Date) : DT_End;
+                            // period, that is to the start of the day after it.
+                            DT_End = DT_End == DateTime.MinValue ? dtEnd.Value.Date.AddDays(1) : DT_End;
                             dict[ID] = new List<DateTime> { DT_Start, DT_End };
                            
                         }
@@ -327,7 +326,7 @@ and dr = {1} order by dt desc limit 1";
                             // Rows whose meter is not in dict keep the readings from fiderQry, but
                             // their consumption is still computed from bval and eval, which stay
                             // 0.
-                            if (dict.ContainsKey(int.Parse(thisFider["idschet"].ToString())))
+                            if (!thisFider.IsNull("idschet") && dict.ContainsKey(int.Parse(thisFider["idschet"].ToString())))
                             {
                                 string localStartDate = MainVar.DateToDateFormat(dtBeg.Value.Date.AddDays(-1 * dayDeep));
 
@@ -335,18 +334,18 @@ and dr = {1} order by dt desc limit 1";
                                 DateTime dtDayEndIntervalSchet = temp[1];
 
                                 // The meter's end is used as the reading bound only if it is no
-                                // later than the day after the period end. Otherwise the period
-                                // end date is used.
+                                // later than the day after the period end. Otherwise the start of
+                                // the day after the period end is used.
                                 string plusEndDateForSchet = dtDayEndIntervalSchet <= dtEnd.Value.AddDays(1) ?
-                                    MainVar.DateToDateTimeFormat(dtDayEndIntervalSchet) : MainVar.DateToDateTimeFormat(dtEnd.Value.Date);
+                                    MainVar.DateToDateTimeFormat(dtDayEndIntervalSchet) : MainVar.DateToDateTimeFormat(dtEnd.Value.Date.AddDays(1));
 
-                                // Both readings use the same end bound and earliest date; only the
-                                // "<" and "<=" comparison on the bound differs between the two
-                                // queries.
-                                bval = Convert.ToDouble(TreeDM.GetDoubleNE(string.Format(oldReadingEND,
-                                    thisFider["objref"].ToString(), thisFider["dr"].ToString(), plusEndDateForSchet, localStartDate)));
+                                // The start reading is the last one at or before the meter's
+                                // start, the end reading the last one before its end; both are no
+                                // earlier than the same earliest date.
+                                bval = Convert.ToDouble(TreeDM.GetDoubleNE(string.Format(oldReadingSTART,
+                                    thisFider["objref"].ToString(), thisFider["dr"].ToString(), MainVar.DateToDateTimeFormat(temp[0]), localStartDate)));
                                 
-                                eval = Convert.ToDouble(TreeDM.GetDoubleNE(string.Format(oldReadingSTART, thisFider["objref"].ToString(),
+                                eval = Convert.ToDouble(TreeDM.GetDoubleNE(string.Format(oldReadingEND, thisFider["objref"].ToString(),
                                     thisFider["dr"].ToString(), plusEndDateForSchet, localStartDate)));
 
                                 grdZ.Rows[newRow].Cells["col106"].Value = bval.ToString();

@@ -149,11 +149,13 @@ namespace ARM.Tests
             dm.ExecCommand(@"insert into t_conftree (idnode, typedenom, nodename, objref, parentref, etype) values
  (9001, 'BALANCE04', 'Баланс', 0, 0, 1), (9002, 'REM', 'РЕМ', 0, 9001, 1), (9003, 'OBJECT', 'ПС-1', 0, 9002, 1),
  (9004, 'PL', 'РП 0,4', 0, 9003, 1), (9005, 'LINK', 'Л-1', 9101, 9004, 1), (9006, 'SHINA_KTP', 'КТП-1', 0, 9004, 1),
- (9007, 'FIDER', 'КТП-1 ввід', 9102, 9006, 1);
-insert into t_fiders (idfiders, namefider) values (9101, 'Л-1'), (9102, 'КТП-1 ввід');
-insert into t_schet (idschet, idfiders, serial, dt_start) values (9201, 9101, 111, '2020-01-01'), (9202, 9102, 222, '2020-01-01');
+ (9007, 'FIDER', 'КТП-1 ввід', 9102, 9006, 1), (9008, 'PL', 'РП 0,4 №2', 0, 9003, 1), (9009, 'LINK', 'Л-2', 9103, 9008, 1), (9010, 'LINK', 'Л-3', 9104, 9008, 1);
+insert into t_fiders (idfiders, namefider) values (9101, 'Л-1'), (9102, 'КТП-1 ввід'), (9103, 'Л-2'), (9104, 'Л-3');
+insert into t_schet (idschet, idfiders, serial, dt_start, dt_end) values (9201, 9101, 111, '2020-01-01', null), (9202, 9102, 222, '2020-01-01', null),
+ (9203, 9103, 333, '2020-01-01', '2024-01-15 12:00'), (9204, 9103, 444, '2024-01-15 12:00', null);
 insert into d_autoread (idfiders, dt, zn1, dr) values (9101, '2024-01-01', 1000, 1), (9101, '2024-02-01', 1500, 1),
- (9101, '2024-01-01', 50, 2), (9101, '2024-02-01', 80, 2), (9102, '2024-01-01', 100, 1), (9102, '2024-02-01', 500, 1);
+ (9101, '2024-01-01', 50, 2), (9101, '2024-02-01', 80, 2), (9102, '2024-01-01', 100, 1), (9102, '2024-02-01', 500, 1),
+ (9103, '2024-01-01', 1000, 1), (9103, '2024-01-15 11:00', 1200, 1), (9103, '2024-01-15 12:00', 0, 1), (9103, '2024-01-31 12:00', 300, 1);
 insert into t_fidersparam (idfiders, paramname, val) values (9101, 'CALC_DR_IN', '1'), (9101, 'CALC_DR_OUT', '2');
 insert into t_switchktp (idktp, idfider, dt) values (9006, 9101, '2020-01-01');
 insert into sp_typenode (typedenom, idtype, typename, parenttype) values
@@ -164,6 +166,7 @@ insert into sp_typenode (typedenom, idtype, typename, parenttype) values
                 TreeControl tree = Get<TreeControl>(f, "Tree");
                 tree.SelectedNode = tree.Nodes.Find("9005", true).Single();
                 Get<DateTimePicker>(f, "dtBeg").Value = new DateTime(2024, 1, 1);
+                Get<DateTimePicker>(f, "dtEnd").Value = new DateTime(2024, 1, 31);
                 Call(f, "btRefresh_Click", null, EventArgs.Empty);
                 DataGridView grd = Get<DataGridView>(f, "grdZ");
                 DataGridViewRow line = grd.Rows.Cast<DataGridViewRow>().First(r => "Л-1".Equals(r.Cells["col102"].Value));
@@ -171,6 +174,10 @@ insert into sp_typenode (typedenom, idtype, typename, parenttype) values
                 Assert.Equal("70", line.Cells["col112"].Value);
                 Assert.Equal("14", line.Cells["col111"].Value);
                 Assert.Contains(grd.Rows.Cast<DataGridViewRow>(), r => "КТП-1".Equals(r.Cells["col103"].Value) && "400".Equals(r.Cells["col109"].Value));
+                // Л-2's meter was replaced on the 15th at noon (Л-3 beside it has none): each meter
+                // counts from its own start to its own end, the new one to the end of the 31st.
+                Assert.Equal("200", grd.Rows.Cast<DataGridViewRow>().First(r => "333".Equals(r.Cells["col105"].Value)).Cells["col109"].Value);
+                Assert.Equal("300", grd.Rows.Cast<DataGridViewRow>().First(r => "444".Equals(r.Cells["col105"].Value)).Cells["col109"].Value);
                 Assert.True(Get<Control>(f, "btExcel").Enabled);
             }
         }
