@@ -101,7 +101,7 @@ namespace MailServer.Parser
            
             ParamList = new ArrayList();
 
-            // One slot per parameter column; holds values from an off-grid row until the next
+            // One slot per parameter column; sums the values of off-grid rows until the next
             // quarter-hour row absorbs them, then is zeroed.
             double[] uAdd = new double[15];
             // Index of the next quarter-hour slot, 1-based; it only advances on rows whose minute
@@ -127,7 +127,7 @@ namespace MailServer.Parser
                                 double lVal;
                                 if (double.TryParse(obj1.ToString().Trim().ReplaceDecSeparator(String.Empty), out lVal))
                                 {
-                                    uAdd[x-1] = lVal;
+                                    uAdd[x-1] += lVal;
                                 }
                             }
                         }

@@ -212,13 +212,20 @@ insert into t_schet (idschet, idfiders, serial, idtypeschet, idgrcom, dt_start) 
                 for (int c = 0; c < 14; c++) ws.Cells[11, 3 + c].Value = names[c];
                 for (int r = 0; r < 4; r++)
                 {
-                    ws.Cells[13 + r, 2].Value = Day.AddMinutes(15 * r).ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
-                    for (int c = 0; c < 14; c++) ws.Cells[13 + r, 3 + c].Value = c == 4 ? 1000.0 + 100 * r : c == 8 ? 230.0 : 400.0;
+                    ws.Cells[13 + r + (r < 2 ? 0 : 2), 2].Value = Day.AddMinutes(15 * r).ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
+                    for (int c = 0; c < 14; c++) ws.Cells[13 + r + (r < 2 ? 0 : 2), 3 + c].Value = c == 4 ? 1000.0 + 100 * r : c == 8 ? 230.0 : 400.0;
+                }
+                // two rows off the quarter-hour grid, both carried into 00:30
+                for (int r = 0; r < 2; r++)
+                {
+                    ws.Cells[15 + r, 2].Value = Day.AddMinutes(20 + 5 * r).ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
+                    ws.Cells[15 + r, 3].Value = 10.0;
                 }
                 p.SaveAs(new FileInfo(path));
             }
             Assert.True(MailProgram.ReadFile(Task(9601, 7, "I", null), path));
             Assert.Equal(200.0, Convert.ToDouble(Scalar("select val from d_gr30 where idfiders = 9604 and dr = 1 and dt = '2024-03-01 00:00'")));
+            Assert.Equal(205.0, Convert.ToDouble(Scalar("select val from d_gr30 where idfiders = 9604 and dr = 1 and dt = '2024-03-01 00:30'")));
             Assert.Equal(1300.0, Convert.ToDouble(Scalar("select val_pokaz from d_gr where idfiders = 9604 and dr = 1 and dt = '2024-03-01 01:00'")));
             Assert.Equal(230000.0, Convert.ToDouble(Scalar("select val from d_quality where idfiders = 9604 and idparam = 11 and dt = '2024-03-01 00:15'")));
         }
