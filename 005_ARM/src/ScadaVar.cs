@@ -288,6 +288,9 @@ namespace ARM
 
             foreach (Control ctrl in control.Controls)
             {
+                // Children first, while a child without its own font still takes this control's
+                // unscaled one.
+                ScaleFont(ctrl);
                 if (ctrl is ComponentFactory.Krypton.Toolkit.KryptonLabel)
                 {
                     ComponentFactory.Krypton.Toolkit.KryptonLabel lab = ctrl as ComponentFactory.Krypton.Toolkit.KryptonLabel;
@@ -353,10 +356,9 @@ namespace ARM
                 else
                 {
                     // Controls not listed above, including containers, get their plain Font
-                    // scaled; children are handled by the recursive call below.
+                    // scaled; children are handled by the recursive call above.
                     ctrl.Font = new System.Drawing.Font(ctrl.Font.FontFamily.Name, ctrl.Font.Size * fScale);
                 }
-                ScaleFont(ctrl);
             }
         }
 

@@ -101,6 +101,24 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void Scale_GrowsEachFontOnce()
+        {
+            float scale = ScadaVar.FormScale;
+            using (var form = new System.Windows.Forms.Form())
+            {
+                var panel = new System.Windows.Forms.Panel();
+                var label = new System.Windows.Forms.Label(); // takes the panel's font
+                panel.Controls.Add(label);
+                form.Controls.Add(panel);
+                ScadaVar.FormScale = 1.5f;
+                try { ScadaVar.Scale(form); }
+                finally { ScadaVar.FormScale = scale; }
+                Assert.Equal(form.Font.Size * 1.5f, panel.Font.Size, 3);
+                Assert.Equal(form.Font.Size * 1.5f, label.Font.Size, 3);
+            }
+        }
+
+        [Fact]
         public void Login_AcceptsRightPassword_RefusesWrong()
         {
             string srv = TreeDb.Host + ":" + TreeDb.Port;
