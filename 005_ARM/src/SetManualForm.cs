@@ -173,7 +173,7 @@ namespace ARM
                 }
             }
 
-            if (ele.SignType == SignalType.TI)
+            if (ele.SignType == SignalType.TI || (ele.SignType == SignalType.TU && ele.IdTI > 0))
             {
                 double temp;
                 // A comma is accepted as the decimal separator. Text that still does not parse is

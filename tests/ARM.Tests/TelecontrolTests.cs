@@ -84,6 +84,28 @@ namespace ARM.Tests
         }
 
         [Fact]
+        public void TuElementWithItsMeasurement_TakesTheEnteredValue()
+        {
+            Ele tu = Add(rt => sc.s.addTUObject(20, 20, 120, 60, rt, Color.Black, Color.White, 1f, false, null, "TU"), "500");
+            tu.IdTI = 501;
+            sc.DoStart(dm);
+            using (SetManualForm f = new SetManualForm(tu, 1f))
+            {
+                Timer t = new Timer { Interval = 200 };
+                t.Tick += (s, e) =>
+                {
+                    if (!f.Visible) return;
+                    t.Stop();
+                    TreeDb.Get<Control>(f, "tbValue").Text = "7";
+                    TreeDb.Call(f, "btnOk_Click", null, EventArgs.Empty);
+                };
+                t.Start();
+                f.SetManual();
+            }
+            Assert.Equal("7", dm.GetStringNE("select val from sc_valtu where signalref = 500 order by dt desc limit 1", new object[0]));
+        }
+
+        [Fact]
         public void TsElement_ManualValueIsCheckedAgainstTheInterlockRules()
         {
             Add(rt => sc.s.addTSObject(20, 20, 120, 60, null, "TS", Color.Black, 1f), "502");
