@@ -394,10 +394,9 @@ namespace ARM
             }
             else
             {
-                // Asks the user to save the current scheme first. Returning null clears nothing
-                // else on the element.
+                // Asks the user to save the current scheme first; the link stays as it was.
                 Msg.ShowError(null, "Спочатку збережіть поточну схему", "Попередження");
-                return null;
+                return value;
             }
 
         }

@@ -211,6 +211,18 @@ namespace ARM.Tests
                 Assert.True(Get<ToolStripMenuItem>(ed, "mnUndo").Enabled);
                 Click(ed, "mnUndo_Click");
                 Assert.Equal(1f, rect.penWidth);
+
+                // The scheme is not in the database yet: its link editor asks to save it first and keeps the link.
+                rect.LinkScheme = new SchemeDescr { shType = 1, shName = "Other", shPath = "5" };
+                Mouse(sc, "OnMouseDown", 60, 60);
+                Mouse(sc, "OnMouseUp", 60, 60);
+                GridItem root = pg.SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                GridItem link = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(g => g.PropertyDescriptor?.Name == "LinkScheme");
+                Then(Close);
+                object v = new linkEditor().EditValue((System.ComponentModel.ITypeDescriptorContext)link, null, link.Value);
+                Assert.Null(answerError);
+                Assert.Equal("5", ((SchemeDescr)v).shPath);
             }
         }
 
