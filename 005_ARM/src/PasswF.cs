@@ -333,17 +333,7 @@ namespace ARM
                     {
                         if (logger != null)
                             logger.ToLog("Error connect with ecrole!", e);
-                        string[] d = srv.Split(':');
-                        if (d.Length == 2)
-                        {
-                            srv = d[0];
-                            int.TryParse(d[1], out MainVar.DbPort);
-                        }
-                        else
-                            MainVar.DbPort = 5432;
-                        conn.Close();
-                        conn.ConnectionString = string.Format(MainVar.GetConStr(), MainVar.GetProviderName(), cEcrole, cEcrole , srv, dbn, MainVar.DbPort);
-                        conn.Open();
+                        throw;
                     }
                     try
                     {
