@@ -212,8 +212,9 @@ insert into t_schet (idschet, idfiders, serial, idtypeschet, idgrcom, dt_start) 
                 for (int c = 0; c < 14; c++) ws.Cells[11, 3 + c].Value = names[c];
                 for (int r = 0; r < 4; r++)
                 {
-                    ws.Cells[13 + r + (r < 2 ? 0 : 2), 2].Value = Day.AddMinutes(15 * r).ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
-                    for (int c = 0; c < 14; c++) ws.Cells[13 + r + (r < 2 ? 0 : 2), 3 + c].Value = c == 4 ? 1000.0 + 100 * r : c == 8 ? 230.0 : 400.0;
+                    int row = 13 + r + (r < 2 ? 0 : 2); // rows 15 and 16 are left for the off-grid rows
+                    ws.Cells[row, 2].Value = Day.AddMinutes(15 * r).ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
+                    for (int c = 0; c < 14; c++) ws.Cells[row, 3 + c].Value = c == 4 ? 1000.0 + 100 * r : c == 8 ? 230.0 : 400.0;
                 }
                 // two rows off the quarter-hour grid, both carried into 00:30
                 for (int r = 0; r < 2; r++)
